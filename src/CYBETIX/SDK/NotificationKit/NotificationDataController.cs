@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using ow.sdk.notification;
+using UnityEngine;
+
+namespace CYBETIX.SDK.NotificationKit
+{
+	public class Notification{
+		/// <summary>
+		/// -1 means not yet scheduled. ScheduleNotification replaces it with the id returned by the
+		/// native side.
+		/// </summary>
+		public int id = -1;
+		public long date;
+		public string title;
+		public string message;
+		public string smaillIcon;
+		public string bigIcon;
+		public string ringtone;
+		public bool vibrate = true;
+		public DateTime fireDate = DateTime.UtcNow;
+		public NotificationRepeat repeat;
+	}
+	public class NotificationDataController
+	{
+		/// <summary>
+		/// Subtracting from the UTC fireDate treats this epoch as UTC. For example, 00:00:01 UTC on
+		/// that day gives a date of 1000.
+		/// </summary>
+		static DateTime DATETIME1970 = new DateTime(1970,1,1);
+		static AndroidJavaClass unityNotificationAdapter = new AndroidJavaClass("ow.sdk.notification.UnityNotificationAdapter");
+
+		public NotificationDataController ()
+		{
+
+		}
+		public static Notification[] GetNotifications()
+		{
+			string array = unityNotificationAdapter.CallStatic<string>("getNotifications");
+			// Brackets are stripped and the text is split on ",{". Every piece after the first
+			// gets its brace back, so "[{a},{b}]" becomes "{a}" and "{b}".
+			array = array.Replace("[",string.Empty).Replace("]",string.Empty);
+			string[] strs = array.Split(new string[]{",{"},StringSplitOptions.RemoveEmptyEntries);
+			List<Notification> items = new List<Notification>();
+			for(int i=0; i<strs.Length;i++)
+			{
+				string str = strs[i];
+				if(i>0)
+				{
+					str = "{"+str;
+				}
+				items.Add(JsonUtility.FromJson<Notification>(str));
+			}
+			return items.ToArray();
+		}
+
+		public static void ScheduleNotification(Notification notification)
+		{
+			// Set here because the native side reads the milliseconds-since-epoch date from the
+			// JSON, not fireDate.
+			notification.date =  (long)(notification.fireDate - DATETIME1970).TotalMilliseconds;
+			string str = unityNotificationAdapter.CallStatic<string>("scheduleNotification",JsonUtility.ToJson(notification));
+
+			// Only the id is copied back. A null reply leaves the id unchanged.
+			if(str!=null)
+			{
+				Notification newNotification = JsonUtility.FromJson<Notification>(str);
+				notification.id = newNotification.id;
+			}
+		}
+		public static void CancelNotification(Notification notification)
+		{
+			unityNotificationAdapter.CallStatic("cancelNotification",JsonUtility.ToJson(notification));
+		}
+	}
+}

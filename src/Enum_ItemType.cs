@@ -1,0 +1,10 @@
+public enum Enum_ItemType
+{
+    GoodFeelingPointTicket = 0,
+    SuccessRateUpTicket,
+    ReduceTimeTicket,
+    /// <summary>
+    /// MaxCount is the number of item types, not an item. It must stay after the last real value.
+    /// </summary>
+    MaxCount,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TempOWCheckChange : MonoBehaviour
+{
+    void OWCheckChange()
+    {
+    }
+}
