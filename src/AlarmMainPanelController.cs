@@ -343,7 +343,7 @@ public class AlarmMainPanelController : MonoBehaviour
 
 		// Every pending notification is cancelled first, so each save rebuilds the whole schedule
 		// from the current data and earlier entries cannot pile up.
-		List<Notification> noteList = NotificationDataController.GetNotifications();
+		Notification[] noteList = NotificationDataController.GetNotifications();
 		foreach(Notification note in noteList)
 		{
 			NotificationDataController.CancelNotification(note);

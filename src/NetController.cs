@@ -499,7 +499,7 @@ public class NetController : MonoBehaviour
 
     public void GetPlayerDataToWearController()
     {
-        LoadPlayer(LoadPlayerOption.WEAR_CONTROLLER);
+        StartCoroutine(LoadPlayer(LoadPlayerOption.WEAR_CONTROLLER));
     }
 
     enum LoadPlayerOption {
@@ -555,7 +555,7 @@ public class NetController : MonoBehaviour
         userInfo.year = dob["year"].AsInt;
         userInfo.month = dob["month"].AsInt;
         userInfo.day = dob["day"].AsInt;
-        string jobsStr = ((string)node["jobs"].Value);
+        string jobsStr = ((string)node["job"].Value);
         userInfo.jobs = int.Parse(jobsStr.Substring(0, 1));
 
         int soul = (int)node["soul"];

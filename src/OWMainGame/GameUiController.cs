@@ -711,6 +711,16 @@ namespace OWMainGame
 			Invoke ("GoToStart", 1.5f);
 		}
 
+		/// <summary>
+		/// Invoked by ResetGame once the reset has been shown. The models go first, as before the
+		/// story scene change.
+		/// </summary>
+		public void GoToStart(){
+			DestroyObject (flowerObj);
+			DestroyObject (manObj);
+			EasyLoading.Instance.ChangeScene ("Start Page");
+		}
+
         public void FastGoChapter()
         {
             dialogueManager.NextDialogue("OW_P1_Chapter_2_1");

@@ -1,0 +1,121 @@
+// The host's typed input, as a person's taps reach Unity's event system:
+//   call TYPE METHOD [ARG]   what a button's On Click does
+//   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
+//   wait SECONDS             lets simulated time pass
+//   show TYPE                prints the texts under that component, one line each with its object's path
+//   scene NAME               loads a scene
+//   quit
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public class Commands
+	{
+		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+		readonly TextWriter output;
+
+		public Commands(TextWriter output) { this.output = output; }
+
+		/// <summary>Runs one command line; false on quit.</summary>
+		public bool Execute(string line)
+		{
+			string[] words = line.Trim().Split(' ', 2);
+			string rest = words.Length > 1 ? words[1].Trim() : "";
+			switch (words[0].ToLowerInvariant())
+			{
+				case "": case "#": return true;
+				case "quit": return false;
+				case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return true;
+				case "scene": Engine.LoadScene(rest); Engine.Step(); return true;
+				case "show": Show(rest); return true;
+				case "call": Call(rest); Engine.Step(); return true;
+				case "set": Set(rest); Engine.Step(); return true;
+				default: output.WriteLine("? unknown command: " + words[0]); return true;
+			}
+		}
+
+		Component Target(string typeName)
+		{
+			Component c = Engine.FindComponent(typeName);
+			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
+			return c;
+		}
+
+		void Call(string args)
+		{
+			string[] p = args.Split(' ', 3);
+			if (p.Length < 2) { output.WriteLine("? call TYPE METHOD [ARG]"); return; }
+			Component c = Target(p[0]);
+			if (c == null) return;
+			string arg = p.Length > 2 ? p[2] : null;
+			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
+			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
+			object result;
+			try { result = m.Invoke(c, values); }
+			catch (TargetInvocationException e) { output.WriteLine("! " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); Engine.Errors.Add(e.InnerException); return; }
+			if (result is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
+		}
+
+		void Set(string args)
+		{
+			string[] p = args.Split(' ', 3);
+			if (p.Length < 2) { output.WriteLine("? set TYPE FIELD VALUE"); return; }
+			Component c = Target(p[0]);
+			if (c == null) return;
+			string value = p.Length > 2 ? p[2] : "";
+			FieldInfo f = c.GetType().GetField(p[1], Members);
+			PropertyInfo prop = f == null ? c.GetType().GetProperty(p[1], Members) : null;
+			if (f == null && prop == null) { output.WriteLine("? " + p[0] + " has no " + p[1]); return; }
+			object current = f != null ? f.GetValue(c) : prop.GetValue(c);
+			switch (current)
+			{
+				case InputField input: input.text = value; input.onEndEdit?.Invoke(value); return;
+				case Text text: text.text = value; return;
+				case Slider slider: slider.value = float.Parse(value, CultureInfo.InvariantCulture); return;
+				case Toggle toggle: toggle.isOn = bool.Parse(value); return;
+				case Dropdown dropdown: dropdown.value = int.Parse(value); return;
+			}
+			object v = Value(value, f != null ? f.FieldType : prop.PropertyType);
+			if (f != null) f.SetValue(c, v); else prop.SetValue(c, v);
+		}
+
+		static object Value(string text, Type type)
+		{
+			if (type == typeof(string)) return text;
+			if (type.IsEnum) return Enum.Parse(type, text);
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+			{
+				GameObject g = GameObject.Find(text);
+				return type == typeof(GameObject) ? g : (object)g?.GetComponent(type);
+			}
+			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+		}
+
+		void Show(string typeName)
+		{
+			Component c = Target(typeName);
+			if (c != null) Print(c.transform);
+		}
+
+		void Print(Transform t)
+		{
+			if (!t.gameObject.activeInHierarchy) return;
+			foreach (Component c in t.gameObject.GetComponents<Component>())
+			{
+				if (c is Text text && text.enabled) output.WriteLine(Path(t) + ": " + text.text);
+				else if (c is InputField input) output.WriteLine(Path(t) + " [input]: " + input.text);
+			}
+			foreach (Transform child in t) Print(child);
+		}
+
+		static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for the in-app browser plug-in: a page is shown as text on standard output and kept for a test to read; nobody signs in through it.
+using System;
+
+public static class InAppBrowser
+{
+	public class DisplayOptions
+	{
+		public bool displayURLAsPageTitle = true;
+		public string pageTitle;
+	}
+
+	public static string CurrentPage { get; private set; }
+	public static string CurrentTitle { get; private set; }
+
+	public static void LoadHTML(string html, DisplayOptions options)
+	{
+		CurrentPage = html;
+		CurrentTitle = options != null && !options.displayURLAsPageTitle ? options.pageTitle : null;
+		Console.WriteLine("[browser] " + (CurrentTitle ?? "(page)"));
+		Console.WriteLine(html);
+	}
+}
