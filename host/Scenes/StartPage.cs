@@ -38,6 +38,8 @@ namespace Host
 			start.welcome = alert.welcomeObj;
 			var logo = Add<LogoController>("Logo");
 			logo.startPage = start.gameObject;
+			var bundles = Add<LoadAssetBundle>("Asset Bundle Loader");
+			bundles.startPage = start.gameObject;
 
 			var login = Add<LoginPage>("Login Page", null, false);
 			var signUp = Add<SignUpInput>("Sign Up Panel", null, false);
@@ -53,6 +55,8 @@ namespace Host
 			register.yearPicker = Picker("Year Picker", register.gameObject, 1900, 118, 1990);
 			register.monthPicker = Picker("Month Picker", register.gameObject, 1, 11, 1);
 			register.dayPicker = Picker("Day Picker", register.gameObject, 1, 30, 1);
+			signUp.netMsgObj = net.netMsgObj;
+			signUp.netMsgText = net.netMsgText;
 			net.receiptObject = signUp.gameObject;
 			net.loginPanel = login.gameObject;
 			net.registerPanel = register.gameObject;
@@ -67,6 +71,7 @@ namespace Host
 			picker.value = value;
 			picker.format = "0";
 			picker.picker = Add<Picker.PickerScrollRect>("Scroll", picker.gameObject);
+			picker.picker.onSelectItem.AddListener(picker.OnSelectItem);
 			GameObject content = Obj("Content", picker.picker.gameObject);
 			picker.basePickItem = Add<Text>("Item", content).gameObject;
 			picker.basePickItem.AddComponent<Picker.PickerItem>();

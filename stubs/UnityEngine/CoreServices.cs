@@ -279,7 +279,9 @@ namespace UnityEngine
 			if (t == typeof(string)) return JsonValue.Create((string)v ?? "");
 			if (t.IsEnum) return JsonValue.Create(Convert.ToInt64(v));
 			if (t == typeof(bool)) return JsonValue.Create((bool)v);
-			if (t.IsPrimitive || t == typeof(decimal)) return JsonValue.Create(Convert.ToDouble(v, System.Globalization.CultureInfo.InvariantCulture) is double d && Math.Floor(d) == d && !(v is float) && !(v is double) ? (JsonNode)JsonValue.Create(Convert.ToInt64(v)) : JsonValue.Create(Convert.ToDouble(v)));
+			if (v is float fv) return JsonValue.Create(fv);
+			if (v is double dv) return JsonValue.Create(dv);
+			if (t.IsPrimitive || t == typeof(decimal)) return JsonValue.Create(Convert.ToInt64(v));
 			if (v is System.Collections.IList list)
 			{
 				Type e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];

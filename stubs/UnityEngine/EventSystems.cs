@@ -1,6 +1,4 @@
 // Stand-in for the engine's UnityEngine.EventSystems: the UI base behaviour, pointer event data and handler interfaces.
-using UnityEngine;
-
 namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
@@ -9,10 +7,8 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnEnable() { }
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 		protected virtual void OnBeforeTransformParentChanged() { }
 		protected virtual void OnTransformParentChanged() { }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
 	public class EventSystem : UIBehaviour
@@ -26,11 +22,6 @@ namespace UnityEngine.EventSystems
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 	}
 
-	public struct RaycastResult
-	{
-		public GameObject gameObject { get; set; }
-	}
-
 	public class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
@@ -40,12 +31,6 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public GameObject pointerPress { get; set; }
-		public GameObject pointerEnter { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
 	}
 
 	public interface IEventSystemHandler { }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI components (UnityEngine.UI, Canvas, CanvasGroup): they hold their values and call their events' listeners; nothing is drawn.
+// Stand-in for the engine's UI components (UnityEngine.UI, Canvas): they hold their values and call their events' listeners; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -10,13 +10,6 @@ namespace UnityEngine
 	public class Canvas : Behaviour
 	{
 		public Camera worldCamera { get; set; }
-	}
-
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 }
 
@@ -142,8 +135,6 @@ namespace UnityEngine.UI
 		public class DropdownEvent : UnityEvent<int> { }
 		public class OptionData
 		{
-			public OptionData() { }
-			public OptionData(string text) { this.text = text; }
 			public string text { get; set; }
 		}
 

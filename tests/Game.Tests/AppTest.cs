@@ -39,8 +39,31 @@ namespace Game.Tests
 
 		protected static GameObject Find(string name) => GameObject.Find(name);
 
+		protected static string Shown(string path) => GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+		/// <summary>Starts the game server stand-in on a free loopback port and points the app at it.</summary>
+		protected string StartServer(string dataDir = null)
+		{
+			server = GameServer.Server.Start("http://127.0.0.1:0", dataDir);
+			ServerAddress = GameServer.Server.Address(server);
+			Environment.SetEnvironmentVariable("GAME_SERVER", ServerAddress);
+			return ServerAddress;
+		}
+
+		protected string ServerAddress;
+		Microsoft.AspNetCore.Builder.WebApplication server;
+
+		/// <summary>The app starting again on the same phone: objects gone, the data folder kept.</summary>
+		protected void Restart(string scene = "Start Page")
+		{
+			Engine.Reset();
+			PlayerPrefs.Reload();
+			Load(scene);
+		}
+
 		public virtual void Dispose()
 		{
+			server?.StopAsync().Wait();
 			Engine.Reset();
 			Environment.SetEnvironmentVariable("GAME_SERVER", null);
 			try { Directory.Delete(DataDir, true); } catch (IOException) { }

@@ -24,8 +24,7 @@ namespace Game.Tests
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			PlayerPrefs.SetString("login_email", "mei@example.com");
 			PlayerPrefs.SetString("login_password", "secret1");
-			Engine.Reset();
-			Load("Start Page");
+			Restart();
 			Engine.Run(3f);
 			Assert.Equal("Main Game", Engine.ActiveScene);
 		}
