@@ -463,6 +463,14 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Report(e.InnerException); }
 		}
 
+		/// <summary>A message to every awake behaviour down a subtree (the transform-parent messages).</summary>
+		internal static void Broadcast(GameObject go, string message)
+		{
+			if (building != null || go.isAsset) return;
+			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) if (mb.awoken && !mb.destroyed) Send(mb, message);
+			foreach (Transform child in go.transform) Broadcast(child.gameObject, message);
+		}
+
 		internal static void Report(Exception e)
 		{
 			Errors.Add(e);

@@ -56,6 +56,7 @@ namespace UnityEngine
 			if (newParent == parentTransform) return;
 			Vector3 world = position, scale = lossyScale;
 			bool was = gameObject.activeInHierarchy;
+			Engine.Broadcast(gameObject, "OnBeforeTransformParentChanged");
 			parentTransform?.children.Remove(this);
 			parentTransform = newParent;
 			newParent?.children.Add(this);
@@ -66,6 +67,7 @@ namespace UnityEngine
 				localScale = new Vector3(ps.x == 0 ? scale.x : scale.x / ps.x, ps.y == 0 ? scale.y : scale.y / ps.y, ps.z == 0 ? scale.z : scale.z / ps.z);
 			}
 			Engine.ActiveChanged(gameObject, was);
+			Engine.Broadcast(gameObject, "OnTransformParentChanged");
 		}
 
 		public Transform Find(string path)

@@ -22,23 +22,6 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		protected Delegate[] Snapshot() { return listeners.ToArray(); }
-
-		// Called by the core's Instantiate on a cloned event: gives it its own list, and every
-		// listener whose target maps to another object (its clone) is bound to that object instead.
-		public void RebindListeners(Func<object, object> map)
-		{
-			var rebound = new List<Delegate>(listeners.Count);
-			foreach (Delegate d in listeners)
-			{
-				object target = d.Target;
-				object mapped = target == null ? null : map(target);
-				if (mapped != null && !ReferenceEquals(mapped, target))
-					rebound.Add(Delegate.CreateDelegate(d.GetType(), mapped, d.Method));
-				else
-					rebound.Add(d);
-			}
-			listeners = rebound;
-		}
 	}
 
 	[Serializable]
