@@ -60,7 +60,7 @@ namespace Host
 			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
 			object result;
 			try { result = m.Invoke(c, values); }
-			catch (TargetInvocationException e) { output.WriteLine("! " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); Engine.Errors.Add(e.InnerException); return; }
+			catch (TargetInvocationException e) { output.WriteLine("! " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); return; }
 			if (result is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
 		}
 

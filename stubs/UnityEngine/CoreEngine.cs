@@ -25,8 +25,6 @@ namespace UnityEngine
 		static string pendingScene;
 
 		public static string ActiveScene { get; private set; } = "";
-		/// <summary>Exceptions thrown by game code during lifecycle calls, coroutines and messages (also logged).</summary>
-		public static readonly List<Exception> Errors = new List<Exception>();
 
 		public static void RegisterScene(string name, Action builder) => sceneBuilders[name] = builder;
 		public static void RegisterPrefab(string path, Func<GameObject> builder) => prefabBuilders[path] = builder;
@@ -36,7 +34,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in live.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
-			live.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); prefabs.Clear(); Errors.Clear();
+			live.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); prefabs.Clear();
 			lock (tracked) tracked.Clear();
 			pendingScene = null; ActiveScene = "";
 			Time.Reset();
@@ -355,7 +353,7 @@ namespace UnityEngine
 			{
 				var dt = (Transform)dst;
 				dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;
-				if (src is RectTransform sr && dst is RectTransform dr) { dr.sizeDelta = sr.sizeDelta; dr.pivot = sr.pivot; dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; }
+				if (src is RectTransform sr && dst is RectTransform dr) { dr.sizeDelta = sr.sizeDelta; dr.pivot = sr.pivot; }
 				return;
 			}
 			if (src is Behaviour sb) ((Behaviour)dst).isEnabled = sb.isEnabled;
@@ -471,11 +469,7 @@ namespace UnityEngine
 			foreach (Transform child in go.transform) Broadcast(child.gameObject, message);
 		}
 
-		internal static void Report(Exception e)
-		{
-			Errors.Add(e);
-			Debug.LogException(e);
-		}
+		internal static void Report(Exception e) => Debug.LogException(e);
 
 		// ---------- coroutines ----------
 
@@ -540,7 +534,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate) =>
 			invokes.Add(new InvokeEntry { Owner = owner, Method = method, At = Time.time + time, Rate = rate });
 		internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.Owner == owner && (method == null || i.Method == method));
 
 		// ---------- the frame loop ----------
 
@@ -622,7 +615,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -637,20 +629,6 @@ namespace UnityEngine
 		readonly Func<bool> predicate;
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
 		public override bool keepWaiting => !predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
-	}
-
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float seconds) { until = Time.realtimeSinceStartup + seconds; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < until;
 	}
 
 	public class AsyncOperation : YieldInstruction

@@ -8,7 +8,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public string name { get => GetName(); set => SetName(value); }
 		internal virtual string GetName() => objectName;
 		internal virtual void SetName(string value) { objectName = value; }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() => instanceId;
 
 		public static bool operator ==(Object a, Object b)
@@ -71,19 +69,15 @@ namespace UnityEngine
 		public string tag { get => owner.tag; set => owner.tag = value; }
 		internal override string GetName() => owner != null ? owner.name : base.GetName();
 		internal override void SetName(string value) { if (owner != null) owner.name = value; else base.SetName(value); }
-		public bool CompareTag(string t) => owner.tag == t;
 		public T GetComponent<T>() => owner.GetComponent<T>();
 		public Component GetComponent(Type type) => owner.GetComponent(type);
-		public Component GetComponent(string type) => owner.GetComponent(type);
 		public T[] GetComponents<T>() => owner.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 		public void SendMessage(string methodName) => owner.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.BroadcastMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -105,7 +99,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
-		public bool useGUILayout { get; set; }
 
 		public static void print(object message) => Debug.Log(message);
 
@@ -126,8 +119,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Engine.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
 	}
 
 	public sealed class GameObject : Object
@@ -155,7 +146,6 @@ namespace UnityEngine
 		public bool activeSelf => selfActive;
 		public bool activeInHierarchy => selfActive && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy);
 		public Scene scene => new Scene(keepOnLoad ? "DontDestroyOnLoad" : SceneManager.GetActiveScene().name);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -170,7 +160,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -210,17 +199,9 @@ namespace UnityEngine
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in ownTransform) if (child.gameObject.activeInHierarchy) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 
 		/// <summary>The first active object with that name, or at that path ("A/B").</summary>
 		public static GameObject Find(string name) => Engine.Find(name);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 	}
 }
 

@@ -16,13 +16,8 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime => deltaTime;
-		public static float timeScale { get; set; } = 1f;
-		public static float realtimeSinceStartup => time;
-		public static float timeSinceLevelLoad => time;
-		public static int frameCount { get; private set; }
-		internal static void Advance(float step) { deltaTime = step * timeScale; time += deltaTime; frameCount++; }
-		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Advance(float step) { deltaTime = step; time += deltaTime; }
+		internal static void Reset() { time = 0; deltaTime = 0; }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -48,29 +43,19 @@ namespace UnityEngine
 		public static string version => "1.0.0";
 		public static bool isPlaying => true;
 		public static bool runInBackground { get; set; }
-		/// <summary>URLs the app asked the phone to open, newest last.</summary>
-		public static readonly List<string> OpenedUrls = new List<string>();
-		public static void OpenURL(string url) { OpenedUrls.Add(url); Console.WriteLine("[open url] " + url); }
+		public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
 		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
-		public static void Quit() { }
 	}
 
 	public static class Debug
 	{
-		/// <summary>When false, Log and LogWarning are not written (errors always are).</summary>
-		public static bool Verbose = Environment.GetEnvironmentVariable("UNITY_LOG") != "0";
-		public static void Log(object message) { if (Verbose) Console.Error.WriteLine(message); }
+				public static void Log(object message) => Console.Error.WriteLine(message);
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogWarning(object message) { if (Verbose) Console.Error.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 		public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
-		public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed: " + message); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	/// <summary>Kept in one JSON file, PlayerPrefs.json, in the data folder.</summary>
@@ -167,7 +152,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static void UnloadUnusedAssets() { }
 	}
 
 	/// <summary>A bundle file is a zip whose entries are its assets by name; an entry "X.prefab" holds the path of a registered prefab.</summary>
@@ -228,7 +212,6 @@ namespace UnityEngine
 			Fill(target, JsonNode.Parse(json) as JsonObject);
 			return target;
 		}
-		public static void FromJsonOverwrite(string json, object target) => Fill(target, JsonNode.Parse(json) as JsonObject);
 
 		/// <summary>What Unity writes: primitives, strings, enums, objects, arrays and lists of them, and [Serializable] classes and structs of the game's or the engine's own (no DateTime or Dictionary).</summary>
 		static bool Serializable(Type t) =>
@@ -326,13 +309,10 @@ namespace UnityEngine
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static readonly List<Touch> Touches = new List<Touch>();
 		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-		public static readonly HashSet<int> MouseDown = new HashSet<int>(), MouseUp = new HashSet<int>(), MouseHeld = new HashSet<int>();
+		public static readonly HashSet<int> MouseUp = new HashSet<int>(), MouseHeld = new HashSet<int>();
 		public static int touchCount => Touches.Count;
-		public static Touch[] touches => Touches.ToArray();
 		public static Touch GetTouch(int index) => Touches[index];
 		public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-		public static bool GetKey(KeyCode key) => KeysDown.Contains(key);
-		public static bool GetMouseButtonDown(int button) => MouseDown.Contains(button);
 		public static bool GetMouseButtonUp(int button) => MouseUp.Contains(button);
 		public static bool GetMouseButton(int button) => MouseHeld.Contains(button);
 	}
@@ -343,9 +323,6 @@ namespace UnityEngine
 	{
 		public static float batteryLevel { get; set; } = 0.8f;
 		public static BatteryStatus batteryStatus { get; set; } = BatteryStatus.Discharging;
-		public static string deviceUniqueIdentifier => "device-" + Environment.MachineName;
-		public static string deviceModel => "Android Phone";
-		public static string operatingSystem => "Android OS";
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -354,8 +331,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
@@ -386,6 +361,5 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Loads the scene at the end of the frame, as Unity does.</summary>
 		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
-		public static AsyncOperation LoadSceneAsync(string sceneName) { Engine.LoadScene(sceneName); return new AsyncOperation(); }
 	}
 }

@@ -43,7 +43,6 @@ namespace Game.Tests
 			StartServer();
 			Load("Start Page");
 			Type("wait 3", "call StartGame OnClickStartButton");
-			Assert.True(File.Exists(Path.Combine(DataDir, "Info", "TempVersion.Info")));
 			Assert.NotNull(Find("Login Page"));
 
 			ExistingAccount();
@@ -139,6 +138,10 @@ namespace Game.Tests
 			Assert.Equal("All Done", Shown("Asset Bundle Loader/text"));
 			Assert.True(File.Exists(Path.Combine(ab, "myomamori_main_char")));
 			Assert.True(File.Exists(Path.Combine(ab, "myomamori_info")));
+			var version = JsonUtility.FromJson<VersionControlInfo>(File.ReadAllText(Path.Combine(DataDir, "Info", "TempVersion.Info")));
+			using (var http = new HttpClient())
+				foreach (string file in version.filename)
+					Assert.NotEmpty(http.GetStringAsync(ServerAddress + "/Info/" + file.Split(',')[0] + "/" + file.Split(',')[1]).Result);
 
 			File.Delete(Path.Combine(ab, "myomamori_main_char"));
 			Restart();
