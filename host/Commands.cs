@@ -1,5 +1,5 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE@NAME: on the object of that name; ARG x,y: a pointer event there)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -12,6 +12,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -41,9 +42,11 @@ namespace Host
 			}
 		}
 
+		/// <summary>The first component of that type; "TYPE@NAME" takes the one on the object of that name.</summary>
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			string[] at = typeName.Split('@');
+			Component c = at.Length > 1 ? GameObject.Find(at[1])?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == at[0] || x.GetType().FullName == at[0]) : Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}
@@ -90,6 +93,11 @@ namespace Host
 		static object Value(string text, Type type)
 		{
 			if (type == typeof(string)) return text;
+			if (type == typeof(PointerEventData))
+			{
+				float[] xy = text.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+				return new PointerEventData(EventSystem.current) { position = new Vector2(xy[0], xy[1]) };
+			}
 			if (type.IsEnum) return Enum.Parse(type, text);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{

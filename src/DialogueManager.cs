@@ -95,7 +95,7 @@ public class DialogueManager : MonoBehaviour
     private void Awake()
     {
         isAuto = PlayerPrefs.GetInt("config.isAutoPlay", 1) == 1;
-        waitTime = PlayerPrefs.GetFloat("config.playSecond", 3f);
+        waitTime = PlayerPrefs.GetFloat("config.playSeconds", 3f);
 
         // Start reads soundPack.sounds, so soundPack must be assigned before Start runs.
         if (soundPack == null)
@@ -621,7 +621,7 @@ public class DialogueManager : MonoBehaviour
             }
 
             pointUiController.AddSoulPoint(storyInfo.qaSoulGet);
-            add_Animation.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = (storyInfo.qaSoulGet + storyInfo.qaSoulGet * (gameUiController.mainDataObj.GetComponent<CurrencyInfoController>().upSoulPoint / 100)).ToString();
+            add_Animation.transform.GetChild(0).GetChild(1).GetComponent<Text>().text = (storyInfo.qaSoulGet + storyInfo.qaSoulGet * gameUiController.mainDataObj.GetComponent<CurrencyInfoController>().upSoulPoint / 100).ToString();
             netController.PatchQaReward(1);
         }
         else

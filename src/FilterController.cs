@@ -22,6 +22,11 @@ public class FilterController : MonoBehaviour
     private void Awake()
     {
         LoadCSV(normalCsv, normalFilterInfoDic);
+        LoadCSV(headCsv, headFilterInfoDic);
+        LoadCSV(faceCsv, faceFilterInfoDic);
+        LoadCSV(eyeCsv, eyeFilterInfoDic);
+        LoadCSV(mouthCsv, mouthFilterInfoDic);
+        LoadCSV(bodyCsv, bodyFilterInfoDic);
     }
 
     /// <summary>
@@ -89,7 +94,7 @@ public class FilterController : MonoBehaviour
 
     public int CheckBody(int nodeId)
     {
-        return DoCheck(nodeId, normalFilterInfoDic);
+        return DoCheck(nodeId, bodyFilterInfoDic);
     }
 
     /// <summary>
@@ -156,8 +161,8 @@ public class FilterController : MonoBehaviour
             {
                 Debug.Log("衣著");
 
-                // Item ids must parse as integers. count is never incremented, so any non-empty
-                // list blocks the node.
+                // Item ids must parse as integers. The node is blocked unless every listed item is
+                // owned.
                 string[] vs = filterInfo.wearItem.Split(';');
 
                 int count = 0;
@@ -165,7 +170,7 @@ public class FilterController : MonoBehaviour
                 foreach (string wearItem in vs)
                 {
                     int match = int.Parse(wearItem);
-                    WearClothController.Instance.CheckInStore(match);
+                    if (WearClothController.Instance.CheckInStore(match)) count++;
                 }
 
                 isPass = count <vs.Length;

@@ -24,15 +24,22 @@ namespace Host
 			return alert;
 		}
 
+		/// <summary>"Net Object" with its messages shown on the alert page's "Net Msg Image".</summary>
+		static NetController NetObject(AlertPageController alert)
+		{
+			var net = Add<NetController>("Net Object");
+			net.netMsgObj = alert.transform.Find("Net Msg Image").gameObject;
+			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
+			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
+			return net;
+		}
+
 		static void StartPage()
 		{
 			Add<ZenriNex.ButtonSoundController>("Button Sound Controller");
 			AlertPageController alert = AlertPage("Maintain Image", "Store Image", "Download Image", "Net Msg Image");
 
-			var net = Add<NetController>("Net Object");
-			net.netMsgObj = alert.transform.Find("Net Msg Image").gameObject;
-			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
-			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
+			NetController net = NetObject(alert);
 
 			var start = Add<StartGame>("Start Panel", null, false);
 			start.welcome = alert.welcomeObj;
@@ -97,6 +104,7 @@ namespace Host
 			data.AddComponent<WearItemInfoController>();
 			data.AddComponent<AudioSource>();
 			data.AddComponent<BGMController>();
+			data.AddComponent<GameEventController>();
 			return canvas;
 		}
 	}

@@ -21,6 +21,8 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<(Object obj, float at)> pendingDestroys = new List<(Object, float)>();
 		static readonly List<Task> tracked = new List<Task>();
+		/// <summary>Copies of assets that are not objects in a scene (sprites, clips): loaded until the app ends.</summary>
+		static readonly List<Object> loadedAssets = new List<Object>();
 		static List<GameObject> building;
 		static string pendingScene;
 
@@ -34,7 +36,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject g in live.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
-			live.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); prefabs.Clear();
+			live.Clear(); loadedAssets.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear(); prefabs.Clear();
 			lock (tracked) tracked.Clear();
 			pendingScene = null; ActiveScene = "";
 			Time.Reset();
@@ -234,6 +236,8 @@ namespace UnityEngine
 
 		internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
 		{
+			foreach (Object asset in loadedAssets.ToArray())
+				if (type.IsInstanceOfType(asset) && !asset.destroyed) yield return asset;
 			foreach (GameObject g in live.ToArray())
 			{
 				if (g.destroyed || !(includeInactive || g.activeInHierarchy)) continue;
@@ -302,7 +306,7 @@ namespace UnityEngine
 		{
 			if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null) return Clone(original);
+			if (source == null) { Object asset = Clone(original); loadedAssets.Add(asset); return asset; }
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy;
 			List<GameObject> outer = building;
