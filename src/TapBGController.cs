@@ -388,6 +388,7 @@ public class TapBGController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
             }
 
         }
+        tapPartsName = string.Empty;
     }
 
     /// <summary>
@@ -451,7 +452,6 @@ public class TapBGController : MonoBehaviour, IPointerDownHandler, IPointerUpHan
             Debug.Log("Falesd!");
             downState = false;
             gameUiController.mainCharacter.StopRespon();
-            tapPartsName = string.Empty;
         }
     }
 

@@ -68,7 +68,7 @@ namespace Host
 			ui.AddComponent<DownloadController>();
 			ui.AddComponent<DetectHand>();
 			var soulEffect = ui.AddComponent<SoulEffectController>();
-			ui.AddComponent<ScreenCapController>();
+			var cap = ui.AddComponent<ScreenCapController>();
 			ui.AddComponent<AnswerInfoContoller>().csv = Data("MainGame/AnswerInfo.csv");
 			var filter = ui.AddComponent<FilterController>();
 			filter.normalCsv = Data("MainGame/FilterNormal.csv");
@@ -80,6 +80,9 @@ namespace Host
 			Add<TokenInfoController>("Token Info Controller").csv = Data("TokenInfo.csv");
 
 			game.coverPanel = Add<Image>("Cover Panel", null, false).gameObject;
+			// Shown only while the screen is being captured.
+			hide.screenCapButton = Add<Button>("Screen Cap Button", null, false);
+			cap.screenCapButton = hide.screenCapButton.gameObject;
 			game.mainCharControllerObj = Obj("Main Char Controller");
 			game.storyButton = Add<Button>("Story Button", null, false).gameObject;
 			game.takeOutUi = Add<TakeOutUi>("Take Out Ui", null, false).gameObject;

@@ -78,5 +78,88 @@ namespace Game.Tests
 			Assert.Equal("OW_P1_Chapter_1", Get<DialogueManager>().currentDialogue);
 			Assert.Equal(0f, Param(Get<OWMainGame.GameUiController>().mainCharacter, "PARAM_EYE_L_OPEN") - 1f);
 		}
+
+		string PlayerData()
+		{
+			using var http = new HttpClient();
+			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
+			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
+		}
+
+		/// <summary>Lets the welcome talk end by itself, then waits past the second in which a closed talk blocks a new one (real time).</summary>
+		void AfterWelcome()
+		{
+			Assert.True(Engine.RunUntil(() => Get<DialogueManager>().currentDialogue == "OW_P1_OPEN_GAME", 3f));
+			Assert.True(Engine.RunUntil(() => !Get<DialogueManager>().dialogueContainer.activeSelf, 10f));
+			Thread.Sleep(1100);
+		}
+
+		[Fact]
+		public void J08_a_tap_starts_a_touch_talk_that_plays_by_itself_and_the_quiz_pays_its_reward()
+		{
+			UpToDate();
+			Directory.CreateDirectory(Path.Combine(DataDir, "UserData"));
+			File.WriteAllText(Path.Combine(DataDir, "UserData", "ChararterWear.db"), "{\"typeId\":1,\"itemId\":102}\n");
+			PlayerPrefs.SetFloat("config.playSeconds", 1f);
+			ReturningPlayer();
+			var talk = Get<DialogueManager>();
+			Assert.Equal(1f, talk.waitTime);
+			AfterWelcome();
+
+			Type("call TapBody@Face OnMouseDown", "call TapBGController OnPointerDown 100,200", "call TapBGController OnPointerUp 100,200", "wait 1");
+			Assert.Contains(talk.currentDialogue, new[] { "OW_P1_TOUCH_NORMAL", "OW_P1_TOUCH_FACE" });
+			Assert.True(talk.dialogueContainer.activeSelf);
+			string said = talk.logs.Single();
+			Assert.DoesNotContain("[", said);
+			Type("call DiaLogScrollerController ShowOrHide");
+			Assert.Equal(said, Get<DiaLogCellView>().text.text);
+			Type("call DiaLogScrollerController ShowOrHide");
+			Assert.True(Engine.RunUntil(() => !talk.dialogueContainer.activeSelf, 3f));
+
+			// The quiz: the right answer gives the chapter's quiz soul and story points, and the label counts the outfit's soul bonus.
+			Type("call OWMainGame.GameUiController SetSoulFullBottleflag True");
+			Assert.True(Engine.RunUntil(() => talk.currentDialogue == "OW_P1_QA_SYSTEM" && VIDE_Data.VD.nodeData?.isPlayer == true, 10f));
+			int right = talk.GetComponent<QAndAController>().GetRightCode();
+			Assert.Equal(talk.GetComponent<QAndAController>().GetAnswer(right), Shown("Dialogue Manager/Dialogue Container/Player Container/Choice " + (right + 1) + "/Text"));
+			Type("call DialogueManager SelectChoice " + right, "call DialogueManager CallNext", "wait 1");
+			Assert.StartsWith(Shown("Dialogue Manager/Dialogue Container/NPC Container/NPC Text").Substring(0, 2), "答對了！" + "主人真聰明");
+			Assert.True(Engine.RunUntil(() => talk.add_Animation.activeSelf, 5f));
+			Assert.Equal("15", talk.add_Animation.transform.GetChild(0).GetChild(1).GetComponent<Text>().text);
+			Engine.Run(1f);
+			Assert.Contains("\"soul\":110", PlayerData());
+			Assert.Contains("\"story_pts\":5", PlayerData());
+			Assert.Equal(110, CurrencyInfoController.Instance.currencyInfo.soulPoint);
+		}
+
+		[Fact]
+		public void J10_stars_owed_while_away_appear_and_ten_caught_fill_the_bottle_and_start_the_quiz()
+		{
+			UpToDate();
+			PlayerPrefs.SetString("Last create Soul", System.DateTime.Now.AddMinutes(-5).Ticks.ToString());
+			ReturningPlayer();
+			AfterWelcome();
+			Engine.Run(1f);
+			var souls = Get<SoulListController>();
+			Assert.Equal(10, souls.soulList.Count(s => s.activeSelf));
+
+			for (int i = 0; i < 10; i++) Type("call TapSoul OnMouseDown", "wait 1.5");
+			Assert.True(CurrencyInfoController.Instance.currencyInfo.goodFeelingPoint > 40000);
+			Assert.True(Engine.RunUntil(() => Get<DialogueManager>().currentDialogue == "OW_P1_QA_SYSTEM", 5f));
+			Assert.Equal(0, PlayerPrefs.GetInt("Soul_In_Bottle"));
+		}
+
+		[Fact]
+		public void Filter_tables_block_by_story_good_feel_and_items_each_in_its_own_part()
+		{
+			UpToDate();
+			ReturningPlayer();
+			var filter = Get<FilterController>();
+			Assert.Equal(-1, filter.CheckBody(4));
+			Assert.Equal(8, filter.CheckBody(8));
+			Assert.Equal(4, filter.CheckNormal(4));
+			Assert.Equal(-1, filter.CheckHead(4));
+			Assert.Equal(1, filter.CheckNormal(1));
+			Assert.Equal(-1, filter.CheckNormal(2));
+		}
 	}
 }
