@@ -18,7 +18,10 @@ namespace Host
 			registered = true;
 			Engine.RegisterPrefab("Prefabs/Loading Screen Landscape Canvas", LoadingScreenCanvas);
 			Engine.RegisterScene("Start Page", StartPage);
-			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterPrefab("Prefabs/Char/Flower", () => Character("Flower", true));
+			Engine.RegisterPrefab("Prefabs/Char/Tsuchizaki", () => Character("Tsuchizaki", false));
+			Engine.RegisterScene("Wear Cloth", WearCloth);
+			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

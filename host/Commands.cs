@@ -1,5 +1,5 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N: the N-th active one from 0, e.g. a list's rows)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -43,7 +43,8 @@ namespace Host
 
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			string[] t = typeName.Split('#');
+			Component c = t.Length > 1 ? UnityEngine.Object.FindObjectsOfType<Component>().Where(x => x.GetType().Name == t[0] || x.GetType().FullName == t[0]).ElementAtOrDefault(int.Parse(t[1])) : Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}
