@@ -119,6 +119,7 @@ public class BuyerController : MonoBehaviour {
         Debug.Log("-------------  SendMessage()   --------" + state);
 
         NetController.PlayerPurchaseInfo playerPurchaseInfo = netController.playerPurchaseInfo;
+        netController.receiptObject = gameObject;
         switch (state) {
             case STATE.SPIRIT:
                 buyPanelController.GetComponent<AlertPageController>().OnClickCancelButton();
