@@ -282,7 +282,7 @@ public class WearClothController : MonoBehaviour
 
         if (GI.trueEnding && wearStore.items.IndexOf(622) == -1)
         {
-            wearStore.items.Add(620);
+            wearStore.items.Add(622);
         }
 
         if (GI.normalEnding && wearStore.items.IndexOf(506) == -1)
