@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The wardrobe and the shop ("Wear Cloth") against the game server stand-in.</summary>
+	public class WearClothTests : AppTest
+	{
+		const string Email = "mei@example.com", Password = "secret1";
+
+		/// <summary>A player logged in on this phone, who bought the given items earlier (store id, payment), goes from the main screen to the wardrobe or the shop.</summary>
+		void Enter(bool shop, params string[] bought)
+		{
+			StartServer();
+			using (var http = new HttpClient())
+			{
+				string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
+				string tokens = http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+				http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SimpleJSON.JSON.Parse(tokens)["access_token"]);
+				foreach (string item in bought)
+				{
+					string[] p = item.Split(' ');
+					string purchase = "{\"store_id\":" + p[0] + ",\"payment_method\":\"" + p[1] + "\"}";
+					http.PostAsync(ServerAddress + "/api/playerpurchase", new StringContent(purchase, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+				}
+			}
+			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
+			PlayerPrefs.SetString("login_email", Email);
+			PlayerPrefs.SetString("login_password", Password);
+			Load("Start Page");
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			PlayerPrefs.SetInt("Is_Shopping_Mode", shop ? 1 : 0);
+			Type("scene Wear Cloth", "wait 1");
+		}
+
+		string PlayerData()
+		{
+			using var http = new HttpClient();
+			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
+			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
+		}
+
+		static WearItemCellView Row(int id) => Object.FindObjectsOfType<WearItemCellView>().First(c => c.wearItemInfo.id == id);
+
+		static float Param(string name) =>
+			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(OWWearCloth.UiController.Instance.mainCharacter))[name];
+
+		[Fact]
+		public void J25_trying_on_changes_the_model_and_points_confirm_keeps_the_outfit_and_back_leaves_the_rest()
+		{
+			Enter(false, "203 talisman");
+			Type("call WearTypeCellView#1 OnClickButton", "call WearItemCellView#1 OnClickButton");
+			Assert.Equal(1.5f, Param("PARAM_PARTS_HAIR"));
+			Assert.Equal("3%", Shown("Wear Point/soulPointText"));
+
+			Type("call UiController OnClickWearButton", "call UiController OnClickConfirmButton", "wait 1");
+			Assert.Contains("{\"typeId\":2,\"itemId\":203}", File.ReadAllText(Path.Combine(DataDir, "UserData", "ChararterWear.db")));
+			Assert.Contains("\"hair\":203", PlayerData());
+
+			Type("call WearItemCellView#0 OnClickButton", "call UiController OnClickBackButton");
+			Assert.NotNull(Find("Alert Page/Alert Image"));
+			Type("call UiController GoBack", "wait 1");
+			Assert.Equal("Main Game", Engine.ActiveScene);
+			Assert.Equal(203, CharacterWearCloth.Instance.wearDic[2]);
+		}
+
+		[Fact]
+		public void J26_the_shop_lists_the_server_items_and_buying_with_soul_makes_one_owned()
+		{
+			Enter(true);
+			Assert.True(Row(104).newMarkImg.gameObject.activeSelf);
+			Type("call WearItemCellView#0 OnClickButton", "call UiController OnClickBuyButton", "wait 1",
+				"call BuyerController SetInfo 0", "call BuyerController OnClickConfrimBuy", "wait 1");
+			Assert.True(Row(104).buyMarkImg.gameObject.activeSelf);
+			Assert.Equal("50", Shown("Ui Controller/soulPointText"));
+			Assert.Contains("\"soul\":50", PlayerData());
+			Assert.Contains("104", File.ReadAllText(Path.Combine(DataDir, "UserData", "wearstore.db")));
+		}
+
+		[Fact]
+		public void J26_an_unaffordable_locked_or_owned_item_is_refused_with_its_pop_up()
+		{
+			Enter(true, "104 soul");
+			Type("call WearTypeCellView#3 OnClickButton", "call WearItemCellView#0 OnClickButton", "call UiController OnClickBuyButton", "wait 1",
+				"call BuyerController SetInfo 0", "call BuyerController OnClickConfrimBuy", "wait 1");
+			Assert.Equal("你的魂點不足,不能購買紅瞳", Shown("Can Not Buy Image/Text"));
+
+			// The server checks the balance again when the phone's is out of date.
+			CurrencyInfoController.Instance.currencyInfo.soulPoint = 1000;
+			Type("call BuyerController OnClickConfrimBuy", "wait 1");
+			Assert.Equal("購買失敗\n請從新嘗試", Shown("Net Msg Image/Text"));
+			Assert.Contains("\"soul\":50,", PlayerData());
+
+			Type("call WearTypeCellView#6 OnClickButton", "call WearItemCellView#0 OnClickButton", "call UiController OnClickBuyButton");
+			Assert.True(Row(603).lockImage.activeSelf);
+			Assert.NotNull(Find("Buy Panel/Locked Item Image"));
+
+			Type("call WearTypeCellView#1 OnClickButton", "call WearItemCellView#0 OnClickButton", "call UiController OnClickBuyButton");
+			Assert.NotNull(Find("Buy Panel/Have Buy Image"));
+		}
+
+		[Fact]
+		public void J26_a_money_item_goes_to_the_billing_store_which_declines_it_unpaid()
+		{
+			typeof(BrivoTro.Purchaser).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			Enter(true);
+			Type("call WearTypeCellView#4 OnClickButton", "call WearItemCellView#0 OnClickButton", "call Purchaser BuyMyProduct owcm.glasses.402", "wait 1");
+			Assert.Equal("已取消購買", Shown("Net Msg Image/Text"));
+			Assert.Contains("\"inventory\":[]", PlayerData());
+		}
+
+		[Fact]
+		public void The_true_ending_puts_its_reward_622_in_the_wardrobe()
+		{
+			StartServer();
+			Load("Start Page");
+			Engine.Run(3f);
+			GameInfoController.Instance.gameInfo.trueEnding = true;
+			Type("scene Wear Cloth", "wait 1", "call WearTypeCellView#5 OnClickButton");
+			Assert.Contains(Object.FindObjectsOfType<WearItemCellView>(), c => c.wearItemInfo.uid == 622);
+		}
+	}
+}
