@@ -20,7 +20,8 @@ namespace Host
 			Engine.RegisterScene("Start Page", StartPage);
 			Engine.RegisterScene("Main Game", MainGame);
 			RegisterMainGamePrefabs();
-			foreach (string bare in new[] { "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Wear Cloth", WearCloth);
+			foreach (string bare in new[] { "Calendar", "Memo001", "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

@@ -1,5 +1,6 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE@NAME: on the object of that name; ARG x,y: a pointer event there)
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N: the N-th active one from 0, e.g. a list's rows;
+//                            TYPE@NAME: the one on the object of that name; ARG x,y: a pointer event there)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -45,8 +46,10 @@ namespace Host
 		/// <summary>The first component of that type; "TYPE@NAME" takes the one on the object of that name.</summary>
 		Component Target(string typeName)
 		{
-			string[] at = typeName.Split('@');
-			Component c = at.Length > 1 ? GameObject.Find(at[1])?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == at[0] || x.GetType().FullName == at[0]) : Engine.FindComponent(typeName);
+			string[] t = typeName.Split('#'), at = typeName.Split('@');
+			Component c = t.Length > 1 ? UnityEngine.Object.FindObjectsOfType<Component>().Where(x => x.GetType().Name == t[0] || x.GetType().FullName == t[0]).ElementAtOrDefault(int.Parse(t[1]))
+				: at.Length > 1 ? GameObject.Find(at[1])?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == at[0] || x.GetType().FullName == at[0])
+				: Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}

@@ -22,7 +22,7 @@ namespace Host
 		{
 			var model = Add<SimpleModel>(name);
 			model.isFlower = isFlower;
-			model.gameObject.AddComponent<AudioSource>();
+			model.audioSource = model.gameObject.AddComponent<AudioSource>();
 			return model.gameObject;
 		}
 

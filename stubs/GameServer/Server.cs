@@ -34,6 +34,7 @@ public static class Server
 		Accounts.Map(app, store);
 		Assets.Map(app, Path.GetFullPath(data));
 		PlayerData.Map(app, store, Path.GetFullPath(data));
+		Shop.Map(app, store, Path.GetFullPath(data));
 		return app;
 	}
 
