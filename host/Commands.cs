@@ -1,5 +1,6 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does
+//   call TYPE METHOD [ARG]   what a button's On Click does (a drag or drop handler with no ARG gets a pointer event)
+//                            TYPE[N], here and in set: the Nth (from 0) active one of that type
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -12,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -41,9 +43,13 @@ namespace Host
 			}
 		}
 
+		/// <summary>TYPE, or TYPE[N]: the Nth (from 0) of the active and enabled ones, in the order they were made.</summary>
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			int index = typeName.IndexOf('[');
+			Component c = Engine.FindComponent(index < 0 ? typeName : typeName.Substring(0, index));
+			if (c != null && index >= 0)
+				c = UnityEngine.Object.FindObjectsOfType(c.GetType()).OfType<Component>().ElementAtOrDefault(int.Parse(typeName.Substring(index + 1).TrimEnd(']')));
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}
@@ -55,9 +61,11 @@ namespace Host
 			Component c = Target(p[0]);
 			if (c == null) return;
 			string arg = p.Length > 2 ? p[2] : null;
-			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault()
+				?? (arg == null ? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == p[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(PointerEventData)) : null);
 			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
-			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
+			// A drag or drop handler gets the pointer event that the event system hands it.
+			object[] values = m.GetParameters().Length == 0 ? new object[0] : new[] { arg == null ? new PointerEventData(EventSystem.current) : Value(arg, m.GetParameters()[0].ParameterType) };
 			object result;
 			try { result = m.Invoke(c, values); }
 			catch (TargetInvocationException e) { output.WriteLine("! " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); return; }
