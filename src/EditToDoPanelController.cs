@@ -231,11 +231,12 @@ public class EditToDoPanelController : MonoBehaviour
     }
 
     /// <summary>
-    /// The notification is sent before UiToToDoInfo copies the edited fields, so allDay and the
-    /// times it sees are the values before this edit.
+    /// UiToToDoInfo copies the edited fields first, so allDay and the times the notification sees
+    /// are the values of this edit.
     /// </summary>
     private void UpdateToDoInfo()
     {
+        UiToToDoInfo(editToDoInfo);
         if (editToDoInfo.allDay)
         {
             editToDoInfo.notificationId = 0;
@@ -246,7 +247,6 @@ public class EditToDoPanelController : MonoBehaviour
             toDoDataController.SendLocalPushNotification(editToDoInfo);
         }
 
-        UiToToDoInfo(editToDoInfo);
         toDoDataController.RenewTempList();
         MoveEditPage();
         uiController.ReloadScrollerData();
@@ -430,11 +430,11 @@ public class EditToDoPanelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs editToDoInfo to be set; on a new entry it is null.
+    /// On a new entry editToDoInfo is null, so any text counts as a change.
     /// </summary>
     public void CheckDifferentText()
     {
-        if (editToDoInfo.content != content.text)
+        if (editToDoInfo?.content != content.text)
         {
             OWCheckChange();
         }
