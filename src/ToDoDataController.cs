@@ -103,10 +103,11 @@ public class ToDoDataController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Does nothing unless a day is selected and has items. The item is also removed from its
-	/// weekday list.
+	/// Removes the item from its own date's list, which for a weekly item shown on a later day is
+	/// not the selected day's. The item is also removed from its weekday list.
 	/// </summary>
 	public void DelToDoInfo(ToDoInfo toDoInfo) {
+		ToDoInfoList currentToDoInfoList = GetToDoInfoListByKey (toDoInfo.ticks);
 		if (currentToDoInfoList != null) {
 			DateTime date = new DateTime (toDoInfo.ticks);
 			int index = (int)date.DayOfWeek;
