@@ -36,8 +36,9 @@ public class ToDoCellView : EnhancedScrollerCellView {
 	}
 
 	public void OnClickIcon() {
-		// Changes only the shared object in memory; nothing here saves it.
+		// Changes the shared object, then saves every to-do.
 		toDoInfo.complete = !toDoInfo.complete;
+		UiController.Instance.toDoDataController.SaveAll ();
 		icon.color = toDoInfo.complete ? Color.gray : Color.white;
 		UiController.Instance.calendar.UpdateDayPanel ();
 
