@@ -114,15 +114,15 @@ public class MenstruationDataController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Uses the last element of the latest month, which the descending sort makes the earliest
-	/// start in that month.
+	/// Uses the first element of the latest month, which the descending sort makes the latest
+	/// start, as AddDuration keeps it.
 	/// </summary>
 	public void ResetLastDay() {
 		if (keys.Count == 0) {
 			lastDate = 0;
 		} else {
 			MenstruationInfoList menstruationInfoList = menstruationInfoDic [keys[keys.Count - 1]];
-			lastDate = menstruationInfoList.infos[menstruationInfoList.infos.Count - 1].startDate;
+			lastDate = menstruationInfoList.infos[0].startDate;
 		}
 	}
 
