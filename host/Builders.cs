@@ -21,7 +21,8 @@ namespace Host
 			Engine.RegisterScene("Main Game", MainGame);
 			RegisterMainGamePrefabs();
 			Engine.RegisterScene("Wear Cloth", WearCloth);
-			foreach (string bare in new[] { "Calendar", "Memo001", "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Calendar", Calendar);
+			foreach (string bare in new[] { "Memo001", "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

@@ -1,6 +1,7 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N: the N-th active one from 0, e.g. a list's rows;
-//                            TYPE@NAME: the one on the object of that name; ARG x,y: a pointer event there)
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N, here and in set and show: the N-th active one
+//                            from 0, e.g. a list's rows; TYPE@NAME: the one on the object of that name;
+//                            ARG x,y: a pointer event there; a pointer, drag or drop handler with no ARG gets one)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -43,7 +44,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>The first component of that type; "TYPE@NAME" takes the one on the object of that name.</summary>
+		/// <summary>The first component of that type; TYPE#N the N-th (from 0) of the active and enabled ones, in the order they were made; TYPE@NAME the one on the object of that name.</summary>
 		Component Target(string typeName)
 		{
 			string[] t = typeName.Split('#'), at = typeName.Split('@');
@@ -61,9 +62,11 @@ namespace Host
 			Component c = Target(p[0]);
 			if (c == null) return;
 			string arg = p.Length > 2 ? p[2] : null;
-			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault()
+				?? (arg == null ? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == p[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(PointerEventData)) : null);
 			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
-			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
+			// A drag or drop handler gets the pointer event that the event system hands it.
+			object[] values = m.GetParameters().Length == 0 ? new object[0] : new[] { arg == null ? new PointerEventData(EventSystem.current) : Value(arg, m.GetParameters()[0].ParameterType) };
 			object result;
 			try { result = m.Invoke(c, values); }
 			catch (TargetInvocationException e) { output.WriteLine("! " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); return; }
