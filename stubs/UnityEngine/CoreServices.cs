@@ -237,7 +237,7 @@ namespace UnityEngine
 			if (n == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (t.IsEnum) return n is JsonValue ev && ev.TryGetValue(out string es) ? Enum.Parse(t, es) : Enum.ToObject(t, n.GetValue<long>());
 			if (t == typeof(bool)) return n.GetValueKind() == JsonValueKind.True || n.GetValueKind() == JsonValueKind.Number && n.GetValue<double>() != 0;
-			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.GetValue<double>().ToString("R", System.Globalization.CultureInfo.InvariantCulture), t, System.Globalization.CultureInfo.InvariantCulture);
+			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : (object)n.GetValue<decimal>(), t, System.Globalization.CultureInfo.InvariantCulture);
 			if (t.IsArray)
 			{
 				var items = (n as JsonArray)?.Select(x => Read(x, t.GetElementType(), null)).ToArray() ?? new object[0];
