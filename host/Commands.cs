@@ -1,5 +1,7 @@
 // The host's typed input, as a person's taps reach Unity's event system:
 //   call TYPE METHOD [ARG]   what a button's On Click does
+//   call TYPE BUTTONFIELD    a tap on the button that field holds, whose listeners the code adds
+//   (TYPE#N in place of TYPE: the N-th of that type, from 0, active ones first, such as a list's rows)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -43,7 +45,8 @@ namespace Host
 
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			string[] nth = typeName.Split('#');
+			Component c = nth.Length > 1 ? Engine.FindComponent(nth[0], int.Parse(nth[1])) : Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}
@@ -56,6 +59,12 @@ namespace Host
 			if (c == null) return;
 			string arg = p.Length > 2 ? p[2] : null;
 			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+			if (m == null && arg == null && c.GetType().GetField(p[1], Members)?.GetValue(c) is Button button)
+			{
+				try { button.onClick.Invoke(); }
+				catch (Exception e) { output.WriteLine("! " + e.GetType().Name + ": " + e.Message); }
+				return;
+			}
 			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
 			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
 			object result;

@@ -250,6 +250,13 @@ namespace UnityEngine
 			return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
 		}
 
+		/// <summary>The n-th (from 0) component of that type, active ones first: one of several alike, such as list cells.</summary>
+		public static Component FindComponent(string typeName, int nth)
+		{
+			Component[] all = live.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => !c.destroyed && (c.GetType().Name == typeName || c.GetType().FullName == typeName)).ToArray();
+			return all.Where(c => c.gameObject.activeInHierarchy).Concat(all.Where(c => !c.gameObject.activeInHierarchy)).ElementAtOrDefault(nth);
+		}
+
 		// ---------- destroying ----------
 
 		internal static void Destroy(Object obj, float t)
