@@ -74,7 +74,7 @@ public class MemoPageButtonCellView : EnhancedScrollerCellView
 		}
 
 		string skey = "MemoTilte_" + index.ToString();
-		this.pageButtonText.text = PlayerPrefs.GetString(skey);
+		this.pageButtonText.text = PlayerPrefs.GetString(skey, UiController.Instance.memoDataController.defaultPageName[index]);
 		Debug.Log(skey + "[" + pageButtonText.text + "]");
 	}
 }

@@ -58,8 +58,8 @@ public class MemoDataController : MonoBehaviour
 	public int currentIndex = 0;
 	public bool lockSave = true;
 
-	private string[] defaultPageName = {
-		"生活", "重要", "其他"
+	public string[] defaultPageName = {
+		"生活", "重要", "其他", "", "", "", "", ""
 	};
 
 	/// <summary>
@@ -104,8 +104,7 @@ public class MemoDataController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The page index also picks the saved title key and the default name, so more than three pages
-	/// would run past defaultPageName.
+	/// The page index also picks the saved title key and the default name (blank past the third page).
 	/// </summary>
 	public void AddNewMemoPage()
 	{
@@ -158,6 +157,7 @@ public class MemoDataController : MonoBehaviour
 				break;
 			}
 		}
+		UpdateShowSpMemoInfoItems();
 	}
 
 	public void RemoveAllMemoInfoIsOn()

@@ -18,7 +18,7 @@ public class MemoSettingPanel : MonoBehaviour
 	private float titleYoffset = 100f;
 
 	private string[] defaultPageName = {
-		"生活", "重要", "其他"
+		"生活", "重要", "其他", "", "", "", "", ""
 	};
 	// Use this for initialization
 	void Start()
@@ -84,8 +84,7 @@ public class MemoSettingPanel : MonoBehaviour
 
 	public void AddInputField()
 	{
-		// i is always 0, so every field made here sits at height 200 and reads the first title.
-		int i = 0;
+		int i = titleInputField.Count;
 		GameObject titleInput;
 		titleInput = Instantiate(titleInputPrefab);
 		titleInput.transform.SetParent(bgImage.transform);
@@ -97,5 +96,6 @@ public class MemoSettingPanel : MonoBehaviour
 
 		string title = "類型  " + (i + 1).ToString();
 		mic.SetData(title, memoDataController.memoTitle[i]);
+		titleInputField.Add(mic.inputField);
 	}
 }
