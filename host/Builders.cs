@@ -22,7 +22,8 @@ namespace Host
 			RegisterMainGamePrefabs();
 			Engine.RegisterScene("Wear Cloth", WearCloth);
 			Engine.RegisterScene("Calendar", Calendar);
-			foreach (string bare in new[] { "Memo001", "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Memo001", Memo001);
+			foreach (string bare in new[] { "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

@@ -1,7 +1,8 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N, here and in set and show: the N-th active one
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N, here and in set and show: the N-th, active ones first,
 //                            from 0, e.g. a list's rows; TYPE@NAME: the one on the object of that name;
 //                            ARG x,y: a pointer event there; a pointer, drag or drop handler with no ARG gets one)
+//   call TYPE BUTTONFIELD    a tap on the button that field holds, whose listeners the code adds
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -44,11 +45,11 @@ namespace Host
 			}
 		}
 
-		/// <summary>The first component of that type; TYPE#N the N-th (from 0) of the active and enabled ones, in the order they were made; TYPE@NAME the one on the object of that name.</summary>
+		/// <summary>The first component of that type; TYPE#N the N-th (from 0), active ones first; TYPE@NAME the one on the object of that name.</summary>
 		Component Target(string typeName)
 		{
 			string[] t = typeName.Split('#'), at = typeName.Split('@');
-			Component c = t.Length > 1 ? UnityEngine.Object.FindObjectsOfType<Component>().Where(x => x.GetType().Name == t[0] || x.GetType().FullName == t[0]).ElementAtOrDefault(int.Parse(t[1]))
+			Component c = t.Length > 1 ? Engine.FindComponent(t[0], int.Parse(t[1]))
 				: at.Length > 1 ? GameObject.Find(at[1])?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == at[0] || x.GetType().FullName == at[0])
 				: Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
@@ -64,6 +65,12 @@ namespace Host
 			string arg = p.Length > 2 ? p[2] : null;
 			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault()
 				?? (arg == null ? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == p[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(PointerEventData)) : null);
+			if (m == null && arg == null && c.GetType().GetField(p[1], Members)?.GetValue(c) is Button button)
+			{
+				try { button.onClick.Invoke(); }
+				catch (Exception e) { output.WriteLine("! " + e.GetType().Name + ": " + e.Message); }
+				return;
+			}
 			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
 			// A drag or drop handler gets the pointer event that the event system hands it.
 			object[] values = m.GetParameters().Length == 0 ? new object[0] : new[] { arg == null ? new PointerEventData(EventSystem.current) : Value(arg, m.GetParameters()[0].ParameterType) };

@@ -254,6 +254,14 @@ namespace UnityEngine
 			return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
 		}
 
+		/// <summary>The n-th (from 0) component of that type, active and enabled ones first: one of several alike, such as list cells.</summary>
+		public static Component FindComponent(string typeName, int nth)
+		{
+			Component[] all = live.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => !c.destroyed && (c.GetType().Name == typeName || c.GetType().FullName == typeName)).ToArray();
+			Func<Component, bool> shown = c => c.gameObject.activeInHierarchy && !(c is Behaviour b && !b.isEnabled);
+			return all.Where(shown).Concat(all.Where(c => !shown(c))).ElementAtOrDefault(nth);
+		}
+
 		// ---------- destroying ----------
 
 		internal static void Destroy(Object obj, float t)
