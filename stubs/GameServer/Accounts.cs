@@ -114,7 +114,7 @@ public static class Accounts
 			["job"] = Str(b, "job") ?? "0",
 			["dob"] = new JsonObject { ["year"] = Int(b, "doy") ?? 2000, ["month"] = Int(b, "dom") ?? 1, ["day"] = Int(b, "dod") ?? 1 },
 			["soul"] = 100, ["talisman"] = 10, ["favorability"] = 0, ["shop_level"] = 1, ["story_pts"] = 0, ["stone"] = 0,
-			["f_up"] = 0, ["s_up"] = 0, ["t_down"] = 0,
+			["f_up"] = 1, ["s_up"] = 1, ["t_down"] = 1,
 			["story_stage"] = 1,
 			["inventory"] = new JsonArray(),
 			["keepsake"] = new JsonArray(),
