@@ -32,6 +32,8 @@ public class IronSource
 			go.AddComponent<IronSourceEvents>();
 			return go;
 		});
+		// A fresh start of the app has a new agent and no event handlers yet.
+		Engine.Resetting += () => { agent = null; foreach (var f in typeof(IronSourceEvents).GetFields()) f.SetValue(null, null); };
 	}
 
 	public void reportAppStarted() { AppStarted = true; }

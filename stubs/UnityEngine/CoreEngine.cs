@@ -38,7 +38,11 @@ namespace UnityEngine
 			lock (tracked) tracked.Clear();
 			pendingScene = null; ActiveScene = "";
 			Time.Reset();
+			Resetting?.Invoke();
 		}
+
+		/// <summary>Raised by Reset, for stand-ins whose plug-in keeps static state over an app's run.</summary>
+		public static event Action Resetting;
 
 		/// <summary>Real I/O the frame loop waits for before the next frame.</summary>
 		public static void Track(Task task) { lock (tracked) tracked.Add(task); }
