@@ -1,5 +1,5 @@
 // The host's typed input, as a person's taps reach Unity's event system:
-//   call TYPE METHOD [ARG]   what a button's On Click does
+//   call TYPE METHOD [ARG]   what a button's On Click does (TYPE may be OBJECT/TYPE for that object's component)
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
@@ -43,7 +43,8 @@ namespace Host
 
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			int at = typeName.LastIndexOf('/');  // OBJECT/TYPE: that object's component, as a tap on one of several alike buttons
+			Component c = at < 0 ? Engine.FindComponent(typeName) : GameObject.Find(typeName.Substring(0, at))?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == typeName.Substring(at + 1));
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}

@@ -93,6 +93,8 @@ namespace Host
 			data.AddComponent<CharacterWearCloth>();
 			data.AddComponent<PlaceInfoDataController>();
 			data.AddComponent<WalkItemInfo>();
+			data.AddComponent<GameEventController>();
+			data.AddComponent<AdStarter>();
 			data.AddComponent<WearTypeInfoController>();
 			data.AddComponent<WearItemInfoController>();
 			data.AddComponent<AudioSource>();
