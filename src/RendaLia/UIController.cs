@@ -529,8 +529,8 @@ namespace RendaLia
             errorYesButton.onClick.RemoveAllListeners();
             errorYesButton.onClick.AddListener(() =>
             {
-                // The retry reloads the place list rather than reposting the outing.
-                RetryLoadAllPlaceInfo();
+                // The retry posts the outing again.
+                SendGoNow();
             });
             errorNoButton.onClick.RemoveAllListeners();
             errorNoButton.onClick.AddListener(() =>
