@@ -23,7 +23,9 @@ namespace Host
 			Engine.RegisterScene("Wear Cloth", WearCloth);
 			Engine.RegisterScene("Calendar", Calendar);
 			Engine.RegisterScene("Memo001", Memo001);
-			foreach (string bare in new[] { "Alarms", "Take To Walk", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Take To Walk", TakeToWalk);
+			Engine.RegisterPrefab("Tutor/Tutorial Panel Take To Walk", () => Obj("Tutorial Panel Take To Walk"));
+			foreach (string bare in new[] { "Alarms", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

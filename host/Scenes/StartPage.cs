@@ -100,11 +100,12 @@ namespace Host
 			data.AddComponent<CharacterWearCloth>();
 			data.AddComponent<PlaceInfoDataController>();
 			data.AddComponent<WalkItemInfo>();
+			data.AddComponent<GameEventController>();
+			data.AddComponent<AdStarter>();
 			data.AddComponent<WearTypeInfoController>();
 			data.AddComponent<WearItemInfoController>();
 			data.AddComponent<AudioSource>();
 			data.AddComponent<BGMController>();
-			data.AddComponent<GameEventController>();
 			return canvas;
 		}
 	}

@@ -35,6 +35,7 @@ public static class Server
 		Assets.Map(app, Path.GetFullPath(data));
 		PlayerData.Map(app, store, Path.GetFullPath(data));
 		Shop.Map(app, store, Path.GetFullPath(data));
+		Walks.Map(app, store, Path.GetFullPath(data));
 		return app;
 	}
 

@@ -79,6 +79,9 @@ namespace VIDE_Data
 		public static event Action<NodeData> OnEnd;
 		public static event Action OnLoaded;
 
+		// A fresh start of the app has no dialogue under way and no handlers.
+		static VD() => Engine.Resetting += () => { EndDialogue(); assigned = null; OnActionNode = null; OnNodeChange = null; OnEnd = null; };
+
 		/// <summary>Forgets what was read, so each dialogue is read afresh from its file when begun.</summary>
 		public static void LoadDialogues()
 		{
