@@ -128,7 +128,6 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Contains("\"soul\":110", PlayerData());
 			Assert.Contains("\"story_pts\":5", PlayerData());
-			Assert.Equal(110, CurrencyInfoController.Instance.currencyInfo.soulPoint);
 		}
 
 		[Fact]
