@@ -5,6 +5,7 @@
 //   show TYPE                prints the texts under that component, one line each with its object's path
 //   scene NAME               loads a scene
 //   quit
+// TYPE#N is the Nth (from 0) object of that type, the active ones first.
 using System;
 using System.Collections;
 using System.Globalization;

@@ -70,7 +70,7 @@ namespace UnityEngine
 			var made = new List<GameObject>();
 			building = made;
 			try { builder(); Wire(made, asPrefab); }
-			finally { building = outer; outer?.AddRange(made); }
+			finally { building = outer; if (!asPrefab) outer?.AddRange(made); }
 			return made;
 		}
 
@@ -243,11 +243,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The first component of that type, active ones first: what the host's commands act on.</summary>
+		/// <summary>The first component of that type, active ones first: what the host's commands act on. "TYPE#N" is the Nth (from 0) in that order.</summary>
 		public static Component FindComponent(string typeName)
 		{
-			Component[] all = live.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => !c.destroyed && (c.GetType().Name == typeName || c.GetType().FullName == typeName)).ToArray();
-			return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+			string[] p = typeName.Split('#');
+			Component[] all = live.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => !c.destroyed && (c.GetType().Name == p[0] || c.GetType().FullName == p[0])).ToArray();
+			return all.OrderBy(c => !c.gameObject.activeInHierarchy).ElementAtOrDefault(p.Length > 1 ? int.Parse(p[1]) : 0);
 		}
 
 		// ---------- destroying ----------
