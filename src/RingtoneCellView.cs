@@ -39,7 +39,7 @@ public class RingtoneCellView : EnhancedScrollerCellView
         // Plays the preview first, then records the pick so the refresh below highlights this
         // cell.
         uiController.ringtonePanelController.SetAudio(ringtoneInfo.file);
-        uiController.ringtonePanelController.SetRingtoneData(ringtoneInfo.name, myDataIndex, ringtoneInfo.name);
+        uiController.ringtonePanelController.SetRingtoneData(ringtoneInfo.file, myDataIndex, ringtoneInfo.name);
         uiController.RingtoneScrollViewRefresh();
         ZenriNex.ButtonSoundController.Instance.PlayOn();
 		Debug.Log ("clicked!");
