@@ -182,9 +182,10 @@ public class RingtonePanelController : MonoBehaviour
         else {
             GameObject.Find("Scene Ringtone Button").transform.GetChild(0).GetComponent<Text>().text = ringtoneName;
             uiController.editSceneAlarmPanelController.ringtoneName=ringtoneName;
+            uiController.editSceneAlarmPanelController.volume = volumeSlider.value;
         }
-        // The slider volume is written to the main panel even when the caller is a scene alarm.
-        uiController.alarmMainPanelController.volume = volumeSlider.value;
+        // The slider volume goes to the panel that opened the picker.
+        if (isFromMainPanel) uiController.alarmMainPanelController.volume = volumeSlider.value;
         uiController.RingtoneScrollViewRefresh();
         uiController.alertPanel.GetComponent<AlertPageController>().PopUp("Save Ringtone Image");
         if (isFromMainPanel)
