@@ -232,6 +232,7 @@ public class AlarmMainPanelController : MonoBehaviour
 		uiController.alarmDataController.RemoveAllSelected();
 		uiController.SceneAlarmScrollViewReloadData();
 		uiController.alarmDataController.SaveAll();
+		NewSendAlarmNotification();
 		SetAddButton();
 	}
 
