@@ -275,10 +275,10 @@ public class WakeUpDataController : MonoBehaviour
                 }
             }
         }
-        // Zero ticks marks "no wake-up found", the same value Update treats as nothing pending.
+        // With no wake-up found, closeTime starts at the latest time, so bedtime or a scene alarm comes first.
         if (selDay == -1)
         {
-            closeTime = new DateTime(0);
+            closeTime = DateTime.MaxValue;
         }
         else
         {
@@ -293,7 +293,7 @@ public class WakeUpDataController : MonoBehaviour
         Debug.Log("========================================closeTime.Ticks " + closeTime.ToString() + (closeTime.Ticks > sleepTime.Ticks).ToString());
 
         alarmState = ALARM_STATE.WAKE_UP;
-        // The earlier of bedtime and wake-up wins; a zero closeTime is never later than bedtime.
+        // The earlier of bedtime and wake-up wins.
         if (closeTime.Ticks > sleepTime.Ticks)
         {
             closeTime = sleepTime;
