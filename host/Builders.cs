@@ -25,7 +25,8 @@ namespace Host
 			Engine.RegisterScene("Memo001", Memo001);
 			Engine.RegisterScene("Take To Walk", TakeToWalk);
 			Engine.RegisterPrefab("Tutor/Tutorial Panel Take To Walk", () => Obj("Tutorial Panel Take To Walk"));
-			foreach (string bare in new[] { "Alarms", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Alarms", Alarms);
+			foreach (string bare in new[] { "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

@@ -76,7 +76,7 @@ namespace UnityEngine
 			var made = new List<GameObject>();
 			building = made;
 			try { builder(); Wire(made, asPrefab); }
-			finally { building = outer; outer?.AddRange(made); }
+			finally { building = outer; if (!asPrefab) outer?.AddRange(made); }
 			return made;
 		}
 
