@@ -117,7 +117,7 @@ public class PoseScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
                         type = TYPE.POSE;
                         scroller.ReloadData(0f);
                         // The mark is restored from the stored pose index; if that is still -1,
-                        // child index 0 is activated.
+                        // no mark is shown.
                         setMarkIcon(poseIndex);
                 }
         }
@@ -174,7 +174,7 @@ public class PoseScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
                 // child exists for every data cell.
                 for (int i = 0; i < GetNumberOfCells(scroller); i++)
                 { scroller.transform.GetChild(0).GetChild(i + 1).GetChild(1).gameObject.SetActive(false); }
-                scroller.transform.GetChild(0).GetChild(index + 1).GetChild(1).gameObject.SetActive(true);
+                if (index >= 0) scroller.transform.GetChild(0).GetChild(index + 1).GetChild(1).gameObject.SetActive(true);
         }
 
         /// <summary>
