@@ -19,7 +19,8 @@ namespace Host
 			Engine.RegisterPrefab("Prefabs/Loading Screen Landscape Canvas", LoadingScreenCanvas);
 			Engine.RegisterScene("Start Page", StartPage);
 			Engine.RegisterScene("Camera Scene", CameraScene);
-			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Album Scene", AlbumScene);
+			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 
