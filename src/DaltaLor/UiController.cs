@@ -200,7 +200,7 @@ namespace DaltaLor
                 for (int i = 0; i < 3; i++)
                 {
                     selectButtons[i].transform.GetChild(0).gameObject.SetActive(false);
-                    selectButtons[(int)currentType].transform.GetChild(1).GetComponent<Text>().color = new Color(251.0f / 255.0f, 246.0f / 255.0f, 215.0f / 255.0f);
+                    selectButtons[i].transform.GetChild(1).GetComponent<Text>().color = new Color(251.0f / 255.0f, 246.0f / 255.0f, 215.0f / 255.0f);
                 }
                 selectButtons[(int)currentType].transform.GetChild(0).gameObject.SetActive(true);
                 selectButtons[(int)currentType].transform.GetChild(1).GetComponent<Text>().color = new Color(242.0f / 255.0f, 226.0f / 255.0f, 139.0f / 255.0f);
