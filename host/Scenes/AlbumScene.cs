@@ -24,8 +24,8 @@ namespace Host
 			return cell;
 		}
 
-		/// <summary>The photo grid and its photo panel, on the object holding DaltaLor.UiController.</summary>
-		public static DaltaLor.UiController PhotoAlbum(string name, GameObject parent, bool isAlbum)
+		/// <summary>The photo grid and its photo panel, on the object holding DaltaLor.UiController (the album's, or the memo editor's picker with isAlbum false).</summary>
+		static DaltaLor.UiController PhotoAlbum(string name, GameObject parent, bool isAlbum)
 		{
 			var ui = Add<DaltaLor.UiController>(name, parent);
 			ui.isAlbum = isAlbum;

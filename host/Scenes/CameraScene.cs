@@ -18,7 +18,7 @@ namespace Host
 		static void CharacterPrefabs()
 		{
 			foreach (string name in new[] { "Flower", "Tsuchizaki" })
-				if (Resources.Load<GameObject>("Prefabs/Char/" + name) == null)
+				if (!Engine.HasPrefab("Prefabs/Char/" + name))
 					Engine.RegisterPrefab("Prefabs/Char/" + name, () =>
 					{
 						GameObject model = Obj(name);

@@ -29,6 +29,7 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action builder) => sceneBuilders[name] = builder;
 		public static void RegisterPrefab(string path, Func<GameObject> builder) => prefabBuilders[path] = builder;
 		public static bool HasScene(string name) => sceneBuilders.ContainsKey(name);
+		public static bool HasPrefab(string path) => prefabBuilders.ContainsKey(path);
 
 		/// <summary>Destroys every object, kept ones too, and forgets prefabs: a fresh start of the app.</summary>
 		public static void Reset()
