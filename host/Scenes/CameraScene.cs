@@ -14,9 +14,10 @@ namespace Host
 			return g.AddComponent<Button>();
 		}
 
-		/// <summary>The character prefabs (a SimpleModel each), unless another scene's file registers them.</summary>
-		static void CharacterPrefabs()
+		/// <summary>The character prefabs (a SimpleModel each) and the blank camera tutorial, unless another scene's file registers them.</summary>
+		static void CameraPrefabs()
 		{
+			if (!Engine.HasPrefab("Tutor/Tutorial Panel Camera")) Engine.RegisterPrefab("Tutor/Tutorial Panel Camera", () => Obj("Tutorial Panel Camera"));
 			foreach (string name in new[] { "Flower", "Tsuchizaki" })
 				if (!Engine.HasPrefab("Prefabs/Char/" + name))
 					Engine.RegisterPrefab("Prefabs/Char/" + name, () =>
@@ -30,7 +31,7 @@ namespace Host
 
 		static void CameraScene()
 		{
-			CharacterPrefabs();
+			CameraPrefabs();
 			Add<ZenriNex.ButtonSoundController>("Button Sound Controller");
 			AlertPageController alert = AlertPage("Alram Image");
 			Add<Camera>("Main Camera");
