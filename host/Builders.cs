@@ -20,13 +20,17 @@ namespace Host
 			Engine.RegisterScene("Start Page", StartPage);
 			Engine.RegisterScene("Main Game", MainGame);
 			RegisterMainGamePrefabs();
+			// The tutorial panels each scene opens once: blank, as their art is missing.
+			foreach (string tutor in new[] { "Share", "Story", "Collect Soul", "Wake", "Alarm", "Camera", "Gacha", "Memo", "Schedule", "Store", "Take To Walk", "Wardrobe" })
+				Engine.RegisterPrefab("Tutor/Tutorial Panel " + tutor, () => Obj("Tutorial Panel " + tutor));
 			Engine.RegisterScene("Wear Cloth", WearCloth);
 			Engine.RegisterScene("Calendar", Calendar);
 			Engine.RegisterScene("Memo001", Memo001);
 			Engine.RegisterScene("Take To Walk", TakeToWalk);
-			Engine.RegisterPrefab("Tutor/Tutorial Panel Take To Walk", () => Obj("Tutorial Panel Take To Walk"));
 			Engine.RegisterScene("Alarms", Alarms);
-			foreach (string bare in new[] { "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Camera Scene", CameraScene);
+			Engine.RegisterScene("Album Scene", AlbumScene);
+			foreach (string bare in new[] { "Gacha", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

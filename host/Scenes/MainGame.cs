@@ -14,8 +14,6 @@ namespace Host
 			Engine.RegisterPrefab("Sounds/Char Sound/Editor Sound Pack", SoundPack);
 			foreach (string effect in new[] { "soul_clicked_p", "eff_clicksoul_p", "eff_clickcharacter_p", "eff_clickspace_p", "eff_holdscreen_p" })
 				Engine.RegisterPrefab("Prefabs/" + effect, () => Effect(effect));
-			foreach (string tutor in new[] { "Share", "Story", "Collect Soul", "Wake" })
-				Engine.RegisterPrefab("Tutor/Tutorial Panel " + tutor, () => Obj("Tutorial Panel " + tutor));
 		}
 
 		static GameObject Character(string name, bool isFlower)

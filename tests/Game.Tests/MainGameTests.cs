@@ -122,7 +122,8 @@ namespace Game.Tests
 			int right = talk.GetComponent<QAndAController>().GetRightCode();
 			Assert.Equal(talk.GetComponent<QAndAController>().GetAnswer(right), Shown("Dialogue Manager/Dialogue Container/Player Container/Choice " + (right + 1) + "/Text"));
 			Type("call DialogueManager SelectChoice " + right, "call DialogueManager CallNext", "wait 1");
-			Assert.StartsWith(Shown("Dialogue Manager/Dialogue Container/NPC Container/NPC Text").Substring(0, 2), "答對了！" + "主人真聰明");
+			string answer = Shown("Dialogue Manager/Dialogue Container/NPC Container/NPC Text");
+			Assert.True(answer.StartsWith("答對了！答案就是「" + talk.GetComponent<QAndAController>().GetRightAnswer()) || answer.StartsWith("主人真聰明"), answer);
 			Assert.True(Engine.RunUntil(() => talk.add_Animation.activeSelf, 5f));
 			Assert.Equal("15", talk.add_Animation.transform.GetChild(0).GetChild(1).GetComponent<Text>().text);
 			Engine.Run(1f);
