@@ -43,7 +43,9 @@ namespace UnityEngine
 		public static string version => "1.0.0";
 		public static bool isPlaying => true;
 		public static bool runInBackground { get; set; }
-		public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
+		/// <summary>The last URL the app opened (a test reads it).</summary>
+		public static string OpenedURL { get; private set; }
+		public static void OpenURL(string url) { OpenedURL = url; Console.WriteLine("[open url] " + url); }
 		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
 	}
 
@@ -237,7 +239,7 @@ namespace UnityEngine
 			if (n == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (t.IsEnum) return n is JsonValue ev && ev.TryGetValue(out string es) ? Enum.Parse(t, es) : Enum.ToObject(t, n.GetValue<long>());
 			if (t == typeof(bool)) return n.GetValueKind() == JsonValueKind.True || n.GetValueKind() == JsonValueKind.Number && n.GetValue<double>() != 0;
-			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.GetValue<double>().ToString("R", System.Globalization.CultureInfo.InvariantCulture), t, System.Globalization.CultureInfo.InvariantCulture);
+			if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(n.GetValueKind() == JsonValueKind.String ? n.GetValue<string>() : n.ToJsonString(), t, System.Globalization.CultureInfo.InvariantCulture);
 			if (t.IsArray)
 			{
 				var items = (n as JsonArray)?.Select(x => Read(x, t.GetElementType(), null)).ToArray() ?? new object[0];
