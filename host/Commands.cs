@@ -5,6 +5,8 @@
 //   show TYPE                prints the texts under that component, one line each with its object's path
 //   scene NAME               loads a scene
 //   quit
+// TYPE@OBJECT picks the one on the active object of that name, where a scene has several of a type;
+// an ARG goes to the method's string overload where it has one (PopUp by a pop-up's name).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -43,7 +45,8 @@ namespace Host
 
 		Component Target(string typeName)
 		{
-			Component c = Engine.FindComponent(typeName);
+			string[] t = typeName.Split('@');
+			Component c = t.Length > 1 ? GameObject.Find(t[1])?.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == t[0]) : Engine.FindComponent(typeName);
 			if (c == null) output.WriteLine("? no " + typeName + " in the scene");
 			return c;
 		}
@@ -55,7 +58,7 @@ namespace Host
 			Component c = Target(p[0]);
 			if (c == null) return;
 			string arg = p.Length > 2 ? p[2] : null;
-			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).OrderBy(x => arg != null && x.GetParameters()[0].ParameterType != typeof(string)).FirstOrDefault();
 			if (m == null) { output.WriteLine("? " + p[0] + " has no " + p[1] + (arg == null ? "()" : "(arg)")); return; }
 			object[] values = arg == null ? new object[0] : new[] { Value(arg, m.GetParameters()[0].ParameterType) };
 			object result;
