@@ -32,6 +32,7 @@ public static class Server
 		string data = dataDir ?? builder.Configuration["data"] ?? Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? FindData();
 		var store = new Store();
 		Accounts.Map(app, store);
+		Settings.Map(app, store);
 		Assets.Map(app, Path.GetFullPath(data));
 		return app;
 	}
