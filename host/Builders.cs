@@ -18,7 +18,9 @@ namespace Host
 			registered = true;
 			Engine.RegisterPrefab("Prefabs/Loading Screen Landscape Canvas", LoadingScreenCanvas);
 			Engine.RegisterScene("Start Page", StartPage);
-			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Setting Scene", SettingScene);
+			Engine.RegisterScene("Main Test", MainTest);
+			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Camera Scene", "Album Scene", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 
