@@ -72,6 +72,8 @@ public class UserInfoController : MonoBehaviour
 
 
 
+        WakeUpDataController.Instance.wakeUpInfo = new WakeUpInfo();
+        FindObjectOfType<ToDoDataController>().toDoDic.Clear();
         userInfo.Reset();
         CurrencyInfoController.Instance.ClearAll();
         GameInfoController.Instance.ClearAll();
