@@ -30,7 +30,9 @@ namespace Host
 			Engine.RegisterScene("Alarms", Alarms);
 			Engine.RegisterScene("Camera Scene", CameraScene);
 			Engine.RegisterScene("Album Scene", AlbumScene);
-			foreach (string bare in new[] { "Gacha", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Setting Scene", SettingScene);
+			Engine.RegisterScene("Main Test", MainTest);
+			foreach (string bare in new[] { "Gacha", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

@@ -8,6 +8,7 @@
 //   show TYPE                prints the texts under that component, one line each with its object's path
 //   scene NAME               loads a scene
 //   quit
+// An ARG goes to the method's string overload where it has one (PopUp by a pop-up's name).
 using System;
 using System.Collections;
 using System.Globalization;
@@ -63,7 +64,7 @@ namespace Host
 			Component c = Target(p[0]);
 			if (c == null) return;
 			string arg = p.Length > 2 ? p[2] : null;
-			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault()
+			MethodInfo m = c.GetType().GetMethods(Members).Where(x => x.Name == p[1] && x.GetParameters().Length == (arg == null ? 0 : 1)).OrderBy(x => arg != null && x.GetParameters()[0].ParameterType != typeof(string)).FirstOrDefault()
 				?? (arg == null ? c.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == p[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(PointerEventData)) : null);
 			if (m == null && arg == null && c.GetType().GetField(p[1], Members)?.GetValue(c) is Button button)
 			{

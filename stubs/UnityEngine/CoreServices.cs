@@ -43,7 +43,9 @@ namespace UnityEngine
 		public static string version => "1.0.0";
 		public static bool isPlaying => true;
 		public static bool runInBackground { get; set; }
-		public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
+		/// <summary>The last URL the app opened (a test reads it).</summary>
+		public static string OpenedURL { get; private set; }
+		public static void OpenURL(string url) { OpenedURL = url; Console.WriteLine("[open url] " + url); }
 		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
 	}
 
