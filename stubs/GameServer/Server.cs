@@ -33,6 +33,7 @@ public static class Server
 		var store = new Store();
 		Accounts.Map(app, store);
 		Assets.Map(app, Path.GetFullPath(data));
+		Gacha.Map(app, store, Path.GetFullPath(data));
 		return app;
 	}
 
