@@ -18,7 +18,8 @@ namespace Host
 			registered = true;
 			Engine.RegisterPrefab("Prefabs/Loading Screen Landscape Canvas", LoadingScreenCanvas);
 			Engine.RegisterScene("Start Page", StartPage);
-			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Gacha", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Gacha", Gacha);
+			foreach (string bare in new[] { "Main Game", "Calendar", "Memo001", "Alarms", "Take To Walk", "Wear Cloth", "Camera Scene", "Album Scene", "Setting Scene", "Main Test", "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 
