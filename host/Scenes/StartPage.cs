@@ -83,8 +83,10 @@ namespace Host
 		{
 			GameObject canvas = Obj("Loading Screen Landscape Canvas");
 			canvas.AddComponent<EasyLoading>();
+			canvas.AddComponent<AdStarter>();
 			GameObject data = Obj("Main Data Controller", canvas);
 			data.AddComponent<GameInfoController>();
+			data.AddComponent<GameEventController>();
 			data.AddComponent<CurrencyInfoController>();
 			data.AddComponent<PlayAlarmController>();
 			data.AddComponent<AlarmDataController>();
