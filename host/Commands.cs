@@ -1,8 +1,11 @@
 // The host's typed input, as a person's taps reach Unity's event system:
 //   call TYPE METHOD [ARG]   what a button's On Click does
-//   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, that the field holds
+//   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, or scrolling the list (1 top, 0 bottom), that the field holds
 //   wait SECONDS             lets simulated time pass
 //   show TYPE                prints the texts under that component, one line each with its object's path
+//   tap NAME                 a finger taps the active object of that name (or path): pointer down, up, the button's click
+//   hold SECONDS NAME        the same, the finger staying down that long
+//   accel X Y Z              the phone's motion (Input.acceleration, in g) from the next frame on
 //   scene NAME               loads a scene
 //   quit
 using System;
@@ -12,6 +15,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -37,6 +41,9 @@ namespace Host
 				case "show": Show(rest); return true;
 				case "call": Call(rest); Engine.Step(); return true;
 				case "set": Set(rest); Engine.Step(); return true;
+				case "tap": Touch(rest, 0f); Engine.Step(); return true;
+				case "hold": Touch(rest.Split(' ', 2).Last(), float.Parse(rest.Split(' ')[0], CultureInfo.InvariantCulture)); Engine.Step(); return true;
+				case "accel": float[] a = rest.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); Input.acceleration = new Vector3(a[0], a[1], a[2]); Engine.Step(); return true;
 				default: output.WriteLine("? unknown command: " + words[0]); return true;
 			}
 		}
@@ -82,9 +89,25 @@ namespace Host
 				case Slider slider: slider.value = float.Parse(value, CultureInfo.InvariantCulture); return;
 				case Toggle toggle: toggle.isOn = bool.Parse(value); return;
 				case Dropdown dropdown: dropdown.value = int.Parse(value); return;
+				case ScrollRect scroll: scroll.normalizedPosition = new Vector2(scroll.normalizedPosition.x, float.Parse(value, CultureInfo.InvariantCulture)); return;
 			}
 			object v = Value(value, f != null ? f.FieldType : prop.PropertyType);
 			if (f != null) f.SetValue(c, v); else prop.SetValue(c, v);
+		}
+
+		/// <summary>A finger on the object: down (held for that long), up, then the click.</summary>
+		void Touch(string name, float seconds)
+		{
+			GameObject g = GameObject.Find(name);
+			if (g == null) { output.WriteLine("? no active " + name + " in the scene"); return; }
+			var pointer = new PointerEventData(EventSystem.current);
+			Input.Touches.Add(new Touch { phase = TouchPhase.Began });
+			foreach (IPointerDownHandler h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(pointer);
+			if (seconds > 0f) Engine.Run(seconds);
+			Input.Touches.Clear();
+			foreach (IPointerUpHandler h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(pointer);
+			foreach (IPointerClickHandler h in g.GetComponents<IPointerClickHandler>()) h.OnPointerClick(pointer);
+			g.GetComponent<Button>()?.onClick.Invoke();
 		}
 
 		static object Value(string text, Type type)
