@@ -7,7 +7,7 @@ using UnityEngine;
 public class ItemInfo
 {
 
-    public ItemInfo(int id, Enum_ItemType type, string name, string description, int amount = 0)
+    public ItemInfo(int id, Enum_ItemType type, string name, string description, int amount = 1)
     {
         this.id = id;
         this.type = type;
