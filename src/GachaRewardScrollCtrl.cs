@@ -22,7 +22,7 @@ public class GachaRewardScrollCtrl : MonoBehaviour
     public void OnScrollValueChanged( Vector2 _value )
     {
         // Rounding to whole percent absorbs float noise, so 0.996 already counts as the top.
-        int _int = Mathf.RoundToInt( _value.y * 100 );
+        int _int = Mathf.RoundToInt( 100-_value.y * 100 );
         if( _int >= 100 )
         {
             m_topArrow.SetActive( true );
