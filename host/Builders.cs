@@ -32,7 +32,8 @@ namespace Host
 			Engine.RegisterScene("Album Scene", AlbumScene);
 			Engine.RegisterScene("Setting Scene", SettingScene);
 			Engine.RegisterScene("Main Test", MainTest);
-			foreach (string bare in new[] { "Gacha", "SimpleAndroidNotifications/DemoScene" })
+			Engine.RegisterScene("Gacha", Gacha);
+			foreach (string bare in new[] { "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
 

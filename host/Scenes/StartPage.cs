@@ -90,8 +90,10 @@ namespace Host
 		{
 			GameObject canvas = Obj("Loading Screen Landscape Canvas");
 			canvas.AddComponent<EasyLoading>();
+			canvas.AddComponent<AdStarter>();
 			GameObject data = Obj("Main Data Controller", canvas);
 			data.AddComponent<GameInfoController>();
+			data.AddComponent<GameEventController>();
 			data.AddComponent<CurrencyInfoController>();
 			data.AddComponent<PlayAlarmController>();
 			data.AddComponent<AlarmDataController>();
@@ -100,8 +102,6 @@ namespace Host
 			data.AddComponent<CharacterWearCloth>();
 			data.AddComponent<PlaceInfoDataController>();
 			data.AddComponent<WalkItemInfo>();
-			data.AddComponent<GameEventController>();
-			data.AddComponent<AdStarter>();
 			data.AddComponent<WearTypeInfoController>();
 			data.AddComponent<WearItemInfoController>();
 			data.AddComponent<AudioSource>();

@@ -37,6 +37,7 @@ public static class Server
 		PlayerData.Map(app, store, Path.GetFullPath(data));
 		Shop.Map(app, store, Path.GetFullPath(data));
 		Walks.Map(app, store, Path.GetFullPath(data));
+		Gacha.Map(app, store, Path.GetFullPath(data));
 		return app;
 	}
 

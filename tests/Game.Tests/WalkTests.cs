@@ -19,6 +19,8 @@ namespace Game.Tests
 		{
 			StartServer(serverData);
 			token = JsonNode.Parse(Http("POST", "/api/auth/signup", "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\"}"))["access_token"].ToString();
+			// One of each walk item, from a promotion code (100 soul come with them).
+			Http("PATCH", "/api/promotion", "{\"promotion_code\":\"OMAMORI100\"}");
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			PlayerPrefs.SetString("login_email", Email);
 			PlayerPrefs.SetString("login_password", Password);
@@ -77,7 +79,7 @@ namespace Game.Tests
 
 			Type("call ActivePanelController OnClickOkButton", "wait 1");
 			Assert.Equal("成功取得獎賞", Shown("Net Msg Image/Text"));
-			Assert.Equal(100 + soul * (big ? 4 : 2), Player("soul"));
+			Assert.Equal(200 + soul * (big ? 4 : 2), Player("soul"));
 			Type("call ActivePanelController GotoMainGame", "wait 1");
 			Assert.Equal("Main Game", Engine.ActiveScene);
 			Assert.False(PlayerPrefs.HasKey("Walk Start Time"));
@@ -106,7 +108,7 @@ namespace Game.Tests
 			int soul = PlayerPrefs.GetInt("Walk soul_reward");
 			Type("call ActivePanelController OnClickAdButton", "wait 1", "call ActivePanelController OnClickOkButton", "wait 1");
 			Assert.Equal("成功", Shown("Success Msg/Text"));
-			Assert.Equal(100 + soul, Player("soul"));
+			Assert.Equal(200 + soul, Player("soul"));
 		}
 
 		[Fact]
