@@ -192,6 +192,8 @@ namespace Host
 			game.mainUiABLoader = abLoader;
 			abLoader.dialogueManager = dialogue;
 			abLoader.choiceButton = dialogue.maxPlayerChoices.ToArray();
+			MainGameStory(game);
+			MainGameScreen(game);
 		}
 	}
 }

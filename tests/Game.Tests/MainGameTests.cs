@@ -12,39 +12,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The Main Game jobs against the game server stand-in.</summary>
-	public class MainGameTests : AppTest
+	public class MainGameTests : MainScreenTest
 	{
-		const string Email = "mei@example.com", Password = "secret1";
-
-		/// <summary>A returning player: an account made earlier, logged in by itself from the Start Page, which downloads the bundles.</summary>
-		void ReturningPlayer()
-		{
-			StartServer();
-			using (var http = new HttpClient())
-			{
-				string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
-				http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-			}
-			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
-			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
-			Load("Start Page");
-			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
-			Engine.Step();
-		}
-
-		static T Get<T>() where T : Object => Object.FindObjectOfType<T>();
-
-		/// <summary>The data files already up to date, so no download is offered.</summary>
-		void UpToDate()
-		{
-			Directory.CreateDirectory(Path.Combine(DataDir, "Info"));
-			File.Copy(Path.Combine(Resources.FindUp(Path.Combine("src", "Data")), "Info", "version.info"), Path.Combine(DataDir, "Info", "version.info"));
-		}
-
-		static float Param(SimpleModel model, string name) =>
-			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model))[name];
-
 		[Fact]
 		public void J07_the_main_screen_shows_the_server_player_the_saved_outfit_and_the_right_talk()
 		{
@@ -77,21 +46,6 @@ namespace Game.Tests
 			Engine.Run(6f);
 			Assert.Equal("OW_P1_Chapter_1", Get<DialogueManager>().currentDialogue);
 			Assert.Equal(0f, Param(Get<OWMainGame.GameUiController>().mainCharacter, "PARAM_EYE_L_OPEN") - 1f);
-		}
-
-		string PlayerData()
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
-		}
-
-		/// <summary>Lets the welcome talk end by itself, then waits past the second in which a closed talk blocks a new one (real time).</summary>
-		void AfterWelcome()
-		{
-			Assert.True(Engine.RunUntil(() => Get<DialogueManager>().currentDialogue == "OW_P1_OPEN_GAME", 3f));
-			Assert.True(Engine.RunUntil(() => !Get<DialogueManager>().dialogueContainer.activeSelf, 10f));
-			Thread.Sleep(1100);
 		}
 
 		[Fact]
