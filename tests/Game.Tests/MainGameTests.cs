@@ -115,5 +115,67 @@ namespace Game.Tests
 			Assert.Equal(1, filter.CheckNormal(1));
 			Assert.Equal(-1, filter.CheckNormal(2));
 		}
+
+		[Fact]
+		public void J05_newer_data_files_are_offered_downloaded_and_not_offered_again()
+		{
+			string data = Path.Combine(DataDir, "server");
+			string source = Resources.FindUp(Path.Combine("src", "Data"));
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(data, Path.GetRelativePath(source, file))));
+				File.Copy(file, Path.Combine(data, Path.GetRelativePath(source, file)));
+			}
+			File.WriteAllText(Path.Combine(data, "Info", "version.info"), "{\"bundle\":1,\"isMaintain\":false,\"version\":\"1.0.2\",\"maintainMsg\":\"\",\"filename\":[\"Info,WearItem.csv,2,1.5\"]}");
+			UpToDate();
+			ReturningPlayer(data);
+			AfterWelcome();
+			Engine.Run(1f);
+			Assert.Equal("下載總量： 1.5 MB", Shown("Alert Page/Comfirm Download Image/Text"));
+
+			Type("call DownloadController ReadyDownload", "wait 3");
+			Assert.Equal(File.ReadAllText(Path.Combine(data, "Info", "Info", "WearItem.csv")), File.ReadAllText(Path.Combine(DataDir, "Info", "WearItem.csv")));
+			Assert.Contains("1.0.2", File.ReadAllText(Path.Combine(DataDir, "Info", "version.info")));
+
+			Restart();
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			Engine.Run(8f);
+			Assert.False(Get<DownloadController>().waitDownload);
+			Assert.Null(Find("Alert Page/Comfirm Download Image"));
+		}
+
+		[Fact]
+		public void J15_the_menu_shows_the_currencies_and_its_buttons_open_each_scene_unless_offline_or_in_maintenance()
+		{
+			UpToDate();
+			ReturningPlayer();
+			AfterWelcome();
+			Type("call FunctionMenuController PullUpMenu", "wait 1");
+			Assert.True(Get<FunctionMenuController>().isUp);
+			Assert.Equal("100", Shown("Function Menu/soulText"));
+			Assert.Equal("10", Shown("Function Menu/GuardText"));
+			Type("call FunctionMenuController pushDownMenu", "wait 1");
+			Assert.False(Get<FunctionMenuController>().IsActive());
+
+			foreach (var (button, scene) in new[] { ("GoToCalendar", "Calendar"), ("GoToMemo", "Memo001"), ("GoToAlarm", "Alarms"), ("GoToTakeToWalk", "Take To Walk"),
+				("GoToWearCloth", "Wear Cloth"), ("GoToShopping", "Wear Cloth"), ("GoToGacha", "Gacha"), ("GoToCamera", "Camera Scene"), ("GoToAlbum", "Album Scene"),
+				("GoToSetting", "Setting Scene"), ("OnClickBackButton", "Start Page") })
+			{
+				Load("Main Game");
+				Type("call OWEvent.UiController " + button, "wait 0.1");
+				Assert.Equal(scene, Engine.ActiveScene);
+			}
+			Assert.Equal(1, PlayerPrefs.GetInt("Is_Shopping_Mode"));
+
+			Load("Main Game");
+			System.Environment.SetEnvironmentVariable("GAME_SERVER", null);
+			Type("call OWEvent.UiController GoToTakeToWalk", "wait 0.5");
+			Assert.Equal("請連接互連網以進行散步", Shown("Net Msg Image/Text"));
+			System.Environment.SetEnvironmentVariable("GAME_SERVER", ServerAddress);
+			GameEventController.Instance.isMaintain = true;
+			Type("call OWEvent.UiController GoToGacha", "wait 0.5");
+			Assert.Equal("維護期間\n無法進入求籤", Shown("Net Msg Image/Text"));
+			Assert.Equal("Main Game", Engine.ActiveScene);
+		}
 	}
 }

@@ -15,9 +15,9 @@ namespace Game.Tests
 		protected const string Email = "mei@example.com", Password = "secret1";
 
 		/// <summary>A returning player: an account made earlier, logged in by itself from the Start Page, which downloads the bundles.</summary>
-		protected void ReturningPlayer()
+		protected void ReturningPlayer(string serverData = null)
 		{
-			StartServer();
+			StartServer(serverData);
 			using (var http = new HttpClient())
 			{
 				string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
