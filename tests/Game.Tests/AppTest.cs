@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -51,6 +57,39 @@ namespace Game.Tests
 		}
 
 		protected string ServerAddress;
+
+		protected const string Email = "mei@example.com", Password = "secret1";
+
+		/// <summary>An account made earlier, on another phone, with its profile filled in, and this phone holding its login; its access token.</summary>
+		protected string ExistingAccount()
+		{
+			using var http = new HttpClient();
+			string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
+			string reply = http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
+			PlayerPrefs.SetString("login_email", Email);
+			PlayerPrefs.SetString("login_password", Password);
+			return JsonNode.Parse(reply)["access_token"].ToString();
+		}
+
+		/// <summary>The app started with that login: it downloads the bundles and goes on to the main screen by itself.</summary>
+		protected void LogInByItself()
+		{
+			Load("Start Page");
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+		}
+
+		/// <summary>A parameter the model was last given (the character's outfit and face), read as the renderer would.</summary>
+		protected static float Param(SimpleModel model, string name) =>
+			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model))[name];
+
+		/// <summary>The player as the server holds it, asked with the app's token.</summary>
+		protected string PlayerData()
+		{
+			using var http = new HttpClient();
+			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
+			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
+		}
 		Microsoft.AspNetCore.Builder.WebApplication server;
 
 		/// <summary>The app starting again on the same phone: objects gone, the data folder kept.</summary>

@@ -38,9 +38,6 @@ namespace Game.Tests
 			return paths;
 		}
 
-		static float Param(SimpleModel model, string name) =>
-			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(model))[name];
-
 		static GameObject Mark(PoseScrollerController poses, int cell) => poses.scroller.transform.GetChild(0).GetChild(cell + 1).GetChild(1).gameObject;
 
 		[Fact]

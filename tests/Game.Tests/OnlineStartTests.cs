@@ -9,32 +9,12 @@ namespace Game.Tests
 	/// <summary>The Start Page jobs against the game server stand-in.</summary>
 	public class OnlineStartTests : AppTest
 	{
-		const string Email = "mei@example.com", Password = "secret1";
-
 		/// <summary>Signs up through the app's own sign-up panel, leaving it on the register page.</summary>
 		void SignUp(string email = Email)
 		{
 			Type("wait 3", "call StartGame OnClickStartButton",
 				"set SignUpInput emailInput " + email, "set SignUpInput passwordInput " + Password,
 				"set SignUpInput confirmPasswordInput " + Password, "call SignUpInput OnClickOkButton", "wait 1");
-		}
-
-		/// <summary>An account made earlier, on another phone, with its profile filled in.</summary>
-		void ExistingAccount()
-		{
-			using var http = new HttpClient();
-			string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
-			http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
-			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
-		}
-
-		string PlayerData()
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
 		}
 
 		[Fact]

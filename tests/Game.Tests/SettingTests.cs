@@ -12,31 +12,16 @@ namespace Game.Tests
 	/// <summary>The Setting Scene and Main Test jobs, after a login against the game server stand-in.</summary>
 	public class SettingTests : AppTest
 	{
-		const string Email = "mei@example.com", Password = "secret1";
-
 		/// <summary>An account made earlier; the app logs in by itself at the start (downloading the bundles), then the settings are opened.</summary>
 		void OpenSettings()
 		{
 			StartServer();
-			using (var http = new HttpClient())
-			{
-				string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
-				http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-			}
-			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
-			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
-			Load("Start Page");
-			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			ExistingAccount();
+			LogInByItself();
 			Type("scene Setting Scene", "wait 1");
 		}
 
-		JsonObject Player()
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			return JsonNode.Parse(http.GetStringAsync(ServerAddress + "/api/playerdata").Result).AsObject();
-		}
+		JsonObject Player() => JsonNode.Parse(PlayerData()).AsObject();
 
 		[Fact]
 		public void J32_settings_are_kept_the_profile_patched_and_back_asks_before_dropping_changes()

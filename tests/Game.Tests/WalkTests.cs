@@ -11,22 +11,18 @@ namespace Game.Tests
 	/// <summary>The walk (J24) against the game server stand-in.</summary>
 	public class WalkTests : AppTest
 	{
-		const string Email = "walker@example.com", Password = "secret1";
 		string token;
 
 		/// <summary>A signed-up player whose app has its bundles and logs in by itself, now in "Take To Walk" past the walk tutorial.</summary>
 		void Walker(string serverData = null)
 		{
 			StartServer(serverData);
-			token = JsonNode.Parse(Http("POST", "/api/auth/signup", "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\"}"))["access_token"].ToString();
+			token = ExistingAccount();
 			// One of each walk item, from a promotion code (100 soul come with them).
 			Http("PATCH", "/api/promotion", "{\"promotion_code\":\"OMAMORI100\"}");
-			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
-			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
 			PlayerPrefs.SetInt("Out Door Tutor", 1);
-			Load("Start Page");
-			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			LogInByItself();
+			// The walk's places come from the bundles, which the first start downloads after the data controllers woke.
 			Restart();
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
 			Load("Take To Walk");

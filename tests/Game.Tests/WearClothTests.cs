@@ -12,17 +12,14 @@ namespace Game.Tests
 	/// <summary>The wardrobe and the shop ("Wear Cloth") against the game server stand-in.</summary>
 	public class WearClothTests : AppTest
 	{
-		const string Email = "mei@example.com", Password = "secret1";
-
 		/// <summary>A player logged in on this phone, who bought the given items earlier (store id, payment), goes from the main screen to the wardrobe or the shop.</summary>
 		void Enter(bool shop, params string[] bought)
 		{
 			StartServer();
+			string token = ExistingAccount();
 			using (var http = new HttpClient())
 			{
-				string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
-				string tokens = http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-				http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SimpleJSON.JSON.Parse(tokens)["access_token"]);
+				http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 				foreach (string item in bought)
 				{
 					string[] p = item.Split(' ');
@@ -30,26 +27,14 @@ namespace Game.Tests
 					http.PostAsync(ServerAddress + "/api/playerpurchase", new StringContent(purchase, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
 				}
 			}
-			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
-			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
-			Load("Start Page");
-			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			LogInByItself();
 			PlayerPrefs.SetInt("Is_Shopping_Mode", shop ? 1 : 0);
 			Type("scene Wear Cloth", "wait 1");
 		}
 
-		string PlayerData()
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
-		}
-
 		static WearItemCellView Row(int id) => Object.FindObjectsOfType<WearItemCellView>().First(c => c.wearItemInfo.id == id);
 
-		static float Param(string name) =>
-			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(OWWearCloth.UiController.Instance.mainCharacter))[name];
+		static float Param(string name) => Param(OWWearCloth.UiController.Instance.mainCharacter, name);
 
 		[Fact]
 		public void J25_trying_on_changes_the_model_and_points_confirm_keeps_the_outfit_and_back_leaves_the_rest()
