@@ -33,6 +33,8 @@ namespace Host
 			Engine.RegisterScene("Setting Scene", SettingScene);
 			Engine.RegisterScene("Main Test", MainTest);
 			Engine.RegisterScene("Gacha", Gacha);
+			Engine.RegisterScene("Story Event", StoryEvent);
+			Engine.RegisterScene("Story 500", Story500);
 			foreach (string bare in new[] { "SimpleAndroidNotifications/DemoScene" })
 				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
 		}
