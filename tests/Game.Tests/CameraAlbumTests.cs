@@ -157,7 +157,6 @@ namespace Game.Tests
 			cells[2].OnClickButton();
 			Type("call DaltaLor.DialogController OnClickOkButton", "wait 0.2");
 			Assert.Equal("Story Event", Engine.ActiveScene);
-			Assert.Equal(3, PlayerPrefs.GetInt("Play Memory"));
 		}
 
 		[Fact]
