@@ -207,6 +207,6 @@ public class NightModeController : MonoBehaviour
 
 	public void SetNightModeDelay(float time)
 	{
-		Invoke ("SetToNightMode", 1f);
+		Invoke ("SetToNightMode", time);
 	}
 }

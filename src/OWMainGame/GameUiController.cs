@@ -1151,7 +1151,7 @@ namespace OWMainGame
 			dialogueManager.isAuto = saveDialogueAuto;
 			LockScreen ();
 			netController.PatchAlertReward (0);
-			alertPageController.DelayPopUp ("Wake Up Msg Image");
+			alertPageController.PopUp ("Wake Up Msg Image");
 			alertPageController.ShowCurrentButton (false);
 			alertPageController.SetCurrentText ("獎賞即將送達");											
 		}
@@ -1593,19 +1593,19 @@ namespace OWMainGame
 		}
 
 		/// <summary>
-		/// The guardian total is set from the server's talisman value. The message text always says
-		/// 2, whatever the amount.
+		/// The guardian total is set from the server's talisman value. The message says how many
+		/// that adds.
 		/// </summary>
 		public void AddShareReward(string text){			
 			JSONNode node = JSON.Parse (text);
 			foreach (KeyValuePair<string, JSONNode> pair in node) {
 				Debug.Log ("SR -> "+ pair.Key +" "+ pair.Value);
 			}
-			int talisman = node ["talisman"].AsInt;
+			int talisman = node ["talisman"].AsInt, got = talisman - CurrencyInfoController.Instance.currencyInfo.guardianPoint;
 			CurrencyInfoController.Instance.currencyInfo.UpdateGuardian (talisman);
 			pointUiController.UpdateCurrentPoint ();
 			alertPageController.CloseAll ();
-			netController.ShowNetMsg ("取得護符 " + "2" + "個", true);
+			netController.ShowNetMsg ("取得護符 " + got + "個", true);
 		}
 
 		/// <summary>

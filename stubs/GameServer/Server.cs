@@ -38,6 +38,7 @@ public static class Server
 		Shop.Map(app, store, Path.GetFullPath(data));
 		Walks.Map(app, store, Path.GetFullPath(data));
 		Gacha.Map(app, store, Path.GetFullPath(data));
+		Rewards.Map(app, store);
 		return app;
 	}
 

@@ -1,0 +1,86 @@
+// Game server stand-in: the main screen's daily rewards (waking up, with a second one after a rewarded ad; sharing) and the stone store paid in the phone's store.
+using System.Text.Json.Nodes;
+using static GameServer.Server;
+
+namespace GameServer;
+
+public static class Rewards
+{
+	static readonly string[] Gains = { "soul", "talisman", "favorability", "f_up", "s_up", "t_down" };
+
+	/// <summary>The wake-up reward of the day, then the one after the rewarded ad: soul, talisman, favorability, f_up, s_up, t_down.</summary>
+	static readonly int[][] WakeUp = { new[] { 50, 1, 100, 0, 0, 0 }, new[] { 30, 0, 0, 1, 1, 1 } };
+
+	const int ShareTalisman = 3;
+
+	/// <summary>The stones on sale, each bought in the phone's store under its own product id there.</summary>
+	static readonly JsonObject[] Stones =
+	{
+		Stone(1, 60, 8, "owcm.stone.60"),
+		Stone(2, 330, 38, "owcm.stone.330"),
+		Stone(3, 700, 78, "owcm.stone.700"),
+	};
+
+	static JsonObject Stone(int id, int amount, int dollar, string product) => new()
+	{
+		["id"] = id, ["name"] = "桔梗石 " + amount, ["desc"] = amount + " 桔梗石", ["active"] = 1, ["amount"] = amount, ["dollar"] = dollar,
+		["playstore_product_id"] = product, ["appstore_product_id"] = "ios." + product,
+	};
+
+	public static void Map(WebApplication app, Store store)
+	{
+		var wakeUps = new Dictionary<Account, (DateTime day, int count)>();
+		var shares = new Dictionary<Account, DateTime>();
+		var receipts = new HashSet<string>();
+
+		// The first call of a day gives the wake-up reward, the second the ad's; the reply is the player with the "reward" given.
+		Authed(app, store, "PATCH", "/api/playerdata/alertreward", call =>
+		{
+			int count;
+			lock (wakeUps)
+			{
+				count = wakeUps.TryGetValue(call.Who, out var got) && got.day == DateTime.Today ? got.count : 0;
+				if (count >= WakeUp.Length) return Message("Alert reward already received.", 422);
+				wakeUps[call.Who] = (DateTime.Today, count + 1);
+			}
+			var reward = new JsonObject();
+			for (int i = 0; i < Gains.Length; i++)
+			{
+				reward[Gains[i]] = WakeUp[count][i];
+				PlayerData.Add(call.Who.Player, Gains[i], WakeUp[count][i]);
+			}
+			JsonObject reply = call.Who.Player.DeepClone().AsObject();
+			reply["reward"] = reward;
+			return Results.Json(reply);
+		});
+
+		// Once a day: talismans added; the reply is the player.
+		Authed(app, store, "PATCH", "/api/playerdata/sharereward", call =>
+		{
+			lock (shares)
+			{
+				if (shares.TryGetValue(call.Who, out DateTime day) && day == DateTime.Today) return Message("Share reward already received.", 422);
+				shares[call.Who] = DateTime.Today;
+			}
+			PlayerData.Add(call.Who.Player, "talisman", ShareTalisman);
+			return Results.Json(call.Who.Player);
+		});
+
+		Authed(app, store, "GET", "/api/storestone/all", call => Results.Json(new JsonArray(Stones.Select(s => (JsonNode)s.DeepClone()).ToArray())));
+
+		// A paid receipt for the stone's product in that store adds its stones, once a transaction.
+		Authed(app, store, "POST", "/api/playerstonepurchase", call =>
+		{
+			JsonObject b = call.Body, stone = Stones.FirstOrDefault(s => Int(s, "id") == Int(b, "store_id"));
+			if (stone == null) return Message("No query results for the store stone.", 404);
+			string method = Str(b, "payment_method"), product = Str(b, "store_product_id") ?? "", transaction = Str(b, "transaction_id") ?? "";
+			if (method != "playstore" && method != "appstore") return Message("The payment method is invalid.", 422);
+			if (product != Str(stone, method + "_product_id") || !(Str(b, "receipt_meta") ?? "").Contains(product)) return Message("The receipt is not for this stone.", 422);
+			if (Str(b, "status") != "success" || transaction == "") return Message("The purchase was not paid.", 422);
+			lock (receipts)
+				if (!receipts.Add(transaction)) return Message("The receipt has already been used.", 422);
+			PlayerData.Add(call.Who.Player, "stone", Int(stone, "amount").Value);
+			return Results.Json(call.Who.Player);
+		});
+	}
+}
