@@ -1085,7 +1085,7 @@ namespace OWMainGame
 				// spLock blocks one-way dialogs until SendGetWakeUpReward clears it. isAuto is
 				// restored there from saveDialogueAuto.
 				dialogueManager.spLock = true;//不接受對話, 單向dialog不能啟動
-				saveDialogueAuto = dialogueManager.isAuto;
+				saveDialogueAuto |= dialogueManager.isAuto;
 				dialogueManager.isAuto = false;
 				// The slider is created hidden and shown after 1 second by DelayShowWakeUp, which
 				// sets spLock again in case something cleared it in between.
