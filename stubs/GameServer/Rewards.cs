@@ -8,7 +8,7 @@ public static class Rewards
 {
 	static readonly string[] Gains = { "soul", "talisman", "favorability", "f_up", "s_up", "t_down" };
 
-	/// <summary>The wake-up reward of the day, then the one after the rewarded ad: soul, talisman, favorability, f_up, s_up, t_down.</summary>
+	/// <summary>The day's first wake-up reward, then the smaller one of the ad or a later ring: soul, talisman, favorability, f_up, s_up, t_down.</summary>
 	static readonly int[][] WakeUp = { new[] { 50, 1, 100, 0, 0, 0 }, new[] { 30, 0, 0, 1, 1, 1 } };
 
 	const int ShareTalisman = 3;
@@ -29,25 +29,25 @@ public static class Rewards
 
 	public static void Map(WebApplication app, Store store)
 	{
-		var wakeUps = new Dictionary<Account, (DateTime day, int count)>();
+		var wakeUps = new Dictionary<Account, DateTime>();
 		var shares = new Dictionary<Account, DateTime>();
 		var receipts = new HashSet<string>();
 
-		// The first call of a day gives the wake-up reward, the second the ad's; the reply is the player with the "reward" given.
+		// The first call of a day gives the wake-up reward, any later one (the ad's second) the smaller; the reply is the player with the "reward" given.
+		// None is refused: the app waits on its "reward" with the screen locked.
 		Authed(app, store, "PATCH", "/api/playerdata/alertreward", call =>
 		{
-			int count;
+			int[] gains;
 			lock (wakeUps)
 			{
-				count = wakeUps.TryGetValue(call.Who, out var got) && got.day == DateTime.Today ? got.count : 0;
-				if (count >= WakeUp.Length) return Message("Alert reward already received.", 422);
-				wakeUps[call.Who] = (DateTime.Today, count + 1);
+				gains = WakeUp[wakeUps.TryGetValue(call.Who, out DateTime day) && day == DateTime.Today ? 1 : 0];
+				wakeUps[call.Who] = DateTime.Today;
 			}
 			var reward = new JsonObject();
 			for (int i = 0; i < Gains.Length; i++)
 			{
-				reward[Gains[i]] = WakeUp[count][i];
-				PlayerData.Add(call.Who.Player, Gains[i], WakeUp[count][i]);
+				reward[Gains[i]] = gains[i];
+				PlayerData.Add(call.Who.Player, Gains[i], gains[i]);
 			}
 			JsonObject reply = call.Who.Player.DeepClone().AsObject();
 			reply["reward"] = reward;
