@@ -168,7 +168,7 @@ namespace Host
 				souls.soulList.Add(soul.gameObject);
 			}
 
-			// The points board and the groups hidden while the screen is covered (HideGroupController indexes 0 to 9).
+			// The points board and the groups hidden while the screen is covered (HideGroupController indexes 0 to 9; the screen part adds 10 to 12).
 			var points = Add<PointUiController>("Point Ui Controller");
 			points.openStoryButton = game.storyButton.GetComponent<Button>();
 			points.storyBarController = Add<StoryBarController>("Story Bar Controller", points.gameObject);

@@ -39,6 +39,7 @@ public static class Server
 		Walks.Map(app, store, Path.GetFullPath(data));
 		Gacha.Map(app, store, Path.GetFullPath(data));
 		Story.Map(app, store, Path.GetFullPath(data));
+		Rewards.Map(app, store);
 		return app;
 	}
 
