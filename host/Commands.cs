@@ -1,7 +1,7 @@
 // The host's typed input, as a person's taps reach Unity's event system:
 //   call TYPE METHOD [ARG]   what a button's On Click does (TYPE#N, here and in set and show: the N-th, active ones first,
 //                            from 0, e.g. a list's rows; TYPE@NAME: the one on the object of that name;
-//                            ARG x,y: a pointer event there; a pointer, drag or drop handler with no ARG gets one)
+//                            a pointer, drag or drop handler with no ARG gets a pointer event)
 //   call TYPE BUTTONFIELD    a tap on the button that field holds, whose listeners the code adds
 //   set TYPE FIELD VALUE     typing into the input field, or moving the slider or toggle, or scrolling the list (1 top, 0 bottom), that the field holds
 //   wait SECONDS             lets simulated time pass
@@ -129,11 +129,6 @@ namespace Host
 		static object Value(string text, Type type)
 		{
 			if (type == typeof(string)) return text;
-			if (type == typeof(PointerEventData))
-			{
-				float[] xy = text.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-				return new PointerEventData(EventSystem.current) { position = new Vector2(xy[0], xy[1]) };
-			}
 			if (type.IsEnum) return Enum.Parse(type, text);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{

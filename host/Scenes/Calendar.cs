@@ -66,8 +66,8 @@ namespace Host
 			var edit = Add<EditToDoPanelController>("Edit To Do Panel");
 			edit.content = Add<InputField>("Content", edit.gameObject);
 			edit.content.onEndEdit.AddListener(text => edit.CheckDifferentText());
-			edit.allDayButton = OnOff("All Day Button", edit.gameObject);
-			edit.everyWeek = OnOff("Every Week Button", edit.gameObject);
+			edit.allDayButton = Switch("All Day Button", edit.gameObject, edit.gameObject);
+			edit.everyWeek = Switch("Every Week Button", edit.gameObject, edit.gameObject);
 			edit.startTimerPicker = Add<TimePicker>("Start Time Picker", edit.gameObject);
 			edit.startTimerPicker.gameObject.AddComponent<Image>();
 			edit.endTimerPicker = Add<TimePicker>("End Time Picker", edit.gameObject);
@@ -79,16 +79,8 @@ namespace Host
 
 			var menstruation = Add<MenstruationPanelcController>("Menstruation Panel");
 			menstruation.gameObject.AddComponent<TempOWCheckChange>();
-			menstruation.alertSetting = OnOff("Alert Setting", menstruation.gameObject);
-			menstruation.perviewSetting = OnOff("Perview Setting", menstruation.gameObject);
-		}
-
-		/// <summary>An on/off button whose taps tell the panel it sits on that something changed.</summary>
-		static OnOffButtonController OnOff(string name, GameObject panel)
-		{
-			var button = Add<OnOffButtonController>(name, panel);
-			button.callBackObj = panel;
-			return button;
+			menstruation.alertSetting = Switch("Alert Setting", menstruation.gameObject, menstruation.gameObject);
+			menstruation.perviewSetting = Switch("Perview Setting", menstruation.gameObject, menstruation.gameObject);
 		}
 	}
 }

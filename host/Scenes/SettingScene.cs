@@ -8,23 +8,6 @@ namespace Host
 	{
 		static readonly string[] HelpPages = { "Help Panel Main", "Help Panel Sleep", "Help Panel Take To Walk", "Help Panel Gacha", "Help Panel Alarm", "Help Panel Schedule", "Help Panel Memo", "Help Panel Wardrobe", "Help Panel Shop", "Help Panel Camera", "Help Panel Memory", "Help Panel Setting", "Setting Credit Panel", "Setting PCPD Panel", "Setting Terms of Service Panel" };
 
-		/// <summary>A button with the label child that SettingController colours.</summary>
-		static Button LabelledButton(string name, GameObject parent)
-		{
-			var button = Add<Button>(name, parent);
-			button.gameObject.AddComponent<Image>();
-			Add<Text>("Text", button.gameObject).text = name;
-			return button;
-		}
-
-		/// <summary>An on/off switch that reports its changes to the settings board; the host reaches it as OnOffButtonController@NAME.</summary>
-		static OnOffButtonController Switch(string name, GameObject board)
-		{
-			var s = Add<OnOffButtonController>(name, board);
-			s.callBackObj = board;
-			return s;
-		}
-
 		static void SettingScene()
 		{
 			// The help pages are blank panels (their art is missing).
@@ -44,9 +27,9 @@ namespace Host
 			setting.workingArea = Obj("Working Area", setting.gameObject);
 			setting.bottomBar = Obj("Bottom Bar", setting.gameObject);
 			setting.tutorScrollPanel = Obj("Tutor Scroll Panel", setting.gameObject, false);
-			setting.mainSettingButton = LabelledButton("Main Setting Button", setting.bottomBar);
-			setting.aboutButton = LabelledButton("About Button", setting.bottomBar);
-			setting.tuorialButton = LabelledButton("Tutorial Button", setting.bottomBar);
+			setting.mainSettingButton = LabelButton("Main Setting Button", setting.bottomBar);
+			setting.aboutButton = LabelButton("About Button", setting.bottomBar);
+			setting.tuorialButton = LabelButton("Tutorial Button", setting.bottomBar);
 
 			GameObject board = Obj("Main Setting Board", setting.workingArea);
 			setting.mainSettingBoard = board;
@@ -59,14 +42,14 @@ namespace Host
 			main.yearPicker = Picker("Year Picker", board, 1900, 118, 1990);
 			main.monthPicker = Picker("Month Picker", board, 1, 11, 1);
 			main.dayPicker = Picker("Day Picker", board, 1, 30, 1);
-			main.bgmOnOff = Switch("BgmOnOff", board);
-			main.soundEffectOnOff = Switch("SoundEffectOnOff", board);
-			main.mcOnOff = Switch("McOnOff", board);
-			main.autoPlayOnOff = Switch("AutoPlayOnOff", board);
-			main.hqOnOff = Switch("HqOnOff", board);
-			main.shockOnOff = Switch("ShockOnOff", board);
-			main.gyroscopeOnOff = Switch("GyroscopeOnOff", board);
-			main.savePowerOnOff = Switch("SavePowerOnOff", board);
+			main.bgmOnOff = Switch("BgmOnOff", board, board);
+			main.soundEffectOnOff = Switch("SoundEffectOnOff", board, board);
+			main.mcOnOff = Switch("McOnOff", board, board);
+			main.autoPlayOnOff = Switch("AutoPlayOnOff", board, board);
+			main.hqOnOff = Switch("HqOnOff", board, board);
+			main.shockOnOff = Switch("ShockOnOff", board, board);
+			main.gyroscopeOnOff = Switch("GyroscopeOnOff", board, board);
+			main.savePowerOnOff = Switch("SavePowerOnOff", board, board);
 			main.playSecondSilder = Add<Slider>("Play Second Slider", board);
 			main.playSecondSilder.minValue = 1;
 			main.playSecondSilder.maxValue = 10;

@@ -60,7 +60,7 @@ namespace Game.Tests
 			Assert.Equal(1f, talk.waitTime);
 			AfterWelcome();
 
-			Type("call TapBody@Face OnMouseDown", "call TapBGController OnPointerDown 100,200", "call TapBGController OnPointerUp 100,200", "wait 1");
+			Type("call TapBody@Face OnMouseDown", "tap Tap BG Panel", "wait 1");
 			Assert.Contains(talk.currentDialogue, new[] { "OW_P1_TOUCH_NORMAL", "OW_P1_TOUCH_FACE" });
 			Assert.True(talk.dialogueContainer.activeSelf);
 			string said = talk.logs.Single();
