@@ -35,8 +35,7 @@ namespace Host
 			Engine.RegisterScene("Gacha", Gacha);
 			Engine.RegisterScene("Story Event", StoryEvent);
 			Engine.RegisterScene("Story 500", Story500);
-			foreach (string bare in new[] { "SimpleAndroidNotifications/DemoScene" })
-				if (!Engine.HasScene(bare)) Engine.RegisterScene(bare, () => { });
+			Engine.RegisterScene("SimpleAndroidNotifications/DemoScene", () => { });
 		}
 
 		/// <summary>A new object under the parent (a root when null), active or not.</summary>

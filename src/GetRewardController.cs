@@ -54,6 +54,8 @@ public class GetRewardController : MonoBehaviour
         }
         else
         {
+            wearItemName.gameObject.SetActive(true);
+            wearItemImage.gameObject.SetActive(true);
             WearItemInfo tempWearItemInfo = WearItemInfoController.Instance.GetByItemId(wearItem);
             // An unknown id leaves the previous name and sprite showing.
             if(tempWearItemInfo != null)

@@ -262,14 +262,13 @@ public class MainSettingController : MonoBehaviour
     {
 
         netController.receiptObject = gameObject;
+        netController.ShowNetMsg("連接伺服器中",false,0,true);
+        netController.RequestLogout();
         UserInfoController.Instance.InitUser();
 
         ConfigInfoController.Instance.SetNewGame();
         ConfigInfoController.Instance.SaveAll();
         ConfigInfoController.Instance.SavePlayerPrefs();
-
-        netController.ShowNetMsg("連接伺服器中",false,0,true);
-        netController.RequestLogout();
     }
     public void OWCheckChange()
     {

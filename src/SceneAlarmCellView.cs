@@ -56,6 +56,7 @@ public class SceneAlarmCellView : EnhancedScrollerCellView
 		// notifications are rescheduled.
 		alarmInfo.lastCallTime = 0;
         UiController.Instance.alarmDataController.SaveAll();
+        WakeUpDataController.Instance.GetCloseTime(6,0);
         UiController.Instance.alarmMainPanelController.NewSendAlarmNotification();
 		ZenriNex.ButtonSoundController.Instance.PlayOn();
     }

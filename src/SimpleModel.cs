@@ -22,7 +22,7 @@ public class SimpleModel : MonoBehaviour
     /// <summary>
     /// Seconds a motion runs; a motion with a voice runs at least as long as the clip.
     /// </summary>
-    public float motionTime = 2f;
+    const float MOTION_TIME = 2f;
 
     // PlayAction(36) and PlayAction(37) are the sleep and get-up motions (see WakeUpController).
     const int SLEEP_ACTION = 36;
@@ -183,7 +183,7 @@ public class SimpleModel : MonoBehaviour
     void Play(string type, int index, bool keep)
     {
         motion = type + "_" + (index + 1);
-        motionEndTime = Time.time + motionTime;
+        motionEndTime = Time.time + MOTION_TIME;
         keepMotion = keep;
     }
 
@@ -217,7 +217,7 @@ public class SimpleModel : MonoBehaviour
         audioSource.Stop();
         audioSource.clip = clip;
         audioSource.Play();
-        motionEndTime = Time.time + Mathf.Max(motionTime, clip.length);
+        motionEndTime = Time.time + Mathf.Max(MOTION_TIME, clip.length);
     }
 
     public bool IsShowMotion()

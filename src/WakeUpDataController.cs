@@ -373,10 +373,9 @@ public class WakeUpDataController : MonoBehaviour
                 return "睡覺的時間到了";
             case ALARM_STATE.SCENE:
                
-                var currentTime = System.DateTime.Now;
-                // The message is rebuilt from the alarm set for the current hour and minute,
-                // falling back to a generic text when none matches.
-                AlarmInfo alarmInfo = AlarmDataController.Instance.GetSameTime(currentTime.Hour, currentTime.Minute);
+                // The message is rebuilt from the alarm that rings, falling back to a generic
+                // text when none is held.
+                AlarmInfo alarmInfo = currentAlarmInfo;
                 if (alarmInfo != null)
                 {
                     displayAlarmMsg = AlarmDataController.sceneName[alarmInfo.scene] + "的時間到了";

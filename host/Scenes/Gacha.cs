@@ -10,13 +10,9 @@ namespace Host
 	{
 		static void Gacha()
 		{
-			Engine.RegisterPrefab("Tutor/Tutorial Panel Gacha", () => Obj("Tutorial Panel Gacha"));
 			Add<ZenriNex.ButtonSoundController>("Button Sound Controller");
 			AlertPageController alert = AlertPage("Net Msg Image", "Alram Image", "AdSkipped Image", "AdFailed Image");
-			var net = Add<NetController>("Net Object");
-			net.netMsgObj = alert.transform.Find("Net Msg Image").gameObject;
-			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
-			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
+			NetController net = NetObject(alert);
 
 			GameObject panel = Obj("Gacha Panel");
 			var view = panel.AddComponent<GachaPanelView>();

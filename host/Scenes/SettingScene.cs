@@ -17,10 +17,7 @@ namespace Host
 			AlertPageController alert = AlertPage("Ask Save Panel", "Exchange Image", "Reward Image", "Net Msg Image", "Not Enough Image", "Wait Respone Image", "Alram Image", "About Image", "Reset Panel");
 			Transform pop = alert.transform;
 
-			var net = Add<NetController>("Net Object");
-			net.netMsgObj = pop.Find("Net Msg Image").gameObject;
-			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
-			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
+			NetController net = NetObject(alert);
 
 			var setting = Add<SettingController>("Setting Controller");
 			setting.alertPanel = alert.gameObject;

@@ -100,7 +100,7 @@ namespace Host
 			data.AddComponent<WakeUpDataController>();
 			data.AddComponent<ToDoDataController>();
 			data.AddComponent<CharacterWearCloth>();
-			data.AddComponent<PlaceInfoDataController>();
+			data.AddComponent<PlaceInfoDataController>().csv = Data("AB/myomamori_info/PlaceInfo.csv");
 			data.AddComponent<WalkItemInfo>();
 			data.AddComponent<WearTypeInfoController>();
 			data.AddComponent<WearItemInfoController>();

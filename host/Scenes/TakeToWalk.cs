@@ -9,14 +9,11 @@ namespace Host
 		static void TakeToWalk()
 		{
 			Add<ZenriNex.ButtonSoundController>("Button Sound Controller");
-			AlertPageController alert = AlertPage("Net Msg Image", "Alram Image", "AdSkipped Image", "AdFailed Image");
-			GameObject placeError = PopUp(alert.gameObject, "Place Error Image");
+			AlertPageController alert = AlertPage("Net Msg Image", "Alram Image", "AdSkipped Image", "AdFailed Image", "Place Error Image");
+			GameObject placeError = alert.transform.Find("Place Error Image").gameObject;
 			Add<Button>("No Button", placeError);
 
-			var net = Add<NetController>("Net Object");
-			net.netMsgObj = alert.transform.Find("Net Msg Image").gameObject;
-			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
-			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
+			NetController net = NetObject(alert);
 			Add<StoryFlowController>("Story Flow Controller").csv = Data("MainGame/StoryFlow.csv");
 
 			var ui = Add<RendaLia.UiController>("Place Panel");

@@ -6,18 +6,14 @@ namespace Host
 {
 	public static partial class Builders
 	{
-		/// <summary>A character prefab: the model, with the voice source the scenes play through.</summary>
 		static void WearCloth()
 		{
 			Add<ZenriNex.ButtonSoundController>("Button Sound Controller");
 			Add<Camera>("Main Camera");
 			AlertPageController alert = AlertPage("Goto Shop Image", "Alram Image", "Net Msg Image");
 
-			var net = Add<NetController>("Net Object");
+			NetController net = NetObject(alert);
 			net.alertPageController = alert;
-			net.netMsgObj = alert.transform.Find("Net Msg Image").gameObject;
-			net.netMsgText = net.netMsgObj.transform.Find("Text").GetComponent<Text>();
-			net.yesButton = net.netMsgObj.transform.Find("Yes Button").GetComponent<Button>();
 
 			var ui = Add<OWWearCloth.UiController>("Ui Controller");
 			ui.alertPanel = alert.gameObject;

@@ -1083,7 +1083,7 @@ namespace OWMainGame
 				mainCharacter.PlayAction (33);
 				mainCharacter.SetPoseState ();
 				// spLock blocks one-way dialogs until SendGetWakeUpReward clears it. isAuto is
-				// restored there from saveDialogueAuto.
+				// restored there from saveDialogueAuto, which keeps it through snoozes until then.
 				dialogueManager.spLock = true;//不接受對話, 單向dialog不能啟動
 				saveDialogueAuto |= dialogueManager.isAuto;
 				dialogueManager.isAuto = false;
@@ -1149,6 +1149,7 @@ namespace OWMainGame
 		public void SendGetWakeUpReward(){	
 			dialogueManager.spLock = false;//可以對話
 			dialogueManager.isAuto = saveDialogueAuto;
+			saveDialogueAuto = false;
 			LockScreen ();
 			netController.PatchAlertReward (0);
 			alertPageController.PopUp ("Wake Up Msg Image");

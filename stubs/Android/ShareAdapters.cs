@@ -28,15 +28,21 @@ namespace ow.sdk.share
 			GameObject target = GameObject.Find(callbackObj);
 			if (target != null) target.SendMessage(callbackMethod, (success ? "1:" : "0:") + message);
 		}
+
+		// Shares and answers how it went.
+		internal static void ShareAndAnswer(List<SharedPost> posts, string image, string title, string desc, string callbackObj, string callbackMethod)
+		{
+			bool ok = Share(posts, image, title, desc);
+			Answer(callbackObj, callbackMethod, ok, ok ? "post " + posts.Count : "image not found");
+		}
 	}
 
 	public static class UnityFBAdapter
 	{
 		public static readonly List<SharedPost> Shared = new List<SharedPost>();
-		public static int Resets { get; private set; }
 
 		public static string sdkVersion() { return ShareDevice.Version("FB"); }
-		public static void reset() { Resets++; }
+		public static void reset() { }
 
 		// No account is signed in on this device, so a login fails.
 		public static void loginWithProfile(string callbackObj, string callbackMethod)
@@ -44,30 +50,21 @@ namespace ow.sdk.share
 			ShareDevice.Answer(callbackObj, callbackMethod, false, "no account on this device");
 		}
 
-		public static void shareImage(string image, string title, string desc, string callbackObj, string callbackMethod)
-		{
-			bool ok = ShareDevice.Share(Shared, image, title, desc);
-			ShareDevice.Answer(callbackObj, callbackMethod, ok, ok ? "post " + Shared.Count : "image not found");
-		}
+		public static void shareImage(string image, string title, string desc, string callbackObj, string callbackMethod) =>
+			ShareDevice.ShareAndAnswer(Shared, image, title, desc, callbackObj, callbackMethod);
 	}
 
 	public static class UnityTWAdapter
 	{
 		public static readonly List<SharedPost> Shared = new List<SharedPost>();
-		public static string ConsumerKey { get; private set; }
-		public static string ConsumerSecret { get; private set; }
 
-		public static void init(string consumerKey, string consumerSecret) { ConsumerKey = consumerKey; ConsumerSecret = consumerSecret; }
-		public static int Resets { get; private set; }
+		public static void init(string consumerKey, string consumerSecret) { }
 
 		public static string sdkVersion() { return ShareDevice.Version("TW"); }
-		public static void reset() { Resets++; }
+		public static void reset() { }
 
-		public static void shareImage(string image, string title, string desc, string callbackObj, string callbackMethod)
-		{
-			bool ok = ShareDevice.Share(Shared, image, title, desc);
-			ShareDevice.Answer(callbackObj, callbackMethod, ok, ok ? "post " + Shared.Count : "image not found");
-		}
+		public static void shareImage(string image, string title, string desc, string callbackObj, string callbackMethod) =>
+			ShareDevice.ShareAndAnswer(Shared, image, title, desc, callbackObj, callbackMethod);
 	}
 
 	public static class UnityLKAdapter

@@ -18,6 +18,8 @@ public class Store
 	public const int TokenLifetime = 365 * 24 * 3600;
 	readonly Dictionary<string, Account> byEmail = new(StringComparer.OrdinalIgnoreCase);
 	readonly Dictionary<string, Account> byToken = new();
+	/// <summary>The store transactions already paid in, each good once.</summary>
+	public readonly HashSet<string> Receipts = new();
 
 	public Account Find(string email) { lock (this) return byEmail.GetValueOrDefault(email); }
 

@@ -31,7 +31,6 @@ public static class Rewards
 	{
 		var wakeUps = new Dictionary<Account, DateTime>();
 		var shares = new Dictionary<Account, DateTime>();
-		var receipts = new HashSet<string>();
 
 		// The first call of a day gives the wake-up reward, any later one (the ad's second) the smaller; the reply is the player with the "reward" given.
 		// None is refused: the app waits on its "reward" with the screen locked.
@@ -71,14 +70,9 @@ public static class Rewards
 		// A paid receipt for the stone's product in that store adds its stones, once a transaction.
 		Authed(app, store, "POST", "/api/playerstonepurchase", call =>
 		{
-			JsonObject b = call.Body, stone = Stones.FirstOrDefault(s => Int(s, "id") == Int(b, "store_id"));
+			JsonObject stone = Stones.FirstOrDefault(s => Int(s, "id") == Int(call.Body, "store_id"));
 			if (stone == null) return Message("No query results for the store stone.", 404);
-			string method = Str(b, "payment_method"), product = Str(b, "store_product_id") ?? "", transaction = Str(b, "transaction_id") ?? "";
-			if (method != "playstore" && method != "appstore") return Message("The payment method is invalid.", 422);
-			if (product != Str(stone, method + "_product_id") || !(Str(b, "receipt_meta") ?? "").Contains(product)) return Message("The receipt is not for this stone.", 422);
-			if (Str(b, "status") != "success" || transaction == "") return Message("The purchase was not paid.", 422);
-			lock (receipts)
-				if (!receipts.Add(transaction)) return Message("The receipt has already been used.", 422);
+			if (Unpaid(store, call.Body, stone) is IResult refused) return refused;
 			PlayerData.Add(call.Who.Player, "stone", Int(stone, "amount").Value);
 			return Results.Json(call.Who.Player);
 		});

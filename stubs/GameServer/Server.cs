@@ -22,14 +22,14 @@ public static class Server
 	/// <summary>The address the started server really listens on, e.g. http://127.0.0.1:41234.</summary>
 	public static string Address(WebApplication app) => app.Urls.First();
 
-	/// <summary>The app with every path; the data folder is dataDir, else --data, else GAME_DATA_DIR, else src/Data found upward.</summary>
+	/// <summary>The app with every path; the data folder is dataDir, else --data, else src/Data found upward.</summary>
 	public static WebApplication Build(string[] args, string dataDir = null)
 	{
 		WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 		builder.Logging.SetMinimumLevel(LogLevel.Warning);
 		if (builder.Configuration["urls"] == null) builder.WebHost.UseUrls("http://127.0.0.1:5080");
 		WebApplication app = builder.Build();
-		string data = dataDir ?? builder.Configuration["data"] ?? Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? FindData();
+		string data = dataDir ?? builder.Configuration["data"] ?? FindData();
 		var store = new Store();
 		Accounts.Map(app, store);
 		Settings.Map(app, store);
@@ -48,7 +48,7 @@ public static class Server
 		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 			for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				if (Directory.Exists(Path.Combine(dir.FullName, "src", "Data"))) return Path.Combine(dir.FullName, "src", "Data");
-		throw new DirectoryNotFoundException("src/Data not found; give --data DIR or GAME_DATA_DIR");
+		throw new DirectoryNotFoundException("src/Data not found; give --data DIR");
 	}
 
 	public static IResult Message(string text, int status) => Results.Json(new JsonObject { ["message"] = text }, statusCode: status);
@@ -72,6 +72,18 @@ public static class Server
 		if (string.IsNullOrWhiteSpace(text)) return new JsonObject();
 		try { return JsonNode.Parse(text) as JsonObject; }
 		catch (System.Text.Json.JsonException) { return null; }
+	}
+
+	/// <summary>Null when the body holds a paid receipt, not used before, for the listing's product in the phone's store it names; else the refusal.</summary>
+	public static IResult Unpaid(Store store, JsonObject b, JsonObject listing)
+	{
+		string method = Str(b, "payment_method"), product = Str(b, "store_product_id") ?? "", transaction = Str(b, "transaction_id") ?? "";
+		if (method != "playstore" && method != "appstore") return Message("The payment method is invalid.", 422);
+		if (product != Str(listing, method + "_product_id") || !(Str(b, "receipt_meta") ?? "").Contains(product)) return Message("The receipt is not for this item.", 422);
+		if (Str(b, "status") != "success" || transaction == "") return Message("The purchase was not paid.", 422);
+		lock (store.Receipts)
+			if (!store.Receipts.Add(transaction)) return Message("The receipt has already been used.", 422);
+		return null;
 	}
 
 	public static string Str(JsonObject o, string key) => o[key] is JsonValue v ? v.ToString() : null;

@@ -21,11 +21,11 @@ public static class Shop
 			return Results.Json(Listings(data, l => Str(l, "item_id").Split(';').All(owned.Contains)));
 		});
 
-		// Paid in soul or talisman at the listing's price in that currency; a billing store's receipt was paid in the store.
+		// Paid in soul or talisman at the listing's price in that currency, or in the phone's store with a receipt checked as the stones' are.
 		Authed(app, store, "POST", "/api/playerpurchase", call => Str(call.Body, "payment_method") switch
 		{
 			"soul" or "talisman" => Buy(call, data, Str(call.Body, "payment_method"), Str(call.Body, "payment_method")),
-			"playstore" or "appstore" => Buy(call, data, null, null),
+			"playstore" or "appstore" => Buy(call, data, null, null, store),
 			_ => Message("The payment method is invalid.", 422),
 		});
 		Authed(app, store, "POST", "/api/playeritempurchase", call => Buy(call, data, "dollar", "stone"));
@@ -39,11 +39,12 @@ public static class Shop
 		});
 	}
 
-	/// <summary>Takes the listing's price (its field priceKey) from the player's balanceKey, then adds its pieces to the inventory.</summary>
-	static IResult Buy(Call call, string data, string priceKey, string balanceKey)
+	/// <summary>Takes the listing's price (its field priceKey) from the player's balanceKey, or with a store, checks the receipt paid there; then adds its pieces to the inventory.</summary>
+	static IResult Buy(Call call, string data, string priceKey, string balanceKey, Store paidIn = null)
 	{
 		JsonObject p = call.Who.Player, listing = Listings(data).OfType<JsonObject>().FirstOrDefault(l => Int(l, "id") == Int(call.Body, "store_id"));
 		if (listing == null) return Message("No query results for the store item.", 404);
+		if (paidIn != null && Unpaid(paidIn, call.Body, listing) is IResult refused) return refused;
 		if (priceKey != null)
 		{
 			int price = Int(listing, priceKey) ?? 0, balance = Int(p, balanceKey) ?? 0;

@@ -55,7 +55,7 @@ public static class Walks
 				return Results.Json(walks.TryGetValue(call.Who, out JsonObject walk) ? new JsonObject { ["playerstroll"] = walk.DeepClone() } : new JsonObject());
 		});
 
-		// Settles the walk and credits its rewards: nothing for a lost walk, double for a big success (double_reward).
+		// Settles the walk and credits its soul and talisman: nothing for a lost walk, double for a big success (double_reward).
 		// The ad lifts the result one step, as the app shows it: a lost walk is settled as a success, a success as a big one, a big one doubles again.
 		Authed(app, store, "PATCH", "/api/playerstroll", call =>
 		{
@@ -75,11 +75,12 @@ public static class Walks
 				doubled = factor > 1 ? 1 : 0;
 			}
 			var reply = new JsonObject { ["_id"] = Str(walk, "_id"), ["status"] = status, ["double_reward"] = doubled };
-			foreach ((string reward, string balance) in new[] { ("soul_reward", "soul"), ("talisman_reward", "talisman"), ("story_pts_reward", "story_pts") })
+			// The story points are only told: the app adds them itself (PATCH story_pts/add) when the reward reaches the main screen.
+			foreach ((string reward, string balance) in new[] { ("soul_reward", "soul"), ("talisman_reward", "talisman"), ("story_pts_reward", null) })
 			{
 				int amount = Int(walk, reward).Value * factor;
 				reply[reward] = amount;
-				p[balance] = Int(p, balance).GetValueOrDefault() + amount;
+				if (balance != null) p[balance] = Int(p, balance).GetValueOrDefault() + amount;
 			}
 			return Results.Json(reply);
 		});

@@ -9,20 +9,20 @@ namespace I2.Loc
 	{
 		static string[] languages;
 		static Dictionary<string, string[]> terms;
-		static string current;
+		const string Kept = "I2.Loc CurrentLanguage";
 
-		/// <summary>One of the languages the csv header names (the first by default); other names are ignored.</summary>
+		/// <summary>One of the languages the csv header names (the first by default), kept in PlayerPrefs across starts; other names are ignored.</summary>
 		public static string CurrentLanguage
 		{
-			get { Load(); return current; }
-			set { Load(); if (Array.IndexOf(languages, value) >= 0) current = value; }
+			get { Load(); return PlayerPrefs.GetString(Kept, languages.Length > 0 ? languages[0] : null); }
+			set { Load(); if (Array.IndexOf(languages, value) >= 0) PlayerPrefs.SetString(Kept, value); }
 		}
 
 		/// <summary>The term in the current language; a term the csv lacks (e.g. a place name from a data table) comes back as it is.</summary>
 		public static string GetTranslation(string Term)
 		{
 			Load();
-			int column = Array.IndexOf(languages, current);
+			int column = Array.IndexOf(languages, CurrentLanguage);
 			if (Term != null && column >= 0 && terms.TryGetValue(Term, out string[] row) && !string.IsNullOrEmpty(row[column])) return row[column];
 			return Term;
 		}
@@ -43,7 +43,6 @@ namespace I2.Loc
 				for (int x = 0; x < width; x++) row[x] = grid[x + 1, y];
 				terms[grid[0, y]] = row;
 			}
-			current = width > 0 ? languages[0] : null;
 		}
 	}
 }

@@ -10,13 +10,11 @@ public static class InAppBrowser
 	}
 
 	public static string CurrentPage { get; private set; }
-	public static string CurrentTitle { get; private set; }
 
 	public static void LoadHTML(string html, DisplayOptions options)
 	{
 		CurrentPage = html;
-		CurrentTitle = options != null && !options.displayURLAsPageTitle ? options.pageTitle : null;
-		Console.WriteLine("[browser] " + (CurrentTitle ?? "(page)"));
+		Console.WriteLine("[browser] " + (options != null && !options.displayURLAsPageTitle ? options.pageTitle : "(page)"));
 		Console.WriteLine(html);
 	}
 }

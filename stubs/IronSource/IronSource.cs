@@ -11,11 +11,8 @@ public class IronSource
 	public static string pluginVersion() { return typeof(IronSource).Assembly.GetName().Version.ToString(); }
 
 	public string AppKey { get; private set; }
-	public bool AppStarted { get; private set; }
-	public bool TracksNetworkState { get; private set; }
 	public bool Paused { get; private set; }
 	public int RewardedVideosShown { get; private set; }
-	public int InterstitialsShown { get; private set; }
 
 	bool rewardedAvailable, interstitialReady, showing;
 	readonly Queue<Action> steps = new Queue<Action>();
@@ -36,7 +33,7 @@ public class IronSource
 		Engine.Resetting += () => { agent = null; foreach (var f in typeof(IronSourceEvents).GetFields()) f.SetValue(null, null); };
 	}
 
-	public void reportAppStarted() { AppStarted = true; }
+	public void reportAppStarted() { }
 
 	public void validateIntegration()
 	{
@@ -44,7 +41,7 @@ public class IronSource
 			+ ", app key " + (AppKey ?? "not set yet"));
 	}
 
-	public void shouldTrackNetworkState(bool track) { TracksNetworkState = track; }
+	public void shouldTrackNetworkState(bool track) { }
 
 	public void onApplicationPause(bool isPaused) { Paused = isPaused; }
 
@@ -85,7 +82,7 @@ public class IronSource
 		showing = true;
 		interstitialReady = false;
 		Steps(() => IronSourceEvents.Raise(IronSourceEvents.onInterstitialAdOpenedEvent),
-			() => { InterstitialsShown++; IronSourceEvents.Raise(IronSourceEvents.onInterstitialAdShowSucceededEvent); },
+			() => IronSourceEvents.Raise(IronSourceEvents.onInterstitialAdShowSucceededEvent),
 			() => { showing = false; IronSourceEvents.Raise(IronSourceEvents.onInterstitialAdClosedEvent); });
 	}
 

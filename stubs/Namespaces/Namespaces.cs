@@ -6,5 +6,4 @@ namespace easyEasing { internal static class NamespaceMarker { } }
 namespace OWUtility { internal static class NamespaceMarker { } }
 namespace OWLib { internal static class NamespaceMarker { } }
 namespace OWExtensions { internal static class NamespaceMarker { } }
-namespace ow.sdk.notification { internal static class NamespaceMarker { } }
 namespace UnityEngine.Internal { internal static class NamespaceMarker { } }

@@ -116,8 +116,8 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>Where Resources.Load reads text: src/Resources, found above the working folder (or the setting UNITY_RESOURCES_DIR).</summary>
-		public static string Folder => Environment.GetEnvironmentVariable("UNITY_RESOURCES_DIR") ?? FindUp(Path.Combine("src", "Resources"));
+		/// <summary>Where Resources.Load reads text: src/Resources, found above the working folder.</summary>
+		public static string Folder => FindUp(Path.Combine("src", "Resources"));
 
 		public static string FindUp(string relative)
 		{

@@ -119,10 +119,18 @@ namespace Game.Tests
 			Assert.Single(GameObject.FindObjectsOfType<SceneAlarmCellView>());
 		}
 
-		[Fact]
-		public void J23_a_scene_alarm_due_with_no_weekday_wake_up_rings_in_Alarms_and_closing_it_stops_the_ringtone()
+		/// <summary>A new scene alarm for that scene at that time, its editor left open.</summary>
+		void NewSceneAlarm(int scene, DateTime at)
 		{
-			if (DateTime.Now.Second >= 57) Thread.Sleep((61 - DateTime.Now.Second) * 1000);
+			Type("call AlarmMainPanelController OnClickAddButton", "wait 0.5", "call EditSceneAlarmPanelController SetSelectScene " + scene);
+			for (int i = 0; i < (at.Hour + 12) % 24; i++) Type("call EditSceneAlarmPanelController AddHour");
+			for (int i = 0; i < at.Minute; i++) Type("call EditSceneAlarmPanelController AddMin");
+		}
+
+		[Fact]
+		public void J23_a_scene_alarm_switched_on_with_no_weekday_wake_up_rings_in_Alarms_named_and_closing_it_stops_the_ringtone()
+		{
+			if (DateTime.Now.Second >= 50) Thread.Sleep((61 - DateTime.Now.Second) * 1000);
 			DateTime due = DateTime.Now.Date.AddHours(DateTime.Now.Hour).AddMinutes(DateTime.Now.Minute + 1);
 			Load("Alarms");
 			Type("wait 1.5");
@@ -130,17 +138,17 @@ namespace Game.Tests
 			// Bedtime (12:00 unless moved) away from the alarm.
 			Type(due.TimeOfDay == new TimeSpan(12, 0, 0) ? "call AlarmMainPanelController SleepAddHour" : "", "call AlarmMainPanelController OnClickSaveButton");
 			CloseAlert();
-			Type("call AlarmMainPanelController OnClickSceneButton", "call AlarmMainPanelController OnClickAddButton", "wait 0.5",
-				"call EditSceneAlarmPanelController SetSelectScene 1");
-			for (int i = 0; i < (due.Hour + 12) % 24; i++) Type("call EditSceneAlarmPanelController AddHour");
-			for (int i = 0; i < due.Minute; i++) Type("call EditSceneAlarmPanelController AddMin");
+			// 出門 at the same minute, listed first and left off.
+			Type("call AlarmMainPanelController OnClickSceneButton");
+			NewSceneAlarm(0, due);
+			Type("call EditSceneAlarmPanelController OnClickSaveButton", "call EditSceneAlarmPanelController GoSave");
+			CloseAlert();
+			NewSceneAlarm(1, due);
 			Type("call RingtonePanelController Show", "call RingtonePanelController SetFormSceneAlarmPanel",
 				"call RingtoneCellView#1 OnClickRingtoneButton", "call RingtonePanelController OnClickEnterButton");
 			CloseAlert();
-			Type("call OnOffButtonController#0 OnClick", "call SceneAlarmCellView#0 OnClickIsOnButton",
-				"call SceneAlarmCellView#0 OnClickEditButton", "wait 0.5",
-				"call EditSceneAlarmPanelController OnClickSaveButton", "call EditSceneAlarmPanelController GoSave");
-			CloseAlert();
+			Type("call OnOffButtonController#1 OnClick", "call SceneAlarmCellView#1 OnClickIsOnButton");
+			Assert.Equal(new[] { false, true }, SavedAlarms().Select(a => a.isOn));
 			Assert.Null(Find("Alram Image"));
 
 			while (DateTime.Now < due) { Thread.Sleep(200); Engine.Step(); }

@@ -58,14 +58,25 @@ namespace Game.Tests
 
 		protected string ServerAddress;
 
+		/// <summary>A copy of src/Data for a server that a test changes; its folder.</summary>
+		protected string ServerData()
+		{
+			string data = Path.Combine(DataDir, "server"), source = Resources.FindUp(Path.Combine("src", "Data"));
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(data, Path.GetRelativePath(source, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			return data;
+		}
+
 		protected const string Email = "mei@example.com", Password = "secret1";
 
 		/// <summary>An account made earlier, on another phone, with its profile filled in, and this phone holding its login; its access token.</summary>
 		protected string ExistingAccount()
 		{
-			using var http = new HttpClient();
-			string body = "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}";
-			string reply = http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+			string reply = Server("POST", "/api/auth/signup", "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}");
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			PlayerPrefs.SetString("login_email", Email);
 			PlayerPrefs.SetString("login_password", Password);
@@ -83,13 +94,18 @@ namespace Game.Tests
 		protected static float Param(SimpleModel model, string name) =>
 			((Dictionary<string, float>)typeof(SimpleModel).GetField("parameters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model))[name];
 
-		/// <summary>The player as the server holds it, asked with the app's token.</summary>
-		protected string PlayerData()
+		/// <summary>A call to the server as another phone of the same player makes it, with that token, else the app's; the reply, which must succeed.</summary>
+		protected string Server(string method, string path, string body = null, string token = null)
 		{
 			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			return http.GetStringAsync(ServerAddress + "/api/playerdata").Result;
+			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token ?? PlayerPrefs.GetString("access_token"));
+			var request = new HttpRequestMessage(new HttpMethod(method), ServerAddress + path);
+			if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+			return http.Send(request).EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
 		}
+
+		/// <summary>The player as the server holds it, asked with the app's token.</summary>
+		protected string PlayerData() => Server("GET", "/api/playerdata");
 		Microsoft.AspNetCore.Builder.WebApplication server;
 
 		/// <summary>The app starting again on the same phone: objects gone, the data folder kept.</summary>

@@ -1,8 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -19,21 +16,12 @@ namespace Game.Tests
 			Directory.CreateDirectory(data);
 			File.WriteAllText(Path.Combine(data, "LotteryPoetry.csv"), "tier,weight,soul,talisman,f_up,s_up,t_down\n" + tiers);
 			StartServer(data);
-			string body = "{\"email\":\"mei@example.com\",\"password\":\"secret1\",\"password_confirmation\":\"secret1\",\"first_name\":\"Mei\",\"last_name\":\"Chan\"}";
-			using var http = new HttpClient();
-			string reply = http.PostAsync(ServerAddress + "/api/auth/signup", new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
-			PlayerPrefs.SetString("access_token", JsonNode.Parse(reply)["access_token"].ToString());
+			PlayerPrefs.SetString("access_token", ExistingAccount());
 			PlayerPrefs.SetInt("CSoul_Point", 100);
 			PlayerPrefs.SetInt("Guardian_Point", 10);
 		}
 
-		JsonNode Server(string method, string path, string body = "")
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			var request = new HttpRequestMessage(new HttpMethod(method), ServerAddress + path) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
-			return JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
-		}
+		JsonNode OnServer() => JsonNode.Parse(PlayerData());
 
 		/// <summary>The phone shaken back and forth, one jolt a frame, then at rest.</summary>
 		void Shake() => Type(Enumerable.Repeat(new[] { "accel 5 0 -1", "accel -5 0 -1" }, 16).SelectMany(x => x).Append("accel 0 0 0").ToArray());
@@ -58,7 +46,7 @@ namespace Game.Tests
 			Assert.Equal("900", Shown("m_txtCurrencySoulValue"));
 			Assert.Equal("11", Shown("m_txtCurrencyGuardianValue"));
 			Assert.Equal(1f, WalkItemInfo.Instance.needTimeItem);
-			JsonNode player = Server("GET", "/api/playerdata");
+			JsonNode player = OnServer();
 			Assert.Equal(900, (int)player["soul"]);
 			Assert.Equal(1, (int)player["t_down"]);
 
@@ -73,11 +61,11 @@ namespace Game.Tests
 			Load("Gacha");
 			Type("call GachaPanelCtrl PlayAdvertising", "wait 1", "tap m_btnGacha", "wait 2");
 			Assert.Equal("大 凶", Shown("Result Group/Title"));
-			Assert.Equal("1", Server("GET", "/api/playerdata")["flag"]["lotterypoetry_7"].ToString());
+			Assert.Equal("1", OnServer()["flag"]["lotterypoetry_7"].ToString());
 
 			Server("PATCH", "/api/playerdata/flag", "{\"lotterypoetry_7\":\"0\"}");
 			Type("call GachaPanelCtrl OnClickBack", "wait 2", "call GachaPanelCtrl PlayAdvertising", "wait 1", "tap m_btnGacha", "wait 2");
-			JsonNode player = Server("GET", "/api/playerdata");
+			JsonNode player = OnServer();
 			Assert.Equal(2, (int)player["f_up"]);
 			Assert.Equal("0", player["flag"]["lotterypoetry_7"].ToString());
 		}

@@ -111,6 +111,15 @@ namespace Game.Tests
 			// The talk settings put aside while it rang come back, auto-play included.
 			Assert.False(Talk.spLock);
 			Assert.True(Talk.isAuto);
+
+			// Auto-play switched off, a later wake-up in the same visit leaves it off.
+			Type("set DialogueManager isAuto false", "wait 1", "call OWMainGame.GameUiController CloseWakeUpReward", "wait 1",
+				"set WakeUpDataController alarmState WAKE_UP");
+			ComesDue();
+			Type("set WakeUpController wakeUpSlider 1", "wait 3");
+			TalkToEnd();
+			Assert.False(Talk.spLock);
+			Assert.False(Talk.isAuto);
 		}
 
 		[Fact]

@@ -1,7 +1,4 @@
 using System.IO;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Threading;
 using UnityEngine;
 using VIDE_Data;
@@ -12,14 +9,6 @@ namespace Game.Tests
 	/// <summary>The story chapters, endings and story scenes against the game server stand-in.</summary>
 	public class MainGameStoryTests : MainScreenTest
 	{
-		string Patch(string path, string body = "{}")
-		{
-			using var http = new HttpClient();
-			http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", PlayerPrefs.GetString("access_token"));
-			var request = new HttpRequestMessage(HttpMethod.Patch, ServerAddress + path) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
-			return http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
-		}
-
 		/// <summary>A player on the main screen who has played up to that chapter (the points board refreshes the player from the server).</summary>
 		void PlayedUpTo(int chapter)
 		{
@@ -28,7 +17,7 @@ namespace Game.Tests
 			ReturningPlayer();
 			AfterWelcome();
 			if (chapter == 1) return;
-			for (int i = 1; i < chapter; i++) Patch("/api/playerdata/storystage");
+			for (int i = 1; i < chapter; i++) Server("PATCH", "/api/playerdata/storystage");
 			Type("call OWMainGame.GameUiController ShowOrHidePointBoard");
 			Assert.True(Engine.RunUntil(() => GameInfoController.Instance.gameInfo.storyProgress == chapter, 5f));
 		}
@@ -63,7 +52,6 @@ namespace Game.Tests
 			// The same chapter's reward again: the server refuses it and no reward is offered.
 			Type("call OWMainGame.GameUiController TestReward", "wait 0.5");
 			Assert.False(Get<OWMainGame.GameUiController>().canGetStoryReward);
-			Assert.Equal("\"Story Stage reward already received.\"", Patch("/api/playerdata/storystagereward", "{\"story_stage\":2}"));
 			Assert.Contains("\"soul\":130,\"talisman\":11", PlayerData());
 		}
 

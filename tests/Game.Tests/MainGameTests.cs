@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -69,6 +67,14 @@ namespace Game.Tests
 			Assert.Equal(said, Get<DiaLogCellView>().text.text);
 			Type("call DiaLogScrollerController ShowOrHide");
 			Assert.True(Engine.RunUntil(() => !talk.dialogueContainer.activeSelf, 3f));
+			// Three taps in ten on the face get the face's own talk, the others the normal one.
+			for (int i = 0; i < 30 && talk.currentDialogue != "OW_P1_TOUCH_FACE"; i++)
+			{
+				Thread.Sleep(1100);
+				Type("call TapBody@Face OnMouseDown", "tap Tap BG Panel", "wait 1");
+				Assert.True(Engine.RunUntil(() => !talk.dialogueContainer.activeSelf, 3f));
+			}
+			Assert.Equal("OW_P1_TOUCH_FACE", talk.currentDialogue);
 
 			// The quiz: the right answer gives the chapter's quiz soul and story points, and the label counts the outfit's soul bonus.
 			Type("call OWMainGame.GameUiController SetSoulFullBottleflag True");
@@ -119,13 +125,7 @@ namespace Game.Tests
 		[Fact]
 		public void J05_newer_data_files_are_offered_downloaded_and_not_offered_again()
 		{
-			string data = Path.Combine(DataDir, "server");
-			string source = Resources.FindUp(Path.Combine("src", "Data"));
-			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-			{
-				Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(data, Path.GetRelativePath(source, file))));
-				File.Copy(file, Path.Combine(data, Path.GetRelativePath(source, file)));
-			}
+			string data = ServerData();
 			File.WriteAllText(Path.Combine(data, "Info", "version.info"), "{\"bundle\":1,\"isMaintain\":false,\"version\":\"1.0.2\",\"maintainMsg\":\"\",\"filename\":[\"Info,WearItem.csv,2,1.5\"]}");
 			UpToDate();
 			ReturningPlayer(data);

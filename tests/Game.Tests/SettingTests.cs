@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text.Json.Nodes;
 using I2.Loc;
 using UnityEngine;
@@ -63,19 +62,23 @@ namespace Game.Tests
 			Type("call LanguageController OnClickChange Chinese");
 			Assert.Equal("星期日", LocalizationManager.GetTranslation("WEEK_DAY_0"));
 
+			// The next start's main screen, before the settings are opened again; the plug-in starts afresh with the app.
 			Type("call LanguageController OnClickChange English");
-			LocalizationManager.CurrentLanguage = "Chinese";
-			Restart("Setting Scene");
-			Engine.Run(0.5f);
-			Assert.Equal("English", PlayerPrefs.GetString("Current Language"));
-			Assert.Equal("Sunday", LocalizationManager.GetTranslation("WEEK_DAY_0"));
-			LocalizationManager.CurrentLanguage = "Chinese";
+			foreach (var field in typeof(LocalizationManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+				if (!field.IsLiteral) field.SetValue(null, null);
+			Restart();
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			Engine.Run(1f);
+			Assert.Equal(System.DateTime.Now.DayOfWeek.ToString(), Shown("Game Ui Controller/nowWeekDaytext"));
 		}
 
 		[Fact]
-		public void J34_a_good_code_rewards_once_and_a_used_or_unknown_one_asks_again()
+		public void J34_a_good_code_rewards_once_with_its_wear_item_and_a_used_or_unknown_one_asks_again()
 		{
 			OpenSettings();
+			Type("set ExchangeController inputField OMAMORI100", "call ExchangeController OnClickExchange", "wait 2");
+			Assert.Equal("X 100", Shown("Reward Image/soultext"));
+			Assert.Null(Find("Reward Image/wearItemName"));
 			Type("set ExchangeController inputField YUKATA", "call ExchangeController OnClickExchange", "wait 2");
 			Assert.Equal("X 50", Shown("Reward Image/goodText"));
 			Assert.Equal("浴衣", Shown("Reward Image/wearItemName"));
@@ -136,8 +139,10 @@ namespace Game.Tests
 		public void J37_log_out_clears_the_user_and_the_next_start_asks_for_a_login()
 		{
 			OpenSettings();
+			string token = PlayerPrefs.GetString("access_token");
 			Type("call MainSettingController Logout", "wait 2");
 			Assert.Equal("成功登出", Shown("Net Msg Image/Text"));
+			Assert.Throws<HttpRequestException>(() => Server("GET", "/api/playerdata", token: token));
 			Assert.Equal(new[] { "config.sys" }, Directory.GetFiles(Path.Combine(DataDir, "UserData")).Select(Path.GetFileName));
 			Assert.False(PlayerPrefs.HasKey("login_email"));
 			Type("call NetController OnClickYesButton", "wait 3", "call StartGame OnClickStartButton");

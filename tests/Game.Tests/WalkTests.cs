@@ -1,7 +1,4 @@
 using System.IO;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -11,35 +8,19 @@ namespace Game.Tests
 	/// <summary>The walk (J24) against the game server stand-in.</summary>
 	public class WalkTests : AppTest
 	{
-		string token;
-
 		/// <summary>A signed-up player whose app has its bundles and logs in by itself, now in "Take To Walk" past the walk tutorial.</summary>
 		void Walker(string serverData = null)
 		{
 			StartServer(serverData);
-			token = ExistingAccount();
 			// One of each walk item, from a promotion code (100 soul come with them).
-			Http("PATCH", "/api/promotion", "{\"promotion_code\":\"OMAMORI100\"}");
+			Server("PATCH", "/api/promotion", "{\"promotion_code\":\"OMAMORI100\"}", ExistingAccount());
 			PlayerPrefs.SetInt("Out Door Tutor", 1);
 			LogInByItself();
-			// The walk's places come from the bundles, which the first start downloads after the data controllers woke.
-			Restart();
-			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
 			Load("Take To Walk");
 			Type("wait 1", "call AlertPageController OnClickCancelButton", "wait 1");
 		}
 
-		/// <summary>Another phone of the same player calling the server.</summary>
-		string Http(string method, string path, string body = null)
-		{
-			using var http = new HttpClient();
-			if (token != null) http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-			var request = new HttpRequestMessage(new HttpMethod(method), ServerAddress + path);
-			if (body != null) request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-			return http.Send(request).Content.ReadAsStringAsync().Result;
-		}
-
-		int Player(string key) => (int)JsonNode.Parse(Http("GET", "/api/playerdata"))[key];
+		int Player(string key) => (int)JsonNode.Parse(PlayerData())[key];
 
 		[Fact]
 		public void J24_a_walk_departs_ends_and_its_ad_doubled_reward_is_settled_and_queued_for_the_main_screen()
@@ -76,28 +57,25 @@ namespace Game.Tests
 			Type("call ActivePanelController OnClickOkButton", "wait 1");
 			Assert.Equal("成功取得獎賞", Shown("Net Msg Image/Text"));
 			Assert.Equal(200 + soul * (big ? 4 : 2), Player("soul"));
+			Assert.Equal(0, Player("story_pts"));
 			Type("call ActivePanelController GotoMainGame", "wait 1");
 			Assert.Equal("Main Game", Engine.ActiveScene);
 			Assert.False(PlayerPrefs.HasKey("Walk Start Time"));
-			// The main screen took the queued reward event.
+			// The main screen took the queued reward event; the story points reach the server by its own call, not by the settlement.
 			Assert.False(GameEventController.Instance.HasEvent());
+			Type("wait 1");
+			Assert.InRange(Player("story_pts"), 1, 12);
 		}
 
 		[Fact]
 		public void A_lost_walk_shows_nothing_won_and_the_ad_settles_it_as_a_success()
 		{
-			string data = Path.Combine(DataDir, "server");
-			foreach (string file in Directory.GetFiles(Resources.FindUp(Path.Combine("src", "Data")), "*", SearchOption.AllDirectories))
-			{
-				string copy = Path.Combine(data, Path.GetRelativePath(Resources.FindUp(Path.Combine("src", "Data")), file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			// The first place never succeeds and takes no time.
+			string data = ServerData();
+			// The first place never succeeds; the time item ends the walk at once.
 			string places = Path.Combine(data, "AB", "myomamori_info", "PlaceInfo.csv");
-			File.WriteAllText(places, File.ReadAllText(places).Replace("0,PLACE_1,0,90,1,", "0,PLACE_1,0,0,0,"));
+			File.WriteAllText(places, File.ReadAllText(places).Replace("0,PLACE_1,0,90,1,", "0,PLACE_1,0,0,1,"));
 			Walker(data);
-			Type("call UiController OnClickOkButton", "call ActivePanelController GoNow", "wait 1", "scene Take To Walk", "wait 1");
+			Type("call ChangeIconButton@NeedTimeItem Change", "call UiController OnClickOkButton", "call ActivePanelController GoNow", "wait 1", "scene Take To Walk", "wait 1");
 			Assert.Equal("失敗", Shown("Lost Msg/Text"));
 			Assert.Equal("0", Shown("Active Panel/soulPointText"));
 
@@ -111,11 +89,11 @@ namespace Game.Tests
 		public void A_refused_departure_is_sent_again_by_its_retry()
 		{
 			Walker();
-			string walk = Http("POST", "/api/playerstroll", "{\"location_id\":8}");
+			string walk = Server("POST", "/api/playerstroll", "{\"location_id\":8}");
 			Type("call UiController OnClickOkButton", "call ActivePanelController GoNow", "wait 1");
 			Assert.Equal("網路異常\n\n重新出發?", Shown("Place Error Image/Text"));
 
-			Http("PATCH", "/api/playerstroll", "{\"id\":\"" + JsonNode.Parse(walk)["playerstroll"]["_id"] + "\",\"ad\":0}");
+			Server("PATCH", "/api/playerstroll", "{\"id\":\"" + JsonNode.Parse(walk)["playerstroll"]["_id"] + "\",\"ad\":0}");
 			((RendaLia.UiController)Engine.FindComponent("RendaLia.UiController")).errorYesButton.onClick.Invoke();
 			Type("wait 1");
 			Assert.Equal("Main Game", Engine.ActiveScene);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -17,15 +15,10 @@ namespace Game.Tests
 		{
 			StartServer();
 			string token = ExistingAccount();
-			using (var http = new HttpClient())
+			foreach (string item in bought)
 			{
-				http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-				foreach (string item in bought)
-				{
-					string[] p = item.Split(' ');
-					string purchase = "{\"store_id\":" + p[0] + ",\"payment_method\":\"" + p[1] + "\"}";
-					http.PostAsync(ServerAddress + "/api/playerpurchase", new StringContent(purchase, System.Text.Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
-				}
+				string[] p = item.Split(' ');
+				Server("POST", "/api/playerpurchase", "{\"store_id\":" + p[0] + ",\"payment_method\":\"" + p[1] + "\"}", token);
 			}
 			LogInByItself();
 			PlayerPrefs.SetInt("Is_Shopping_Mode", shop ? 1 : 0);
@@ -91,13 +84,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J26_a_money_item_goes_to_the_billing_store_which_declines_it_unpaid()
+		public void J26_a_money_item_goes_to_the_billing_store_which_declines_it_unpaid_and_a_paid_receipt_makes_it_owned()
 		{
 			typeof(BrivoTro.Purchaser).GetField("m_StoreController", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Enter(true);
 			Type("call WearTypeCellView#4 OnClickButton", "call WearItemCellView#0 OnClickButton", "call Purchaser BuyMyProduct owcm.glasses.402", "wait 1");
 			Assert.Equal("已取消購買", Shown("Net Msg Image/Text"));
 			Assert.Contains("\"inventory\":[]", PlayerData());
+
+			UnityEngine.Purchasing.UnityPurchasing.TestPays = true;
+			try
+			{
+				Type("call NetController OnClickYesButton", "call Purchaser BuyMyProduct owcm.glasses.402", "wait 1");
+				Assert.Equal("操作完成\n已成功購入", Shown("Net Msg Image/Text"));
+				Assert.Contains("\"inventory\":[402]", PlayerData());
+			}
+			finally { UnityEngine.Purchasing.UnityPurchasing.TestPays = false; }
 		}
 
 		[Fact]
