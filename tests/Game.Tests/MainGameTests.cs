@@ -168,6 +168,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("Is_Shopping_Mode"));
 
 			Load("Main Game");
+			Engine.Run(1f);
 			System.Environment.SetEnvironmentVariable("GAME_SERVER", null);
 			Type("call OWEvent.UiController GoToTakeToWalk", "wait 0.5");
 			Assert.Equal("請連接互連網以進行散步", Shown("Net Msg Image/Text"));
