@@ -208,7 +208,7 @@ public class ConfigInfoController : MonoBehaviour {
         config.soundEffectVolume = PlayerPrefs.GetFloat("config.soundEffectVolume", config.soundEffectVolume);
         config.isMc = PlayerPrefs.GetInt("config.isMc", 1) == 1;
         config.mcVolume = PlayerPrefs.GetFloat("config.mcVolume", config.mcVolume);
-        config.isAutoPlay = PlayerPrefs.GetInt("config.isAutoPlay", 1) == 1;
+        config.isAutoPlay = PlayerPrefs.GetInt("config.isAutoPlay", 0) == 1;
         config.playSeconds = PlayerPrefs.GetFloat("config.playSeconds", 10.0f);
         config.isHq = PlayerPrefs.GetInt("config.isHq", 1) == 1;
         config.isShock = PlayerPrefs.GetInt("config.isShock", 1) == 1;

@@ -27,6 +27,7 @@ public class LoadAssetBundle : MonoBehaviour
   private bool needDownload;
   private int  downloadFileCount;
   private      WWW   myWWW;
+  private byte[] abVersion; // saved once every bundle is in
 
   void Start()
   {
@@ -69,9 +70,10 @@ public class LoadAssetBundle : MonoBehaviour
      
       string pathForSave = Path.Combine(Application.persistentDataPath, "AB");
         pathForSave = Path.Combine(pathForSave, abFileList[loadIndex]);
-      if (myWWW.bytes.Length == 0)
+      if (myWWW.error != null || myWWW.bytes.Length == 0)
       {
-        Load(abFileList[loadIndex]);
+        text.text = abFileList[loadIndex] + " Error: " + myWWW.error;
+        loadIndex = -1;
       }
       else
       {
@@ -89,6 +91,7 @@ public class LoadAssetBundle : MonoBehaviour
         else
         {
           loadIndex = -1;
+          File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "AB", "ABVersion"), abVersion);
           text.text = "All Done";
           button.gameObject.SetActive(true);
 
@@ -185,7 +188,7 @@ public class LoadAssetBundle : MonoBehaviour
                 {
                     text.gameObject.SetActive(true);
 
-                    File.WriteAllBytes(path, www.bytes);
+                    abVersion = www.bytes;
 
                     LoadFormTable(item);
                 }
@@ -194,7 +197,7 @@ public class LoadAssetBundle : MonoBehaviour
             {
                 text.gameObject.SetActive(true);
 
-                File.WriteAllBytes(path, www.bytes);
+                abVersion = www.bytes;
                 string[,] item = CSVReader.SplitCsvGrid(www.text);
                 LoadFormTable(item);
             }

@@ -60,7 +60,7 @@ public class NetController : MonoBehaviour
     
     public AppearanceInfo appearanceInfo = new AppearanceInfo();
     
-    string url = "http://p1.game-server.example";
+    string url = "https://p1.game-server.example";
   private GameObject mainDataObj;
 
   private bool isFastLogin = false; // 用於判斷是否快速登入，避免回應訊息的影響
@@ -87,7 +87,7 @@ public class NetController : MonoBehaviour
       Debug.Log("mainDataObj = " + mainDataObj.name);
     }
         
-        MainStateController.Instance.isRealServer = url == "http://p1.game-server.example";
+        MainStateController.Instance.isRealServer = url == "https://p1.game-server.example";
   }
 
   // Use this for initialization
@@ -109,6 +109,19 @@ public class NetController : MonoBehaviour
         isFastLogin = _isFastLogin;
         StartCoroutine(UploadLogin(false));
         
+        if(!isFastLogin)
+          ShowNetMsg("登入中\n請等待回應", false);
+    }
+
+    /// <summary>
+    /// Requests the login with the stored token; a password kept by an earlier version is dropped.
+    /// </summary>
+    public void RequestTokenLogin(bool _isFastLogin = false)
+    {
+        isFastLogin = _isFastLogin;
+        PlayerPrefs.DeleteKey("login_password");
+        StartCoroutine(IGetPlayerdataWithLogin(true));
+
         if(!isFastLogin)
           ShowNetMsg("登入中\n請等待回應", false);
     }
@@ -235,7 +248,7 @@ public class NetController : MonoBehaviour
                 
 
                 PlayerPrefs.SetString("login_email", signUpInfo.email);
-                PlayerPrefs.SetString("login_password", signUpInfo.password);
+                PlayerPrefs.DeleteKey("login_password");
                 PlayerPrefs.SetString("create_email", signUpInfo.email);
                 PlayerPrefs.SetInt("IsNewGame", 1);
                 PlayerPrefs.Save();
@@ -325,7 +338,7 @@ public class NetController : MonoBehaviour
                 }
 
                 PlayerPrefs.SetString("login_email", signUpInfo.email);
-                PlayerPrefs.SetString("login_password", signUpInfo.password);
+                PlayerPrefs.DeleteKey("login_password");
 
                 SetNewGamePlayerPerfs();
 
@@ -457,7 +470,8 @@ public class NetController : MonoBehaviour
         }
 
         PlayerPrefs.SetString("login_email", loginInfo.email);
-        PlayerPrefs.SetString("login_password", loginInfo.password);
+        // The password is not kept: the next start logs in with the token.
+        PlayerPrefs.DeleteKey("login_password");
 
         if (isNewGame)
         {
@@ -1939,7 +1953,7 @@ public class NetController : MonoBehaviour
     }
   }
 
-  IEnumerator IGetPlayerdataWithLogin()
+  IEnumerator IGetPlayerdataWithLogin(bool byToken = false)
   {
         Debug.LogWarning("<<<<          IGetPlayerdataWithLogin            >>>> ");
         UnityWebRequest request = UnityWebRequest.Get(url + "/api/playerdata");
@@ -1959,6 +1973,19 @@ public class NetController : MonoBehaviour
     else
     {
       JSONNode node = JSONNode.Parse(request.downloadHandler.text);
+      if (node["message"] != null && byToken)
+      {
+        // The stored token is refused: the login is asked for again, as after a wrong password.
+        if (!isFastLogin)
+        {
+          GameObject.Find("Start Panel").GetComponent<StartGame>().isAutoRun = false;
+          PlayerPrefs.SetString("UserInfo.firstName", string.Empty);
+          PlayerPrefs.SetString("login_email", string.Empty);
+          PlayerPrefs.Save();
+          ShowNetMsg("帳戶無效或密碼不符\n", true);
+        }
+        yield break;
+      }
       if (node["message"] != null)
       {
         ShowNetMsgGotoMain();
@@ -2459,6 +2486,10 @@ public class NetController : MonoBehaviour
 
     private void UpdateInfoByNode(JSONNode node, bool needUser = true)
     {
+            if (node["message"] != null)
+            {
+                return; // an error reply holds no player data
+            }
             if (needUser)
       {
                 

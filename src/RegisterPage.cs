@@ -106,6 +106,7 @@ public class RegisterPage : MonoBehaviour {
                 netController.updateInfo.doy = userInfo.year;
                 netController.updateInfo.dom = userInfo.month;
                 netController.updateInfo.dod = userInfo.day;
+                netController.RequestLoginAndNewGame();
             } else {
                 netController.updateInfo.first_name = userInfo.firstName;
                 netController.updateInfo.last_name = userInfo.lastName;

@@ -40,6 +40,7 @@ public class StartGame : MonoBehaviour {
     private bool noVersionFile;
     private float waitMaintainTime;
     private int downloadCount;
+    private bool downloadFailed;
     private float startValue = 1.0f;
     private float endValue = 0.2f;
     public bool isAutoRun = true;
@@ -188,32 +189,30 @@ public class StartGame : MonoBehaviour {
     public void DoStartGame() {
         string userName = PlayerPrefs.GetString("UserInfo.firstName", string.Empty);
         string userEmail = PlayerPrefs.GetString("login_email", string.Empty);
-        string userPassword = PlayerPrefs.GetString("login_password", string.Empty);
+        string userToken = PlayerPrefs.GetString("access_token", string.Empty);
 
         Debug.Log("UseName:" + userName + " " + userEmail + " " + isAutoRun.ToString());
         if (userEmail != string.Empty &&
-            userPassword != string.Empty &&
+            userToken != string.Empty &&
             userName != string.Empty &&
             isAutoRun) {
             netController.loginInfo.email = userEmail;
-            netController.loginInfo.password = userPassword;
             netController.loginInfo.remember_me = true;
-            netController.RequestLogin(isAutoRun);
+            netController.RequestTokenLogin(isAutoRun);
         }
     }
 
     public void DoStartGameOffline() {
         string userName = PlayerPrefs.GetString("UserInfo.firstName", string.Empty);
         string userEmail = PlayerPrefs.GetString("login_email", string.Empty);
-        string userPassword = PlayerPrefs.GetString("login_password", string.Empty);
+        string userToken = PlayerPrefs.GetString("access_token", string.Empty);
 
         Debug.Log("UseName:" + userName + " " + userEmail + " " + isAutoRun.ToString());
         if (userEmail != string.Empty &&
-            userPassword != string.Empty &&
+            userToken != string.Empty &&
             userName != string.Empty &&
             isAutoRun) {
             netController.loginInfo.email = userEmail;
-            netController.loginInfo.password = userPassword;
             netController.loginInfo.remember_me = true;
 
             EasyLoading.Instance.ChangeScene("Main Game");
@@ -249,17 +248,15 @@ public class StartGame : MonoBehaviour {
 
     public void GotoMainGame() {
         string account = PlayerPrefs.GetString("login_email", string.Empty);
-        string password = PlayerPrefs.GetString("login_password", string.Empty);
 
         if (account == string.Empty) {
             loginPage.SetActive(true);
             ShowStart();
         } else {
             netController.loginInfo.email = account;
-            netController.loginInfo.password = password;
             netController.loginInfo.remember_me = true;
 
-            netController.RequestLogin(false);
+            netController.RequestTokenLogin(false);
         }
 
     }
@@ -306,6 +303,7 @@ public class StartGame : MonoBehaviour {
 
     IEnumerator IDownloadFile() {
         downloadCount = 0;
+        downloadFailed = false;
         foreach (string filename in downloadList) {
             StartCoroutine(ILoadingFormWeb(filename));
             Debug.Log(filename);
@@ -326,6 +324,7 @@ public class StartGame : MonoBehaviour {
         fileSizeText.text = "已下載： " + Math.Round(downloadSize, 2) + "MB" + "/" + System.Math.Round(totalFileSize, 2) + "MB";
         yield return new WaitForEndOfFrame();
 
+        downloadFailed |= www.error != null;
         if (www.error == null) {
             string path = Path.GetFullPath(Path.Combine(Application.persistentDataPath, info[0], info[1]));
             if (IsInsideDataPath(path)) {
@@ -340,18 +339,21 @@ public class StartGame : MonoBehaviour {
                 Debug.LogWarning("Skip file outside data path: " + filename);
             }
         }
+        www.Dispose();
         yield return new WaitForEndOfFrame();
 
         downloadCount++;
         if (downloadCount >= downloadList.Count) {
-            //Write-Version-Json
-            string path = Path.Combine(Application.persistentDataPath, "Info");
-            string path2 = Path.Combine(path, "version.info");
+            //Write-Version-Json, unless a file failed: it is then downloaded again next time
+            if (!downloadFailed) {
+                string path = Path.Combine(Application.persistentDataPath, "Info");
+                string path2 = Path.Combine(path, "version.info");
 
-            string content = JsonUtility.ToJson(serverVersionControlInfo);
-            StreamWriter sw = new StreamWriter(path2);
-            sw.WriteLine(content);
-            sw.Close();
+                string content = JsonUtility.ToJson(serverVersionControlInfo);
+                StreamWriter sw = new StreamWriter(path2);
+                sw.WriteLine(content);
+                sw.Close();
+            }
 
             //Open Start Button
             startButton.SetActive(true);

@@ -316,12 +316,14 @@ public class DownloadController : MonoBehaviour
     }
 
     int downloadCount = 0;
+    bool downloadFailed = false;
     /// <summary>
     /// Starts one download per frame without waiting, so all requests run at once.
     /// </summary>
     IEnumerator IDownloadFile()
     {
         downloadCount = 0;
+        downloadFailed = false;
         foreach (string filename in downloadList)
         {
             StartCoroutine(ILoadingFormWeb(filename));
@@ -347,6 +349,7 @@ public class DownloadController : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // Only successful responses are written, into persistentDataPath/folder/filename.
+        downloadFailed |= www.error != null;
         if (www.error == null)
         {
             string folderPath = Path.Combine(Application.persistentDataPath, infos[0]);
@@ -359,20 +362,24 @@ public class DownloadController : MonoBehaviour
             Debug.Log(webLink + "->" + filePath);
             File.WriteAllBytes(filePath, www.downloadHandler.data);
         }
+        www.Dispose();
         yield return new WaitForEndOfFrame();
         downloadCount++;
-        // The download that finishes last saves the server list as the new client version.info and
-        // then closes the popup.
+        // The download that finishes last saves the server list as the new client version.info,
+        // unless a file failed (the update is then offered again), and then closes the popup.
         if (downloadCount >= downloadList.Count)
         {
-            string infoPath = Path.Combine(Application.persistentDataPath, "Info");
-            string infoFile = Path.Combine(infoPath, "version.info");
+            if (!downloadFailed)
+            {
+                string infoPath = Path.Combine(Application.persistentDataPath, "Info");
+                string infoFile = Path.Combine(infoPath, "version.info");
 
-            string jsonStr = JsonUtility.ToJson(serverVersionControlInfo);
+                string jsonStr = JsonUtility.ToJson(serverVersionControlInfo);
 
-            StreamWriter writer = new StreamWriter(infoFile);
-            writer.WriteLine(jsonStr);
-            writer.Close();
+                StreamWriter writer = new StreamWriter(infoFile);
+                writer.WriteLine(jsonStr);
+                writer.Close();
+            }
 
             Invoke("CancelPopUp", 0.25f);
         }

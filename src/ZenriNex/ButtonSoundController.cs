@@ -30,8 +30,9 @@ namespace ZenriNex
 
 		void Awake()
 		{
-			// Both AudioSource fields must be assigned before Awake, or setting their volume
-			// throws.
+			// One made by Instance has no sounds assigned: it gets silent sources of its own.
+			if (buttonOnSound == null) buttonOnSound = gameObject.AddComponent<AudioSource>();
+			if (buttonOffSound == null) buttonOffSound = gameObject.AddComponent<AudioSource>();
 			Reset();
 		}
 

@@ -20,7 +20,7 @@ public static class Settings
 	{
 		var used = new HashSet<string>();
 
-		// The app applies the player fields of any reply before it reads "message", so every reply carries the player.
+		// Every reply carries the player, an error's too.
 		static IResult Reply(JsonObject player, string key, JsonNode value, int status = 200)
 		{
 			JsonObject reply = player.DeepClone().AsObject();

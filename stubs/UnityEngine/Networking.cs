@@ -95,6 +95,8 @@ namespace UnityEngine.Networking
 		public string error => isDone ? call.error : null;
 		public bool isNetworkError => isDone && call.networkError;
 		public bool isHttpError => isDone && !call.networkError && call.code >= 400;
+
+		public void Dispose() { }
 	}
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation

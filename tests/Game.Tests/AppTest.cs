@@ -79,8 +79,8 @@ namespace Game.Tests
 			string reply = Server("POST", "/api/auth/signup", "{\"email\":\"" + Email + "\",\"password\":\"" + Password + "\",\"password_confirmation\":\"" + Password + "\",\"first_name\":\"Mei\",\"last_name\":\"Chan\",\"job\":\"2,師奶\",\"doy\":2000,\"dom\":7,\"dod\":1}");
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			PlayerPrefs.SetString("login_email", Email);
-			PlayerPrefs.SetString("login_password", Password);
-			return JsonNode.Parse(reply)["access_token"].ToString();
+			PlayerPrefs.SetString("access_token", JsonNode.Parse(reply)["access_token"].ToString());
+			return PlayerPrefs.GetString("access_token");
 		}
 
 		/// <summary>The app started with that login: it downloads the bundles and goes on to the main screen by itself.</summary>

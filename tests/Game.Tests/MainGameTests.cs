@@ -89,6 +89,12 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Contains("\"soul\":110", PlayerData());
 			Assert.Contains("\"story_pts\":5", PlayerData());
+
+			// With the session ended elsewhere, the reward's bare error leaves the balances as they are.
+			int soul = CurrencyInfoController.Instance.currencyInfo.soulPoint;
+			Server("GET", "/api/auth/logout");
+			Type("call NetController PatchQaReward 1", "wait 1");
+			Assert.Equal(soul, CurrencyInfoController.Instance.currencyInfo.soulPoint);
 		}
 
 		[Fact]
@@ -142,6 +148,14 @@ namespace Game.Tests
 			Engine.Run(8f);
 			Assert.False(Get<DownloadController>().waitDownload);
 			Assert.Null(Find("Alert Page/Comfirm Download Image"));
+
+			// A file that fails to come keeps the old list, so the update is offered again.
+			File.WriteAllText(Path.Combine(data, "Info", "version.info"), "{\"bundle\":1,\"isMaintain\":false,\"version\":\"1.0.3\",\"maintainMsg\":\"\",\"filename\":[\"Info,WearItem.csv,3,1.5\"]}");
+			File.Delete(Path.Combine(data, "Info", "Info", "WearItem.csv"));
+			Restart();
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			Type("call DownloadController ReadyDownload", "wait 3");
+			Assert.Contains("1.0.2", File.ReadAllText(Path.Combine(DataDir, "Info", "version.info")));
 		}
 
 		[Fact]

@@ -77,6 +77,17 @@ namespace Game.Tests
 			string player = PlayerData();
 			Assert.Contains("\"first_name\":\"Mei\"", player);
 			Assert.Contains("\"month\":3", player);
+
+			// On another phone the same account starts a new game: it logs in and the new profile is patched.
+			Restart();
+			PlayerPrefs.DeleteAll();
+			Type("wait 3", "call StartGame OnClickStartButton", "call LoginPage SetIsNewGame True",
+				"set LoginPage loginNameInputField " + Email, "set LoginPage passwordInputField " + Password, "call LoginPage OnClickLoginButton",
+				"set RegisterPage firstNameInputField Yu", "set RegisterPage lastNameInputField Chan", "call RegisterPage OnClickOkButton", "wait 3");
+			Assert.Equal("全新遊戲登入完成", Shown("Net Msg Image/Text"));
+			Type("call NetController OnClickYesButton", "wait 3");
+			Assert.Equal("Main Game", Engine.ActiveScene);
+			Assert.Contains("\"first_name\":\"Yu\"", PlayerData());
 		}
 
 		[Fact]
@@ -96,17 +107,33 @@ namespace Game.Tests
 			Type("set LoginPage passwordInputField " + Password, "call LoginPage OnClickLoginButton", "wait 3");
 			Assert.Equal("Main Game", Engine.ActiveScene);
 			Assert.NotEmpty(PlayerPrefs.GetString("access_token"));
+			Assert.DoesNotContain(Password, File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json")));
 
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			Restart();
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+
+			// A stored login that the server no longer takes is reported, then asked for again.
+			Server("GET", "/api/auth/logout");
+			Restart();
+			Type("wait 3", "call StartGame OnClickStartButton", "wait 1");
+			Assert.Equal("帳戶無效或密碼不符\n", Shown("Net Msg Image/Text"));
+			Type("call NetController OnClickYesButton", "call StartGame OnClickStartButton");
+			Assert.NotNull(Find("Login Page"));
 		}
 
 		[Fact]
 		public void J05_bundles_are_downloaded_once_per_version()
 		{
-			StartServer();
+			string data = ServerData(), flower = Path.Combine(data, "AB", "myomamori_flower");
+			Directory.Move(flower, flower + "-away");
+			StartServer(data);
 			Load("Start Page");
+			Engine.Run(3f);
+			Assert.StartsWith("myomamori_flower Error", Shown("Asset Bundle Loader/text"));
+
+			Directory.Move(flower + "-away", flower);
+			Restart();
 			Engine.Run(3f);
 			string ab = Path.Combine(DataDir, "AB");
 			Assert.Equal("All Done", Shown("Asset Bundle Loader/text"));

@@ -95,6 +95,12 @@ namespace Game.Tests
 
 			Type("set ExchangeController inputField NOSUCHCODE", "call ExchangeController OnClickExchange", "wait 2");
 			Assert.Equal("此序號不存在, 請輸入其他序號", Shown("Net Msg Image/Text"));
+
+			// With the session ended elsewhere, the bare error leaves the balances as they are.
+			Server("GET", "/api/auth/logout");
+			Type("call NetController OnClickYesButton", "set ExchangeController inputField OMAMORI100", "call ExchangeController OnClickExchange", "wait 2");
+			Assert.Equal("網絡發生異常, 請重試", Shown("Net Msg Image/Text"));
+			Assert.Equal(200, CurrencyInfoController.Instance.currencyInfo.soulPoint);
 		}
 
 		[Fact]

@@ -23,7 +23,7 @@ namespace Game.Tests
 
 			PlayerPrefs.SetString("UserInfo.firstName", "Mei");
 			PlayerPrefs.SetString("login_email", "mei@example.com");
-			PlayerPrefs.SetString("login_password", "secret1");
+			PlayerPrefs.SetString("access_token", "token1");
 			Restart();
 			Engine.Run(3f);
 			Assert.Equal("Main Game", Engine.ActiveScene);

@@ -53,6 +53,7 @@ namespace Game.Tests
 			Type("call ActivePanelController OnClickAdButton", "wait 1");
 			Assert.Equal(1, PlayerPrefs.GetInt("Walk ad"));
 			Assert.Equal((soul * (big ? 4 : 2)).ToString(), Shown("Upgrade Soul Point"));
+			Assert.NotEqual("AdSkipped Image", Object.FindObjectOfType<ActivePanelController>().alertPageController.currentObj.name);
 
 			Type("call ActivePanelController OnClickOkButton", "wait 1");
 			Assert.Equal("成功取得獎賞", Shown("Net Msg Image/Text"));

@@ -36,14 +36,18 @@ public class IronSourceAdAdapter : IAdAdapter
 
 	}
 
+	bool rewarded;
+
 	/// <summary>
-	/// Skipped is reported on every close. A caller that already got Finished from the reward event
-	/// can also receive Skipped for the same view.
+	/// Skipped is reported on a close that no reward event came before; a rewarded view has
+	/// already reported Finished.
 	/// </summary>
 	private void RewardedVideoAdClosedEvent()
 	{
 		Debug.Log("[RewardedVideoAdClosedEvent] ......................");
-		if (Advertisement._options != null) {
+		if (rewarded) {
+			rewarded = false;
+		} else if (Advertisement._options != null) {
 			Debug.Log("[RewardedVideoAdClosedEvent] ShowResult.Skipped");
 			Advertisement._options.resultCallback (ShowResult.Skipped);
 		} else {
@@ -76,6 +80,7 @@ public class IronSourceAdAdapter : IAdAdapter
 	/// </summary>
 	private void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
 	{
+		rewarded = true;
 		if (Advertisement._options != null) {
 			Advertisement._options.resultCallback (ShowResult.Finished);
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ow.sdk.notification;
+using SimpleJSON;
 using UnityEngine;
 
 namespace CYBETIX.SDK.NotificationKit
@@ -37,19 +38,12 @@ namespace CYBETIX.SDK.NotificationKit
 		public static Notification[] GetNotifications()
 		{
 			string array = unityNotificationAdapter.CallStatic<string>("getNotifications");
-			// Brackets are stripped and the text is split on ",{". Every piece after the first
-			// gets its brace back, so "[{a},{b}]" becomes "{a}" and "{b}".
-			array = array.Replace("[",string.Empty).Replace("]",string.Empty);
-			string[] strs = array.Split(new string[]{",{"},StringSplitOptions.RemoveEmptyEntries);
+			// The JSON array is parsed, so brackets and commas inside the texts stay as they are.
+			JSONArray nodes = JSONNode.Parse(array).AsArray;
 			List<Notification> items = new List<Notification>();
-			for(int i=0; i<strs.Length;i++)
+			for(int i=0; i<nodes.Count;i++)
 			{
-				string str = strs[i];
-				if(i>0)
-				{
-					str = "{"+str;
-				}
-				items.Add(JsonUtility.FromJson<Notification>(str));
+				items.Add(JsonUtility.FromJson<Notification>(nodes[i].ToString()));
 			}
 			return items.ToArray();
 		}
