@@ -184,10 +184,10 @@ public class ActivePanelController : MonoBehaviour
 
     public void SetResultByNet()
     {
-       // Status plus the double flag. The double flag defaults to 1 when unset, so a saved status
-       // of 0 with no flag gives 1 and shows success. Values outside 0 to 3 change nothing and
-       // leave state RUNNING.
-       int statusCode = PlayerPrefs.GetInt("Walk Status", 0) + PlayerPrefs.GetInt("Walk Double Reward", 1);
+       // Status and the double flag, read as GetRewardByNet reads them: the flag upgrades any
+       // success to a big success, and with no flag saved the status stands.
+       int statusCode = PlayerPrefs.GetInt("Walk Status", 0);
+       if ((statusCode>0)&&PlayerPrefs.GetInt("Walk Double Reward", 0)>0) statusCode = 2;
         //                   (statusCode: 0 = 失敗, 1 = 成功, 2 = 大成功)
         soulPoint = soul_reward;
         guardPoint = talisman_reward;
@@ -675,10 +675,10 @@ Debug.Log("placeInfo.goodFeelPoint.ToString() + " + placeInfo.goodFeelPoint.ToSt
         }
         else if (state == STATE.BIG_SUCCESS)
         {
+            // The points already carry the outfit bonus; SetPointUpgradeResult below shows them.
             soulPoint *= 2;
             guardPoint *= 2;
             storyPoint *= 2;
-            SetPointResult();
             bigSuccessMsg.gameObject.SetActive(false);
 
         }
@@ -714,6 +714,10 @@ Debug.Log("placeInfo.goodFeelPoint.ToString() + " + placeInfo.goodFeelPoint.ToSt
         soulPoint = json["soul_reward"].AsInt;
         guardPoint= json["talisman_reward"].AsInt;
         storyPoint= json["story_pts_reward"].AsInt;
+        // Saved as the walk's rewards, so the setups below, which reload them, show these.
+        PlayerPrefs.SetInt("Walk soul_reward", soulPoint);
+        PlayerPrefs.SetInt("Walk talisman_reward", guardPoint);
+        PlayerPrefs.SetInt("Walk story_pts_reward", storyPoint);
         PlaceInfo placeInfo = placeInfoDataController.GetPlaceInfo(placeId);
         CopyPoint();
         if (state == STATE.LOST)
@@ -750,9 +754,11 @@ Debug.Log("placeInfo.goodFeelPoint.ToString() + " + placeInfo.goodFeelPoint.ToSt
         {
             statusCode = 2;
         }
-        soulPoint = json["soul_reward"].AsInt;
-        guardPoint = json["talisman_reward"].AsInt;
-        storyPoint = json["story_pts_reward"].AsInt;
+        // The settled amounts are saved as the walk's rewards: the setups below reload them into the
+        // points shown, added here and sent to the main screen.
+        PlayerPrefs.SetInt("Walk soul_reward", json["soul_reward"].AsInt);
+        PlayerPrefs.SetInt("Walk talisman_reward", json["talisman_reward"].AsInt);
+        PlayerPrefs.SetInt("Walk story_pts_reward", json["story_pts_reward"].AsInt);
         switch (statusCode)
         {
             case 0:

@@ -157,8 +157,9 @@ public class PlaceInfoDataController : MonoBehaviour {
         {
             var infos = JSON.Parse(item.Value.ToString());
             var info_id = infos["location_id"].AsInt;
-            // Find returns null when no loaded place has this id.
+            // Find returns null when no loaded place has this id; such an entry is skipped.
             var placeInfo = placeInfos.Find(x => x.id == info_id);
+            if (placeInfo == null) continue;
             // Server duration is read as an integer even though needTimePoint is a float.
             placeInfo.needTimePoint = infos["duration"].AsInt;
             placeInfo.goodFeelPoint = infos["favorability"].AsInt;

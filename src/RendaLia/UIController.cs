@@ -588,6 +588,12 @@ namespace RendaLia
 				PlayerPrefs.SetString("Walk End Time", dt3.Ticks.ToString());  //放DateTime日期加時間
 
 				PlayerPrefs.SetInt("Walk Place", parseInfos["location_id"].AsInt);
+				// The walk's result and rewards, as receivePlayerStroll saves them at departure.
+				PlayerPrefs.SetInt("Walk Status", parseInfos["status"].AsInt);
+				PlayerPrefs.SetInt("Walk Double Reward", parseInfos["double_reward"].AsInt);
+				PlayerPrefs.SetInt("Walk soul_reward", parseInfos["soul_reward"].AsInt);
+				PlayerPrefs.SetInt("Walk talisman_reward", parseInfos["talisman_reward"].AsInt);
+				PlayerPrefs.SetInt("Walk story_pts_reward", parseInfos["story_pts_reward"].AsInt);
 
 				TimeSpan ts1 = DateTime.Now - dt4;
 

@@ -48,7 +48,7 @@ namespace Game.Tests
 			Load("Take To Walk");
 			Type("wait 1");
 			bool big = PlayerPrefs.GetInt("Walk Double Reward") == 1;
-			int soul = PlayerPrefs.GetInt("Walk soul_reward");
+			int soul = PlayerPrefs.GetInt("Walk soul_reward"), story = PlayerPrefs.GetInt("Walk story_pts_reward");
 			Assert.Equal(big ? "大成功" : "成功", Shown(big ? "Big Success Msg/Text" : "Success Msg/Text"));
 			Type("call ActivePanelController OnClickAdButton", "wait 1");
 			Assert.Equal(1, PlayerPrefs.GetInt("Walk ad"));
@@ -64,7 +64,8 @@ namespace Game.Tests
 			// The main screen took the queued reward event; the story points reach the server by its own call, not by the settlement.
 			Assert.False(GameEventController.Instance.HasEvent());
 			Type("wait 1");
-			Assert.InRange(Player("story_pts"), 1, 12);
+			// The settled amounts, not the departure's, reach the main screen.
+			Assert.Equal(story * (big ? 4 : 2), Player("story_pts"));
 		}
 
 		[Fact]
@@ -78,11 +79,44 @@ namespace Game.Tests
 			Type("call ChangeIconButton@NeedTimeItem Change", "call UiController OnClickOkButton", "call ActivePanelController GoNow", "wait 1", "scene Take To Walk", "wait 1");
 			Assert.Equal("失敗", Shown("Lost Msg/Text"));
 			Assert.Equal("0", Shown("Active Panel/soulPointText"));
+			// Its OK leaves the walk unsettled on the server: seen again, it is still lost.
+			Type("call ActivePanelController OnClickOkButton", "scene Take To Walk", "wait 1");
+			Assert.Equal("失敗", Shown("Lost Msg/Text"));
 
 			int soul = PlayerPrefs.GetInt("Walk soul_reward");
 			Type("call ActivePanelController OnClickAdButton", "wait 1", "call ActivePanelController OnClickOkButton", "wait 1");
 			Assert.Equal("成功", Shown("Success Msg/Text"));
 			Assert.Equal(200 + soul, Player("soul"));
+		}
+
+		[Fact]
+		public void The_ad_on_a_big_success_doubles_it_with_the_outfit_bonus_taken_once()
+		{
+			// Dressed in the shrine maiden's robe: 50% more soul.
+			Directory.CreateDirectory(Path.Combine(DataDir, "UserData"));
+			File.WriteAllText(Path.Combine(DataDir, "UserData", "ChararterWear.db"), "{\"typeId\":1,\"itemId\":102}\n");
+			Walker();
+			Type("call ChangeIconButton@NeedTimeItem Change", "call UiController OnClickOkButton", "call ActivePanelController GoNow", "wait 1");
+			// The departure's reply as it reads for a big success.
+			PlayerPrefs.SetInt("Walk Status", 1);
+			PlayerPrefs.SetInt("Walk Double Reward", 1);
+			Type("scene Take To Walk", "wait 1");
+			int soul = PlayerPrefs.GetInt("Walk soul_reward") * 150 / 100;
+			Assert.Equal((soul * 2).ToString(), Shown("Upgrade Soul Point"));
+			Type("call ActivePanelController OnClickAdButton", "wait 1");
+			Assert.Equal((soul * 4).ToString(), Shown("Upgrade Soul Point"));
+		}
+
+		[Fact]
+		public void A_place_the_app_does_not_know_is_passed_over()
+		{
+			string data = ServerData();
+			Walker(data);
+			// The server now lists a new place first and has lowered the first place's success rate.
+			string places = Path.Combine(data, "AB", "myomamori_info", "PlaceInfo.csv");
+			File.WriteAllText(places, File.ReadAllText(places).Replace("0,PLACE_1,0,90,", "9,PLACE_10,0,50,1,10,1,1,20,2,3\n0,PLACE_1,0,50,"));
+			Type("scene Take To Walk", "wait 1", "call UiController OnClickOkButton");
+			Assert.Equal("成功率: 50%", Shown("Active Panel/succesText"));
 		}
 
 		[Fact]
