@@ -18,7 +18,7 @@ public class GachaGesture : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     void IPointerDownHandler.OnPointerDown(PointerEventData eventData)
     {
         m_isPointerDown = true;
-        m_prevPointerPosition = Input.GetTouch(0).position;
+        m_prevPointerPosition = eventData.position;
     }
 
     void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
@@ -52,7 +52,7 @@ public class GachaGesture : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         {
             if(m_isPointerDown == true)
             {
-                Vector2 currPointerPosition = Input.GetTouch(0).position;
+                Vector2 currPointerPosition = Input.touchCount > 0 ? Input.GetTouch(0).position : m_prevPointerPosition;
                 m_shakeGesture.m_isActive = false;
                 m_shakeStickBox.m_isActive = true;
                 m_prevPointerPosition = currPointerPosition;

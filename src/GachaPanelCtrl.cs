@@ -546,6 +546,8 @@ public class GachaPanelCtrl :MonoBehaviour
         m_gachaView.m_btnShowDetail.gameObject.SetActive(true);
         m_gachaView.m_btnGacha.gameObject.SetActive(false);
         m_gachaView.m_btnConfirmResult.gameObject.SetActive(false);
+        // Back was hidden by AdFinished for the draw; the draw is over.
+        m_gachaView.m_btnBack.gameObject.SetActive(true);
 
         m_gachaAniCtrl.m_shakeStickBox.ResetStick();
 

@@ -21,8 +21,8 @@ public class RewardCellView : EnhancedScrollerCellView
     public GameObject item2_goodfeel;
 
     /// <summary>
-    /// Codes 0, 1 and 2 pick an icon. Code 4 and any other value leave the icons in whatever state
-    /// the recycled view last had.
+    /// Codes 0, 1 and 2 pick an icon and code 4 shows none. Any other value leaves the icons in
+    /// whatever state the recycled view last had.
     /// </summary>
     public void SetData(ScrollerData data)
     {
@@ -71,6 +71,13 @@ public class RewardCellView : EnhancedScrollerCellView
                 break;
             case 4:
                 //無し
+                item1_time.gameObject.SetActive(false);
+                item1_success.gameObject.SetActive(false);
+                item1_goodfeel.gameObject.SetActive(false);
+
+                item2_time.gameObject.SetActive(false);
+                item2_success.gameObject.SetActive(false);
+                item2_goodfeel.gameObject.SetActive(false);
                 break;
 
         }

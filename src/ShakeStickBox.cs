@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 /// <summary>
-/// Drives the draw box shake and slides the stick out; m_auto hands control to AutoShake and
-/// bypasses Update.
+/// Drives the draw box shake and slides the stick out; m_auto hands the shake to AutoShake, and
+/// Update then only slides the stick.
 /// </summary>
 public class ShakeStickBox : MonoBehaviour
 {
@@ -43,7 +43,11 @@ public class ShakeStickBox : MonoBehaviour
     void Update()
     {
         if( m_auto )
+        {
+            if( !m_finish )
+                MoveStick( new Vector2(0f, -419f), new Vector2(0f, -270f), m_autoShakeTime );
             return;
+        }
 
         if (m_isActive && !m_finish)
         {
@@ -112,8 +116,7 @@ public class ShakeStickBox : MonoBehaviour
             "easetype",iTween.EaseType.linear
         ));
 
-        // This runs once, so the stick moves only a single frame's step rather than the full
-        // slide.
+        // Update goes on with the slide until the shake completes.
         MoveStick( new Vector2(0f, -419f), new Vector2(0f, -270f), m_autoShakeTime );
     }
 

@@ -61,6 +61,8 @@ namespace Game.Tests
 			Load("Gacha");
 			Type("call GachaPanelCtrl PlayAdvertising", "wait 1", "tap m_btnGacha", "wait 2");
 			Assert.Equal("大 凶", Shown("Result Group/Title"));
+			// The draw button's shake slides the stick all the way out.
+			Assert.Equal(-270f, Find("Stick").GetComponent<RectTransform>().anchoredPosition.y);
 			Assert.Equal("1", OnServer()["flag"]["lotterypoetry_7"].ToString());
 
 			Server("PATCH", "/api/playerdata/flag", "{\"lotterypoetry_7\":\"0\"}");
@@ -68,6 +70,9 @@ namespace Game.Tests
 			JsonNode player = OnServer();
 			Assert.Equal(2, (int)player["f_up"]);
 			Assert.Equal("0", player["flag"]["lotterypoetry_7"].ToString());
+			// The draw over, Back shows again, also after a look at the reward list.
+			Type("tap m_btnConfirmResult", "wait 2", "tap m_btnShowDetail", "tap m_btnBack", "tap m_btnBack", "wait 1");
+			Assert.Equal("Main Game", Engine.ActiveScene);
 		}
 
 		[Fact]
