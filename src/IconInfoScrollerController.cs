@@ -57,8 +57,7 @@ public class IconInfoScrollerController : MonoBehaviour, IEnhancedScrollerDelega
         {            
             cellView.SetData(iconInfo);
         }
-        // Runs even when iconInfo is null, which would then throw.
-        Debug.Log("IconInfoScrollerController GetCellView " + iconInfo.id);
+        Debug.Log("IconInfoScrollerController GetCellView " + iconInfo?.id);
         return cellView;
 	}
 }

@@ -83,8 +83,7 @@ public class IconListPanelController : MonoBehaviour
     void UpIconListPanelComplete()
     {
         locked = false;
-        // Assigns shown to itself, so only the slide-down flips shown.
-        shown = shown;
+        shown = true;
         addButtonShown.gameObject.SetActive(true);
 
         addButton.gameObject.SetActive(false);
@@ -95,7 +94,7 @@ public class IconListPanelController : MonoBehaviour
     void DownIconListPanelComplete()
     {
         locked = false;
-        shown = !shown;
+        shown = false;
         addButtonShown.gameObject.SetActive(false);
         gameObject.SetActive(false);
 

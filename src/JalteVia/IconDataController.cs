@@ -183,9 +183,8 @@ namespace JalteVia
                         {
                             Transform gameObject = iconListObject[i].transform.GetChild(j);
                             IconInfo info = gameObject.GetComponent<IconInfo>();
-                            // Each scene icon must have a saved line; an icon added after the file
-                            // was written throws KeyNotFoundException here.
-                            info.description = tempDic[info.id];
+                            // An icon added after the file was written keeps its scene label.
+                            info.description = tempDic.ContainsKey(info.id) ? tempDic[info.id] : info.description;
                             info.oldDescription = info.description;
                         }
                     }

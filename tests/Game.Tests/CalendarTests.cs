@@ -110,6 +110,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J17_names_saved_before_an_icon_was_added_still_load()
+		{
+			Directory.CreateDirectory(Path.Combine(DataDir, "UserData"));
+			File.WriteAllLines(Path.Combine(DataDir, "UserData", "IconInfo.db"), new[] { "{\"id\":0,\"description\":\"待辦\"}", "{\"id\":2,\"description\":\"開會\"}" });
+			Load("Calendar");
+			Assert.Equal(new[] { "待辦", "工作", "開會" }, UnityEngine.Object.FindObjectsOfType<IconInfoCellView>().Select(c => c.inputField.text));
+		}
+
+		[Fact]
 		public void J18_periods_are_added_edited_deleted_and_shown_with_the_alert_settings()
 		{
 			Load("Calendar");
