@@ -189,7 +189,7 @@ public class EditMemoPanelController : MonoBehaviour
         {
             byte[] fileData = File.ReadAllBytes(filePath);
             tex = new Texture2D(2, 2);
-            tex.LoadImage(fileData); //..this will auto-resize the texture dimensions.
+            if (!tex.LoadImage(fileData)) tex = null; //..this will auto-resize the texture dimensions.
         }
 
         photoImage.texture = tex;

@@ -139,7 +139,7 @@ public class MemoCellView : BaseMemeCellView
         {
             byte[] fileData = System.IO.File.ReadAllBytes(filePath);
             tex = new Texture2D(2, 2);
-            tex.LoadImage(fileData); //..this will auto-resize the texture dimensions.
+            if (!tex.LoadImage(fileData)) tex = null; //..this will auto-resize the texture dimensions.
         }
 
         photoImage.texture = tex;

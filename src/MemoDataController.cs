@@ -348,13 +348,9 @@ public class MemoDataController : MonoBehaviour
 
 					memoInfo.page = i;
 
-					// Marked memos are left out of the file, so they do not come back on the next
-					// load.
-					if (memoInfo.mark == false)
-					{
-						saveStr = JsonUtility.ToJson(memoInfo);
-						streamWriter.WriteLine(saveStr);
-					}
+					// Marked memos are saved too: only DelMemo removes them, and marks are not restored.
+					saveStr = JsonUtility.ToJson(memoInfo);
+					streamWriter.WriteLine(saveStr);
 				}
 			}
 			streamWriter.Close();

@@ -82,6 +82,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J19_a_memo_marked_and_left_when_editing_is_cancelled_is_kept()
+		{
+			Open();
+			foreach (string memo in new[] { "甲", "乙" })
+				Type("call EditMemoPanelController Reset", "set EditMemoPanelController contentInput " + memo, "call EditMemoPanelController GoSave");
+			Type("call MemoScrollerController OnEditButtonClicked", "call MemoCellView#1 OnClickCheckBoxButton", "call MemoScrollerController OnEditButtonClicked",
+				"call EditMemoPanelController Reset", "set EditMemoPanelController contentInput 丙", "call EditMemoPanelController GoSave");
+			Restart("Memo001");
+			Type("wait 1");
+			Assert.Equal(4, Rows().Length);
+		}
+
+		[Fact]
 		public void Memos_are_grouped_under_overdue_today_within_a_week_and_later()
 		{
 			Directory.CreateDirectory(Path.Combine(DataDir, "UserData"));
