@@ -344,7 +344,8 @@ public class AlarmDataController : MonoBehaviour {
 	{
 		
 		// Uses the same filter as GetCloseTime without the 300-second window and without stamping
-		// lastCallTime. A later time today gives a smaller or negative span.
+		// lastCallTime. A time already passed today counts from tomorrow, so every span is negative
+		// and the largest is the next alarm to ring.
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		double aSpan = 0;
@@ -357,6 +358,10 @@ public class AlarmDataController : MonoBehaviour {
 			DateTime t = aNow.Date;
 			DateTime aTimeToday = t.AddHours( alarmInfo.hour);
 			aTimeToday = aTimeToday.AddMinutes(alarmInfo.min);
+			if(aTimeToday.Ticks < aNow.Ticks)
+			{
+				aTimeToday = aTimeToday.AddDays(1);
+			}
 			
 			TimeSpan tSpan = aNow - aTimeToday;
 			if(alarmInfo.isOn )

@@ -210,10 +210,8 @@ public class AlarmMainPanelController : MonoBehaviour
 		{
 			for(int i = 0 ; i < uiController.sceneAlarmScrollerController.GetNumberOfCells(uiController.sceneAlarmScrollerController.scroller); i++)
 			{
-				// Cells are found by their position under the scroller's content, skipping child
-				// 0, so this depends on that hierarchy layout.
-				SceneAlarmCellView cell = uiController.sceneAlarmScrollerController.transform.GetChild(0).GetChild(0).GetChild(i+1).GetComponent<SceneAlarmCellView>();
-				cell.alarmInfo.selected = false;
+				// The data is cleared, not the cells, which the scroller recycles for the rows in view.
+				uiController.alarmDataController.GetAlarmInfo(i).selected = false;
 			}
 		}
 		selectMode = !selectMode;

@@ -166,9 +166,9 @@ public class EditSceneAlarmPanelController : MonoBehaviour
 
 	public void CheckHour()
 	{
-		// int.Parse throws on text that is empty or not a number; values in range are clamped and
-		// padded to two digits, so 7 shows as "07".
-		int hour = int.Parse(hourInputField.text);
+		// Text that is empty or not a number reads as 0; values are clamped and padded to two
+		// digits, so 7 shows as "07".
+		int.TryParse(hourInputField.text, out int hour);
 		if(hour < 0)
 		{
 			hour = 0;
@@ -181,7 +181,7 @@ public class EditSceneAlarmPanelController : MonoBehaviour
 
 	public void CheckMin()
 	{
-		int min = int.Parse(minInputField.text);
+		int.TryParse(minInputField.text, out int min);
 		if(min < 0)
 		{
 			min = 0;

@@ -84,9 +84,9 @@ public class WakeUpDataController : MonoBehaviour
             // even if the recomputation below finds nothing.
             closeTime = closeTime.AddYears(1);
 
-            // Searches day offsets 7 down to 1, so today's wake-up, which just rang, is skipped;
-            // bedtime and scene alarms below can still pull closeTime earlier.
-            GetCloseTime(7, 1);
+            // Searches day offsets 7 down to 0: a wake-up that just rang is past and skipped, one
+            // still ahead today is kept; bedtime and scene alarms below can still pull closeTime earlier.
+            GetCloseTime(7, 0);
         }
     }
 

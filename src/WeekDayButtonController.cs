@@ -35,12 +35,12 @@ public class WeekDayButtonController : MonoBehaviour
 
         if (isOn)
         {
-            image.sprite = OWAlarm.UiController.Instance.weekNoSelect;
+            image.sprite = OWAlarm.UiController.Instance.weekSelect;
             labelText.color = OWAlarm.UiController.Instance.selectColor;
         }
         else
         {
-            image.sprite = OWAlarm.UiController.Instance.weekSelect;
+            image.sprite = OWAlarm.UiController.Instance.weekNoSelect;
             labelText.color = OWAlarm.UiController.Instance.noSelectColor;
         }
     }

@@ -21,6 +21,8 @@ namespace Host
 			var ui = Add<OWAlarm.UiController>("Alarm UI");
 			ui.alarmDataController = data.GetComponent<AlarmDataController>();
 			ui.wakeUpDataController = data.GetComponent<WakeUpDataController>();
+			ui.weekSelect = Resources.Load<Sprite>("Alarm/Week Select");
+			ui.weekNoSelect = Resources.Load<Sprite>("Alarm/Week No Select");
 			AlertPageController alert = AlertPage("Alram Image", "Save OK Image", "Scene Save OK Image", "Save Ringtone Image", "Save Unchange Image");
 			ui.alertPanel = alert.gameObject;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -54,6 +55,16 @@ namespace Game.Tests
 				notes.Select(n => LocalFireTime(n).DayOfWeek).OrderBy(d => d));
 			Assert.All(notes, n => Assert.Equal(new TimeSpan(7, 2, 0), LocalFireTime(n).TimeOfDay));
 			Assert.All(notes, n => Assert.EndsWith(Path.Combine("Sound", "alarm03"), (string)n["ringtone"]));
+		}
+
+		[Fact]
+		public void J21_a_weekday_switched_on_shows_the_selected_sprite_and_one_switched_off_the_other()
+		{
+			Load("Alarms");
+			Type("wait 1.5", "call WeekDayButtonController#0 ChangeState", "call WeekDayButtonController#1 ChangeState");
+			var ui = OWAlarm.UiController.Instance;
+			Button[] days = GameObject.FindObjectOfType<AlarmMainPanelController>().weekdayButton;
+			Assert.Equal((ui.weekSelect, ui.weekNoSelect), (days[0].image.sprite, days[1].image.sprite));
 		}
 
 		[Fact]
@@ -119,12 +130,45 @@ namespace Game.Tests
 			Assert.Single(GameObject.FindObjectsOfType<SceneAlarmCellView>());
 		}
 
+		[Fact]
+		public void J22_the_main_screen_shows_the_next_scene_alarm_to_ring()
+		{
+			Directory.CreateDirectory(UserData(""));
+			File.WriteAllLines(UserData("alarm.db"), new[] { "{\"scene\":0,\"hour\":0,\"min\":0,\"isOn\":true,\"notificationId\":1000}",
+				"{\"scene\":3,\"hour\":23,\"min\":59,\"isOn\":true,\"notificationId\":1001}" });
+			string next = DateTime.Now.TimeOfDay < new TimeSpan(23, 59, 0) ? "學習" : "出門";
+			Load("Main Game");
+			Assert.Equal(next, Shown("Time Tips Controller/sceneTitle"));
+		}
+
 		/// <summary>A new scene alarm for that scene at that time, its editor left open.</summary>
 		void NewSceneAlarm(int scene, DateTime at)
 		{
 			Type("call AlarmMainPanelController OnClickAddButton", "wait 0.5", "call EditSceneAlarmPanelController SetSelectScene " + scene);
 			for (int i = 0; i < (at.Hour + 12) % 24; i++) Type("call EditSceneAlarmPanelController AddHour");
 			for (int i = 0; i < at.Minute; i++) Type("call EditSceneAlarmPanelController AddMin");
+		}
+
+		[Fact]
+		public void J23_after_an_earlier_alarm_rings_the_wake_up_still_ahead_today_comes_next()
+		{
+			if (DateTime.Now.TimeOfDay >= new TimeSpan(23, 58, 50)) Thread.Sleep(TimeSpan.FromDays(1) - DateTime.Now.TimeOfDay + TimeSpan.FromSeconds(1));
+			Load("Alarms");
+			Type("wait 1.5", "call AlarmMainPanelController WakeUpSubMin");
+			// Wake-up today at 23:59, bedtime at 00:00.
+			for (int i = 0; i < 13; i++) Type("call AlarmMainPanelController WakeUpSubHour", i < 12 ? "call AlarmMainPanelController SleepAddHour" : "");
+			int today = (int)DateTime.Now.DayOfWeek;
+			if (today == 0 || today == 6) Type("call WeekDayButtonController#" + today + " ChangeState");
+			Type("call AlarmMainPanelController OnClickSaveButton");
+			CloseAlert();
+			var wakeUp = Find("Main Data Controller").GetComponent<WakeUpDataController>();
+			Assert.Equal(DateTime.Today.AddHours(23).AddMinutes(59), wakeUp.closeTime);
+
+			// The moment of an earlier alarm (bedtime or a scene alarm) has come.
+			wakeUp.closeTime = DateTime.Now.AddSeconds(-1);
+			Engine.Run(0.5f);
+			Assert.NotNull(Find("Alram Image"));
+			Assert.Equal(DateTime.Today.AddHours(23).AddMinutes(59), wakeUp.closeTime);
 		}
 
 		[Fact]
