@@ -67,6 +67,7 @@ public class FunctionMenuController : MonoBehaviour
     private Vector3 targetPostion;
 
     private Vector3 wakeUpPosition;
+    private Vector3 fortuneStickPosition;
 
     private Vector3 pointGroupPostion;
     private Vector3 leftDownPosition;
@@ -96,6 +97,7 @@ public class FunctionMenuController : MonoBehaviour
         targetPostion = new Vector3(basePosition.x, -257.3f, basePosition.z);
 
         wakeUpPosition = wakeUpButton.transform.localPosition;
+        fortuneStickPosition = fortuneStick.transform.localPosition;
         pointGroupPostion = pointGroup.transform.localPosition;
         leftDownPosition = leftDownImage.transform.localPosition;
 
@@ -237,7 +239,7 @@ public class FunctionMenuController : MonoBehaviour
             iTween.MoveTo(this.gameObject, iTween.Hash("isLocal", true, "y", endY
                 , "time", 0.4f, "onComplete", "OnCompleteMoveMenu", "onCompleteTarget", this.gameObject));
 
-            iTween.MoveTo(fortuneStick, iTween.Hash("isLocal", true, "y", endY
+            iTween.MoveTo(fortuneStick, iTween.Hash("isLocal", true, "y", fortuneStickPosition.y
                 , "time", 0.4f, "onComplete", "OnCompleteMoveMenu", "onCompleteTarget", fortuneStick));
 
             currentBar.SetActive(false);

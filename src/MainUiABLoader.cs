@@ -130,6 +130,8 @@ public class MainUiABLoader : MonoBehaviour {
 		string path = Path.Combine(pathBase, abName);
 
 		AssetBundle bundle = AssetBundle.LoadFromFile(path);
+		// A bundle not downloaded yet leaves the callers to the resources path.
+		if (bundle == null) { isWork = false; return; }
 		int i = 0;
 		// Copies take the asset's own name so LoadMyAssets can find them; Unload(false) frees the
 		// bundle but keeps the loaded assets.
@@ -153,6 +155,10 @@ public class MainUiABLoader : MonoBehaviour {
 		string path = Path.Combine(pathBase, "main_char_sound");
 		AssetBundle bundle = AssetBundle.LoadFromFile(path);
 
+		if (bundle == null) {
+			dialogueManager.soundPack = Resources.Load<SoundPack>("Sounds/Char Sound/Editor Sound Pack");
+			return;
+		}
 
 		// The bundle must contain a prefab named "Sound Pack" carrying a SoundPack component.
 		UnityEngine.Object asset = bundle.LoadAsset("Sound Pack");

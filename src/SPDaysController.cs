@@ -37,7 +37,7 @@ public class SPDaysController : MonoBehaviour {
 
 		}
 
-		today = new DateTime (2019, 1, 1);
+		today = DateTime.Now;
 		foreach (SPDaysInfo s in sPDayList) {
 			// AddDays(1) makes the range end at midnight after endDate. For example, an end of 1-3
 			// covers up to 1-4 00:00.

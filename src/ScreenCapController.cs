@@ -98,6 +98,8 @@ public class ScreenCapController : MonoBehaviour {
 
 		var pic = tex.EncodeToPNG();
 		File.WriteAllBytes(filePath, pic);
+		Destroy (tempTex);
+		if (tex != tempTex) Destroy (tex);
 
 		screenCapButton.SetActive (true);
 		leftDownPanel.SetActive (true);

@@ -42,6 +42,8 @@ public class SoulListController : MonoBehaviour {
 			lastCreateSoulTime = new DateTime (l);
 
 			DateTime now = DateTime.Now;
+			// A clock put back leaves the saved time ahead; the count starts again from now.
+			if (lastCreateSoulTime > now) lastCreateSoulTime = now;
 			TimeSpan timeSpan = now - lastCreateSoulTime;
 
 			// Stars owed while the app was closed: 60 s away at a 6 s rate gives 10.

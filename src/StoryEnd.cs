@@ -14,7 +14,7 @@ public class StoryEnd : StateMachineBehaviour
 
         skipbutton = GameObject.Find("Skip Button");
     }
-    public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         storyEndController.animationEnded();
         // GameObject.Find returns only active objects, so the button must still be active at exit.

@@ -843,7 +843,7 @@ namespace OWMainGame
 				PlayerPrefs.DeleteKey ("Next Dialog Tag");
 				// Checkpoints 12 and 14 get a 5.5 second delay before the next dialog. Every other
 				// checkpoint gets 0.
-				if (checkPoint == 12) {
+				if (checkPoint == 12 || checkPoint == 14) {
 					PlayerPrefs.SetFloat ("Next Delay Dialog", 5.5f);
 				} else {
 					PlayerPrefs.SetFloat ("Next Delay Dialog", 0f);
@@ -1001,7 +1001,7 @@ namespace OWMainGame
 
 		/// <summary>
 		/// firstEnd becomes true only the first time each ending is reached. Codes 0 or below do
-		/// nothing. "First End" is stored as 1 on every call, and the flags are pushed to the
+		/// nothing. "First End" stores firstEnd as 1 or 0, and the flags are pushed to the
 		/// server before the ending controller is set up.
 		/// </summary>
 		public void SetUpEnding(){
@@ -1030,7 +1030,7 @@ namespace OWMainGame
 				}//</Switch>
 
 				//Reward in Story Dialog
-				PlayerPrefs.SetInt ("First End", 1);
+				PlayerPrefs.SetInt ("First End", gameInfo.firstEnd ? 1 : 0);
 				PlayerPrefs.Save ();
 				GameInfoToNetFlag ();
 				endingController.SetEnding (gameInfo);
@@ -1463,8 +1463,8 @@ namespace OWMainGame
 		}
 
 		/// <summary>
-		/// Swaps models at full cover opacity, so the change is hidden. The fade-out has no
-		/// completion handler, so the screen stays locked until EndOfChange or another unlock runs.
+		/// Swaps models at full cover opacity, so the change is hidden. EndOfChange unlocks the
+		/// screen after the fade-out.
 		/// </summary>
 		public void DoChangeToFlower(){
 			flowerObj.SetActive (true);
@@ -1479,7 +1479,9 @@ namespace OWMainGame
 				"to", 0f,
 				"time", 2.5f,
 				"onupdate", "OnUpdateFadeOut",
-				"onupdatetarget", gameObject));
+				"onupdatetarget", gameObject,
+				"oncomplete", "EndOfChange",
+				"onCompleteTarget", gameObject));
 		}
 
 		public void EndOfChange(){

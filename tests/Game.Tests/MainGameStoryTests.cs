@@ -80,6 +80,8 @@ namespace Game.Tests
 			Type("call OWMainGame.GameUiController SetCurrentEnding 1");
 			Assert.False(Get<EndingController>().firstObj.activeSelf);
 			Assert.True(Get<EndingController>().againObj.activeSelf);
+			Type("call OWMainGame.GameUiController CloseStoryReward");
+			Assert.False(GameInfoController.Instance.gameInfo.firstEnd);
 		}
 
 		[Fact]
@@ -116,7 +118,12 @@ namespace Game.Tests
 			Assert.Equal("土崎", Shown("Story Event Controller/Dialogue Box/Name Box/Name"));
 			Assert.Equal("story_3_2", Get<StoryEventController>().charSoundAS.clip.name);
 
-			Type("call StoryEndController animationEnded", "call StoryEndController OnClickEndButton");
+			// The end animation's state behaviour, as the animator calls it on entering and leaving.
+			StateMachineBehaviour end = ScriptableObject.CreateInstance<StoryEnd>();
+			end.OnStateEnter(null, default, 0);
+			end.OnStateExit(null, default, 0);
+			Assert.Null(Find("Skip Button"));
+			Type("call StoryEndController OnClickEndButton");
 			Assert.True(bgm.isPlaying);
 			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 1f));
 			Assert.True(Engine.RunUntil(() => PlayerPrefs.GetString("Next Dialog Command") == "", 5f));

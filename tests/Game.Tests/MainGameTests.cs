@@ -44,6 +44,18 @@ namespace Game.Tests
 			Engine.Run(6f);
 			Assert.Equal("OW_P1_Chapter_1", Get<DialogueManager>().currentDialogue);
 			Assert.Equal(0f, Param(Get<OWMainGame.GameUiController>().mainCharacter, "PARAM_EYE_L_OPEN") - 1f);
+
+			// A special day in the table that covers today is found.
+			var days = Get<SPDaysController>();
+			days.csv = new TextAsset("talkId,startDate,endDate\n7," + System.DateTime.Now.ToString("yyyy-MM-dd") + "," + System.DateTime.Now.ToString("yyyy-MM-dd") + "\n");
+			days.SendMessage("Awake");
+			Assert.True(days.CheckSpDay());
+			Assert.Equal(7, days.GetCurrentTalkId());
+
+			// Turning into the flower: the cover fades in and out and then lets taps through again.
+			Type("call OWMainGame.GameUiController ChangeToFlower", "wait 6");
+			Assert.Equal(1, PlayerPrefs.GetInt("Is Flower"));
+			Assert.False(Get<OWMainGame.GameUiController>().coverPanel.activeSelf);
 		}
 
 		[Fact]
@@ -106,6 +118,15 @@ namespace Game.Tests
 			Assert.True(CurrencyInfoController.Instance.currencyInfo.goodFeelingPoint > 40000);
 			Assert.True(Engine.RunUntil(() => Get<DialogueManager>().currentDialogue == "OW_P1_QA_SYSTEM", 5f));
 			Assert.Equal(0, PlayerPrefs.GetInt("Soul_In_Bottle"));
+
+			// The clock put back an hour: the stars left on screen come back at once.
+			PlayerPrefs.SetString("Last create Soul", System.DateTime.Now.AddHours(1).Ticks.ToString());
+			PlayerPrefs.SetInt("On Screen Soul", 2);
+			Restart();
+			Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main Game", 10f));
+			AfterWelcome();
+			Engine.Run(1f);
+			Assert.Equal(2, Get<SoulListController>().soulList.Count(s => s.activeSelf));
 		}
 
 		[Fact]
@@ -150,12 +171,16 @@ namespace Game.Tests
 			UpToDate();
 			ReturningPlayer();
 			AfterWelcome();
+			var menu = Get<FunctionMenuController>();
+			menu.fortuneStick.transform.localPosition = new Vector3(0f, -300f, 0f);
+			menu.ResetPosition();
 			Type("call FunctionMenuController PullUpMenu", "wait 1");
-			Assert.True(Get<FunctionMenuController>().isUp);
+			Assert.True(menu.isUp);
 			Assert.Equal("100", Shown("Function Menu/soulText"));
 			Assert.Equal("10", Shown("Function Menu/GuardText"));
 			Type("call FunctionMenuController pushDownMenu", "wait 1");
-			Assert.False(Get<FunctionMenuController>().IsActive());
+			Assert.False(menu.IsActive());
+			Assert.Equal(-300f, menu.fortuneStick.transform.localPosition.y);
 
 			foreach (var (button, scene) in new[] { ("GoToCalendar", "Calendar"), ("GoToMemo", "Memo001"), ("GoToAlarm", "Alarms"), ("GoToTakeToWalk", "Take To Walk"),
 				("GoToWearCloth", "Wear Cloth"), ("GoToShopping", "Wear Cloth"), ("GoToGacha", "Gacha"), ("GoToCamera", "Camera Scene"), ("GoToAlbum", "Album Scene"),

@@ -27,6 +27,8 @@ namespace Game.Tests
 			Restart();
 			Engine.Run(3f);
 			Assert.Equal("Main Game", Engine.ActiveScene);
+			// No bundles downloaded yet: the character comes from the app's own resources.
+			Assert.NotNull(Find("Tsuchizaki"));
 		}
 	}
 }
