@@ -187,9 +187,10 @@ public class PointUiController : MonoBehaviour
     {
         CurrencyInfo currencyInfo = CurrencyInfoController.Instance.currencyInfo;
         goodFeelingPointText.color = textColor;
+        int fromVal = currencyInfo.goodFeelingPoint;
         currencyInfo.goodFeelingPoint = 0;
 
-        iTween.ValueTo(gameObject, iTween.Hash("from", currencyInfo.storyPointLim, "to", 0, "time", 0.5f
+        iTween.ValueTo(gameObject, iTween.Hash("from", fromVal, "to", 0, "time", 0.5f
                                              , "onupdatetarget", gameObject, "onupdate", "UpdateGoodFeelingPointText"
                                              , "onCompleteTarget", gameObject, "onComplete", "DoneEmptyGoodFeelingPointText"
                                              , "easetype", iTween.EaseType.easeOutQuad));

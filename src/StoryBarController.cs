@@ -86,6 +86,10 @@ public class StoryBarController : MonoBehaviour {
 		storyPoint = value;
 
 		UpdateAmount();
+	}
+
+	private void DoneUpdateSoulPointText()
+	{
 		animate = false;
 	}
 

@@ -34,13 +34,13 @@ public class WakeUpController : MonoBehaviour
 
     public void ChangeValue()
     {
-        // Slider value 0 is the wake side: after three or more snoozes the user is only allowed to
+        // Slider value 0 is the snooze side: after three or more snoozes the user is only allowed to
         // wake, so the snooze path (type 1) is skipped even on this side.
         if(wakeUpSlider.value == 0)
         {
             int sleepTime = PlayerPrefs.GetInt("Sleep Five Mins", 0);
             Debug.Log("Sleep Times " + sleepTime);
-            wakeupEffect.SetActive(true);
+            sleepEffect.SetActive(true);
             if(sleepTime >= 3)
             {
                 ShowSlider(false, 0);
@@ -52,7 +52,7 @@ public class WakeUpController : MonoBehaviour
         }
         else if (wakeUpSlider.value == 1)
         {
-            sleepEffect.SetActive(true);
+            wakeupEffect.SetActive(true);
             ShowSlider(false, 0);
         }
     }

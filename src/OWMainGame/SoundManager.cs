@@ -26,6 +26,7 @@ namespace OWMainGame
 					s_Instance = FindObjectOfType (typeof (SoundManager)) as SoundManager;
 					if (s_Instance == null) {
 						GameObject go = new GameObject ("SoundManager");
+						for (int i = 0; i <= (int)SOUND_INDEX.TOUCH_HIM; i++) go.AddComponent<AudioSource> ();
 						s_Instance = go.AddComponent<SoundManager>();
 					}
 				}
