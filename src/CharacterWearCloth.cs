@@ -82,12 +82,12 @@ public class CharacterWearCloth : MonoBehaviour {
         if (File.Exists(filePath) ){
             Debug.Log("Load Offline");
             string line = string.Empty;
-            StreamReader sr = new StreamReader(filePath);
-            while ((line = sr.ReadLine()) != null) {
-                CharacterWearClothInfo cwih = JsonUtility.FromJson<CharacterWearClothInfo>(line);
-                Change(cwih.typeId, cwih.itemId);
+            using (StreamReader sr = new StreamReader(filePath)) {
+                while ((line = sr.ReadLine()) != null) {
+                    CharacterWearClothInfo cwih = JsonUtility.FromJson<CharacterWearClothInfo>(line);
+                    Change(cwih.typeId, cwih.itemId);
+                }
             }
-            sr.Close();
         }
     }
 

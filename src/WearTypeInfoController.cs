@@ -7,7 +7,6 @@ using UnityEngine.Networking;
 
 using SimpleJSON;
 
-[RequireComponent(typeof(WearTypeInfoController))]
 public class WearItemInfo
 {
     public int id = 0;
@@ -52,6 +51,7 @@ public class WearItemInfo
 /// Holds the item catalog in several lookups: by type, by id, by uid, and the store lists by type
 /// and by id.
 /// </summary>
+[RequireComponent(typeof(WearTypeInfoController))]
 public class WearItemInfoController : MonoBehaviour
 {
     /// <summary>
@@ -388,13 +388,12 @@ public class WearItemInfoController : MonoBehaviour
     }
 
     /// <summary>
-    /// Every ';'-separated flag must be met; unknown numbers pass. Split of an empty string yields
-    /// one empty part, which int.Parse rejects.
+    /// Every ';'-separated flag must be met; unknown numbers pass, and an empty string has no flags.
     /// </summary>
     private bool checkFlagUnlock(string flag)
     {
         GameInfo gameInfo = GameInfoController.Instance.gameInfo;
-        string[] strings = flag.Split(';');
+        string[] strings = flag.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         for(int i=0; i< strings.Length; i++)
         {

@@ -243,6 +243,11 @@ namespace OWWearCloth
             isShoppingMode = PlayerPrefs.GetInt("Is_Shopping_Mode", 0) == 1;
             if (isShoppingMode)
             {
+                if (isFlower)
+                {
+                    SetMainCharater();
+                    UpdateVolume();
+                }
                 wearPointController.SwitchWearPage(false);
                 UpdatePointUi();
                 shopModeButton.SetActive(false);
@@ -717,6 +722,7 @@ namespace OWWearCloth
             if (isFlower)
             {
                 SetMainCharater();
+                UpdateVolume();
             }
             if (isShoppingMode == false && isFlower ==false)
             {

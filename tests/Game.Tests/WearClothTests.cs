@@ -103,6 +103,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void The_shop_shows_the_man_to_a_player_whose_wardrobe_shows_the_flower()
+		{
+			StartServer();
+			string token = ExistingAccount();
+			for (int i = 1; i < 12; i++) Server("PATCH", "/api/playerdata/storystage", null, token);
+			LogInByItself();
+			Type("call OWEvent.UiController GoToShopping", "wait 1");
+			var ui = OWWearCloth.UiController.Instance;
+			Assert.Equal((true, false), (ui.manChar.gameObject.activeSelf, ui.flowerChar.gameObject.activeSelf));
+			Assert.Same(ui.manChar, ui.mainCharacter);
+			Type("call UiController ChangeMode False");
+			Assert.Same(ui.flowerChar, ui.mainCharacter);
+		}
+
+		[Fact]
+		public void A_store_listing_with_no_unlock_flags_is_listed()
+		{
+			Enter(true);
+			WearItemInfoController.Instance.SetupAllStoreByNet("[{\"id\":104,\"item_id\":\"104\",\"type_id\":1,\"name\":\"學生制服\",\"active\":1,\"soul\":50,\"talisman\":0,\"dollar\":0,\"flag_unlock\":\"\"}]");
+			Assert.Equal(104, WearItemInfoController.Instance.GetStoreItemStoreId(1, 0));
+		}
+
+		[Fact]
 		public void The_true_ending_puts_its_reward_622_in_the_wardrobe()
 		{
 			StartServer();
