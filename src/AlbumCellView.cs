@@ -73,7 +73,8 @@ public class AlbumCellView : EnhancedScrollerCellView
             tex = new Texture2D(2, 2);
             tex.LoadImage(fileData);
         }
-        // A missing file leaves the slot with a null texture.
+        // A missing file leaves the slot with a null texture. The photo it replaces is freed.
+        Destroy(image[index].texture);
         image[index].texture = tex;
         yield return 0;
     }

@@ -159,9 +159,8 @@ public class PoseScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
         }
 
         /// <summary>
-        /// Finds the mark through fixed child positions: child 0 of the scroller is the container,
-        /// its first child is skipped, and child 1 of each cell is the mark. Changing the prefab or
-        /// hierarchy breaks this.
+        /// Finds the mark through a fixed child position: child 1 of each cell shown is the mark.
+        /// Changing the prefab breaks this.
         /// </summary>
         public void setMarkIcon(int index)
         {
@@ -170,11 +169,10 @@ public class PoseScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
                 else
                         faceIndex = index;
 
-                // Clears every mark before setting one, so at most one mark is shown. Assumes a
-                // child exists for every data cell.
-                for (int i = 0; i < GetNumberOfCells(scroller); i++)
-                { scroller.transform.GetChild(0).GetChild(i + 1).GetChild(1).gameObject.SetActive(false); }
-                if (index >= 0) scroller.transform.GetChild(0).GetChild(index + 1).GetChild(1).gameObject.SetActive(true);
+                // Goes through the cells shown, not the data, so at most one mark is shown: the
+                // one of the cell holding the index.
+                foreach (PoseCellView cell in scroller.GetComponentsInChildren<PoseCellView>())
+                { cell.transform.GetChild(1).gameObject.SetActive(cell.index == index); }
         }
 
         /// <summary>
@@ -182,7 +180,7 @@ public class PoseScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
         /// </summary>
         public void refreshMarkIcon()
         {
-                for (int i = 0; i < GetNumberOfCells(scroller); i++)
-                { scroller.transform.GetChild(0).GetChild(i + 1).GetChild(1).gameObject.SetActive(false); }
+                foreach (PoseCellView cell in scroller.GetComponentsInChildren<PoseCellView>())
+                { cell.transform.GetChild(1).gameObject.SetActive(false); }
         }
 }

@@ -371,10 +371,13 @@ public class WebCamController : MonoBehaviour
                         }
                 }
                 tex.Apply();
+                Destroy(tex1);
                 // A white flash that then fades out gives the shutter effect.
                 coverPanel.GetComponent<Image>().color = Color.white;
                 FadeOutCover();
                 Texture2D webCapTex = ScreenCapture.CaptureScreenshotAsTexture(1);
+                Destroy(webCapTex);
+                Destroy(capImage.texture);
                 capImage.texture = tex;
                 byte[] bytes = tex.EncodeToPNG();
                 long tick = DateTime.Now.Ticks;

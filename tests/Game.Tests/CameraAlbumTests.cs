@@ -75,6 +75,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_second_photo_frees_the_first_ones_preview()
+		{
+			Load("Camera Scene");
+			var cam = First<WebCamController>();
+			Type("call WebCamController OnClickPhotoButton", "wait 2");
+			Texture first = cam.capImage.texture;
+			Assert.True(first != null);
+			Type("call WebCamController OnClickPhotoButton", "wait 2");
+			Assert.Equal(2, Directory.GetFiles(PhotoDir).Length);
+			Assert.True(first == null && cam.capImage.texture != null);
+		}
+
+		[Fact]
 		public void Pose_and_face_lists_mark_only_the_pick_of_their_own_list()
 		{
 			Load("Camera Scene");
@@ -108,6 +121,20 @@ namespace Game.Tests
 			Type("call DaltaLor.UiController DelPhoto");
 			Assert.Equal(new[] { photos[1] }, Directory.GetFiles(PhotoDir));
 			Assert.Equal("1/99", Shown("Ui Controller/photoCountLimText"));
+		}
+
+		[Fact]
+		public void An_album_row_back_in_view_frees_the_photo_it_replaces()
+		{
+			InfoBundle();
+			Photos(1);
+			Load("Album Scene");
+			var cell = First<AlbumCellView>();
+			Texture shown = cell.image[0].texture;
+			Assert.True(shown != null);
+			First<AlbumScrollerController>().scroller.cellViewVisibilityChanged(cell);
+			Engine.Run(0.1f);
+			Assert.True(shown == null && cell.image[0].texture != null);
 		}
 
 		[Fact]
