@@ -30,9 +30,9 @@ public class ExchangeController : MonoBehaviour
 	{
 		alertPageController.DelayPopUp("Exchange Image");
 	}
-	public void ShowWakeUpReward(string text)
+	public void ShowPromotionReward(string text)
 	{
-		Debug.Log("ShowWakeUpReward: -> " + text);
+		Debug.Log("ShowPromotionReward: -> " + text);
 
 		// Missing keys in the reply convert to 0, so absent reward fields show as zero.
 		var node = SimpleJSON.JSON.Parse(text);

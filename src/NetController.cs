@@ -2408,7 +2408,7 @@ public class NetController : MonoBehaviour
                 if (receiptObject != null)
                 {
                     ExchangeController ec = receiptObject.GetComponent<ExchangeController>();
-                    ec.ShowWakeUpReward(node["reward"].ToString());
+                    ec.ShowPromotionReward(node["reward"].ToString());
                 }
             }
         }
