@@ -569,7 +569,7 @@ public class NetController : MonoBehaviour
         userInfo.year = dob["year"].AsInt;
         userInfo.month = dob["month"].AsInt;
         userInfo.day = dob["day"].AsInt;
-        string jobsStr = ((string)node["job"].Value);
+        string jobsStr = node["job"].Value;
         userInfo.jobs = int.Parse(jobsStr.Substring(0, 1));
 
         int soul = (int)node["soul"];
@@ -2500,7 +2500,7 @@ public class NetController : MonoBehaviour
         userInfo.year = dob["year"].AsInt;
         userInfo.month = dob["month"].AsInt;
         userInfo.day = dob["day"].AsInt;
-        string jobsStr = ((string)node["job"].Value).ToString();
+        string jobsStr = node["job"].Value;
                 string[] jobs = jobsStr.Split(',');
 
                 Debug.Log("jobs ........................   ............  ..... " + jobs[0].ToString());
