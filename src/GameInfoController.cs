@@ -32,7 +32,7 @@ public class GameInfoController : MonoBehaviour
     public void GameInfoToNetFlag(NetController netController)
     {
         // Clearing first keeps flags from an earlier call out of this upload. The patch below then
-        // sends exactly the thirteen keys added here.
+        // sends exactly the twelve keys added here.
         netController.ClearFlagJsonDic();
 
         // These keys must match the ones read in UpdateFlag, or a flag will save but never load

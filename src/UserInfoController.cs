@@ -42,8 +42,8 @@ public class UserInfoController : MonoBehaviour
     }
 
     /// <summary>
-    /// Order matters. Clothes, currency and game info save while being reset, and the final
-    /// PlayerPrefs.DeleteAll then erases all keys, those included.
+    /// Order matters. The clothes file is saved and then deleted with the other UserData files;
+    /// currency saves while being reset, and the final PlayerPrefs.DeleteAll then erases its keys.
     /// </summary>
     public void InitUser()
     {
