@@ -140,11 +140,11 @@ namespace RendaLia
 				string startTimeString = PlayerPrefs.GetString("Walk Start Time");
 				// Times are stored as DateTime tick counts, so they round-trip exactly through
 				// long.Parse.
-				long bTime = long.Parse(startTimeString);
-				startTime = new DateTime(bTime);
+				long startTicks = long.Parse(startTimeString);
+				startTime = new DateTime(startTicks);
 				string endTimeString = PlayerPrefs.GetString("Walk End Time");
-				long bbTime = long.Parse(endTimeString);
-				endTime = new DateTime(bbTime);
+				long endTicks = long.Parse(endTimeString);
+				endTime = new DateTime(endTicks);
 
 				TimeSpan ts1 = DateTime.Now - startTime;
 
@@ -559,8 +559,8 @@ namespace RendaLia
 			int second = int.Parse(EndDate.Substring(18, 2));
 			// Built with unspecified DateTimeKind and compared against DateTime.Now, so the server
 			// time is read as local time.
-			DateTime dt3 = new DateTime(year, month, day, hour,minute,second);
-			Debug.Log(dt3.ToString());
+			DateTime endDateTime = new DateTime(year, month, day, hour,minute,second);
+			Debug.Log(endDateTime.ToString());
 
 
 			string strStart = parseInfos["start"].ToString();
@@ -574,8 +574,8 @@ namespace RendaLia
 			hour = int.Parse(StartDate.Substring(12, 2));
 			minute = int.Parse(StartDate.Substring(15, 2));
 			second = int.Parse(StartDate.Substring(18, 2));
-			DateTime dt4 = new DateTime(year, month, day, hour,minute,second);
-			Debug.Log(dt4.ToString());
+			DateTime startDateTime = new DateTime(year, month, day, hour,minute,second);
+			Debug.Log(startDateTime.ToString());
 
 
 
@@ -583,9 +583,9 @@ namespace RendaLia
 			// Only overwrites the local record when the running panel isn't already showing.
 			if (!activePanel.gameObject.activeSelf) {
 				Debug.Log("散步進行中");
-				PlayerPrefs.SetString("Walk Start Time", dt4.Ticks.ToString());  //放DateTime日期加時間
+				PlayerPrefs.SetString("Walk Start Time", startDateTime.Ticks.ToString());  //放DateTime日期加時間
 
-				PlayerPrefs.SetString("Walk End Time", dt3.Ticks.ToString());  //放DateTime日期加時間
+				PlayerPrefs.SetString("Walk End Time", endDateTime.Ticks.ToString());  //放DateTime日期加時間
 
 				PlayerPrefs.SetInt("Walk Place", parseInfos["location_id"].AsInt);
 				// The walk's result and rewards, as receivePlayerStroll saves them at departure.
@@ -595,7 +595,7 @@ namespace RendaLia
 				PlayerPrefs.SetInt("Walk talisman_reward", parseInfos["talisman_reward"].AsInt);
 				PlayerPrefs.SetInt("Walk story_pts_reward", parseInfos["story_pts_reward"].AsInt);
 
-				TimeSpan ts1 = DateTime.Now - dt4;
+				TimeSpan ts1 = DateTime.Now - startDateTime;
 
 				Debug.Log("H" + ts1.Hours.ToString());
 				Debug.Log("M" + ts1.Minutes.ToString());
