@@ -47,17 +47,17 @@ public class WalkItemInfo : MonoBehaviour {
 		FastSave();
 	}
 
-	public void AddItem(int subGood, int success, float needTime)
+	public void AddItem(int goodFeel, int success, float needTime)
 	{
-		goodFeelItem += subGood;
+		goodFeelItem += goodFeel;
 		successItem += success;
 		needTimeItem += needTime;
 		FastSave();
 	}
 
-	public void UpdateItem(int subGood, int success, float needTime)
+	public void UpdateItem(int goodFeel, int success, float needTime)
 	{
-		goodFeelItem = subGood;
+		goodFeelItem = goodFeel;
 		successItem = success;
 		needTimeItem = needTime;
 		FastSave();
