@@ -22,13 +22,13 @@ public class GachaRewardScrollCtrl : MonoBehaviour
     public void OnScrollValueChanged( Vector2 _value )
     {
         // Rounding to whole percent absorbs float noise, so 0.996 already counts as the top.
-        int _int = Mathf.RoundToInt( 100-_value.y * 100 );
-        if( _int >= 100 )
+        int scrolledPercent = Mathf.RoundToInt( 100-_value.y * 100 );
+        if( scrolledPercent >= 100 )
         {
             m_topArrow.SetActive( true );
             m_BotArrow.SetActive( false );
         }
-        else if( _int <= 0 )
+        else if( scrolledPercent <= 0 )
         {
             m_topArrow.SetActive( false );
             m_BotArrow.SetActive( true );
