@@ -95,14 +95,14 @@ public class ShakeStickBox : MonoBehaviour
         }
     }
 
-    private void MoveStick( Vector2 _form, Vector2 _to, float _time )
+    private void MoveStick( Vector2 _from, Vector2 _to, float _time )
     {
         if( m_stick != null )
         {
             m_stickMovingTime += Time.deltaTime;
             // Lerp clamps its factor, so once m_stickMovingTime passes _time the stick stays at
             // _to.
-            m_stick.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp( _form, _to, m_stickMovingTime / _time );
+            m_stick.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp( _from, _to, m_stickMovingTime / _time );
         }
     }
 
