@@ -380,7 +380,7 @@ public class GachaPanelCtrl :MonoBehaviour
         m_gachaView.m_tipsGroup.SetActive(false);
         m_gachaView.m_btnGacha.gameObject.SetActive(false);
 
-        float random = (float)netResult;
+        float random = netResult;
         
         Debug.Log("netResult:"+netResult.ToString());
         
@@ -457,7 +457,7 @@ public class GachaPanelCtrl :MonoBehaviour
         m_gachaView.m_tipsGroup.SetActive(false);
         m_gachaView.m_btnGacha.gameObject.SetActive(false);
 
-        float random = (float)netResult;
+        float random = netResult;
         Debug.Log("netResult:" + netResult.ToString());
         GachaRewardData rewardData = null;
 
