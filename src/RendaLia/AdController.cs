@@ -55,7 +55,7 @@ namespace RendaLia
             Debug.Log("Start OnClickShowRewardedAd()");
             ZenriNex.ButtonSoundController.Instance.PlayOn();
             Debug.Log("1:OnClickShowRewardedAd()");
-            bool result = ShowRewardedAd ();
+            ShowRewardedAd ();
             Debug.Log("2:OnClickShowRewardedAd()");
         }
 
