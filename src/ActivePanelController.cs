@@ -206,7 +206,7 @@ public class ActivePanelController : MonoBehaviour
                 SetBigSuccessState();
                 SetupBigSuccessUi(true);
                 break;
-            // A status of 2 with doubling also shows as a big success.
+            // A saved status of 3 also shows as a big success.
             case 3:
                 SetBigSuccessState();
                 SetupBigSuccessUi(true);
