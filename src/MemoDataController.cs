@@ -229,7 +229,7 @@ public class MemoDataController : MonoBehaviour
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("OUT_DATE");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -249,7 +249,7 @@ public class MemoDataController : MonoBehaviour
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("Today");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -273,7 +273,7 @@ public class MemoDataController : MonoBehaviour
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("IN_ONE_WEEK");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -290,7 +290,7 @@ public class MemoDataController : MonoBehaviour
 				if (preCode < code)
 				{
 					ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-					m.code = (int)code + 1;
+					m.code = code + 1;
 					m.label = LocalizationManager.GetTranslation("AFTER");
 					showSpMemoInfoItems.Add(m);
 					preCode = code;
