@@ -49,8 +49,7 @@ public class MemoScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
 	/// <returns>The number of cells</returns>
 	public int GetNumberOfCells(EnhancedScroller scroller)
 	{
-		List<ShowSpMemoInfoItem> shiList = memoDataController.showSpMemoInfoItems;
-		return shiList.Count;
+		return memoDataController.showSpMemoInfoItems.Count;
 	}
 
 	/// <summary>

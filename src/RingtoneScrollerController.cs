@@ -26,8 +26,7 @@ public class RingtoneScrollerController : MonoBehaviour, IEnhancedScrollerDelega
     
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
-        int count = ringtoneDataController.Count();
-        return count;
+        return ringtoneDataController.Count();
     }
 
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)

@@ -23,8 +23,7 @@ public class SceneAlarmScrollerController : MonoBehaviour, IEnhancedScrollerDele
 
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
-        int count=uiController.alarmDataController.GetInfosCount();
-        return count; 
+        return uiController.alarmDataController.GetInfosCount();
     }
 
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)

@@ -56,8 +56,7 @@ public class ToDoCellView : EnhancedScrollerCellView {
 			icon.sprite = iconImage.sprite;
 		}
 		if (toDoInfo.allDay) {
-			string text = LocalizationManager.GetTranslation ("Full-Day"); 
-			startTimeText.text = text;
+			startTimeText.text = LocalizationManager.GetTranslation ("Full-Day");
 		} else {
 			DateTime startTime = new DateTime (toDoInfo.startTimeTicks);
 			DateTime endTime = new DateTime (toDoInfo.endTimeTicks);

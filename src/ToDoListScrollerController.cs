@@ -39,8 +39,7 @@ public class ToDoListScrollerController : MonoBehaviour, IEnhancedScrollerDelega
 	}
 
 	public int GetNumberOfCells (EnhancedScroller scroller) {
-		int c = uiController.toDoDataController.tempList.toDoInfos.Count;
-		return c;
+		return uiController.toDoDataController.tempList.toDoInfos.Count;
 	}
 
 	public float GetCellViewSize (EnhancedScroller scroller, int dataIndex) {

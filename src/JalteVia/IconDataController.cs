@@ -51,8 +51,7 @@ namespace JalteVia
             if (i < iconListObject.Length && j < iconListObject[i].transform.childCount)
             {
                 Transform gameObject = iconListObject[i].transform.GetChild(j);
-                IconInfo info = gameObject.GetComponent<IconInfo>();
-                return info;
+                return gameObject.GetComponent<IconInfo>();
             }
             return null;
         }
