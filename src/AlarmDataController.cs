@@ -291,7 +291,6 @@ public class AlarmDataController : MonoBehaviour {
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		DateTime aISOWeekToday = aNow.Date;
-		DateTime aISOWeekTomorrow = aISOWeekToday.AddDays(1);
 
 		
 		DateTime close = new DateTime(0);

@@ -349,12 +349,8 @@ public class AlarmMainPanelController : MonoBehaviour
 		}
 		DateTime now = DateTime.Now;
 		DateTime utcNow = DateTime.UtcNow;
-		int today = (int)now.DayOfWeek;
 		WakeUpInfo wakeUpInfo = uiController.wakeUpDataController.wakeUpInfo;
 
-		// The Sunday of the current week at midnight; DayOfWeek counts Sunday as 0, so on a
-		// Wednesday (3) this is three days back.
-		DateTime sundayDate = now.Date.AddDays(-today);
 		if(wakeUpInfo.alramIsOn)
 		{
 

@@ -114,7 +114,6 @@ public class MemoCellView : BaseMemeCellView
         }
         else
         {
-            ValdeZo.UiController uiController = ValdeZo.UiController.Instance;
             photoImage.gameObject.SetActive(true);
         }
 

@@ -264,7 +264,6 @@ public class MemoDataController : MonoBehaviour
 			if (code == 2)
 			{
 				Debug.Log("Code 2, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				DateTime tomorrowDT = cTicks.AddDays(1d);
 				long lastTicks = memoInfo.ticks - cTicks.Ticks;
 				// The difference is measured from today's midnight, so a memo dated seven days
 				// from today still counts as this week, and eight days does not.

@@ -55,8 +55,6 @@ public class RingtoneCellView : EnhancedScrollerCellView
         else
         {
         }
-        Transform t = transform.GetChild(0);
-		Button btn = t.GetComponent<Button>();
         UiController uiController = UiController.Instance;
         // A cell is highlighted when it matches the panel's current index, or when
         // lastNotificationId equals this cell's data index.
