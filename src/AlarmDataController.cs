@@ -226,10 +226,9 @@ public class AlarmDataController : MonoBehaviour {
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		double aSpan = 0;
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("GetCloseTime() ........................      Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min);
 			DateTime aTimeToday = aNow.Date;
 			aTimeToday = aTimeToday.AddHours( alarmInfo.hour);
@@ -295,10 +294,9 @@ public class AlarmDataController : MonoBehaviour {
 		
 		DateTime close = new DateTime(0);
 		
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("GetCloseTime() ........................      Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min + " " + alarmInfo.scene);
 
 			//計算發聲時間.
@@ -348,14 +346,12 @@ public class AlarmDataController : MonoBehaviour {
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		double aSpan = 0;
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("...............................................      GetNextTime() -> Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min);
 
-			DateTime t = aNow.Date;
-			DateTime aTimeToday = t.AddHours( alarmInfo.hour);
+			DateTime aTimeToday = aNow.Date.AddHours( alarmInfo.hour);
 			aTimeToday = aTimeToday.AddMinutes(alarmInfo.min);
 			if(aTimeToday.Ticks < aNow.Ticks)
 			{
