@@ -22,8 +22,8 @@ namespace JalteVia
                 int max = iconListObject[i].transform.childCount;
                 for (int j = 0; j < max; j++)
                 {
-                    Transform gameObject = iconListObject[i].transform.GetChild(j);
-                    IconInfo info = gameObject.GetComponent<IconInfo>();
+                    Transform child = iconListObject[i].transform.GetChild(j);
+                    IconInfo info = child.GetComponent<IconInfo>();
                     // oldDescription is the rollback point used by ReverseDescription.
                     info.oldDescription = info.description;
                     // Icon ids must be unique across all pages, or Add throws.
@@ -50,8 +50,8 @@ namespace JalteVia
         {
             if (i < iconListObject.Length && j < iconListObject[i].transform.childCount)
             {
-                Transform gameObject = iconListObject[i].transform.GetChild(j);
-                return gameObject.GetComponent<IconInfo>();
+                Transform child = iconListObject[i].transform.GetChild(j);
+                return child.GetComponent<IconInfo>();
             }
             return null;
         }
@@ -80,8 +80,8 @@ namespace JalteVia
                 int max = iconListObject[i].transform.childCount;
                 for (int j = 0; j < max; j++)
                 {
-                    Transform gameObject = iconListObject[i].transform.GetChild(j);
-                    IconInfo info = gameObject.GetComponent<IconInfo>();
+                    Transform child = iconListObject[i].transform.GetChild(j);
+                    IconInfo info = child.GetComponent<IconInfo>();
                     info.oldDescription = info.description;
                 }
             }
@@ -98,8 +98,8 @@ namespace JalteVia
                 int max = iconListObject[i].transform.childCount;
                 for (int j = 0; j < max; j++)
                 {
-                    Transform gameObject = iconListObject[i].transform.GetChild(j);
-                    IconInfo info = gameObject.GetComponent<IconInfo>();
+                    Transform child = iconListObject[i].transform.GetChild(j);
+                    IconInfo info = child.GetComponent<IconInfo>();
                     info.description = info.oldDescription;
                 }
             }
@@ -112,8 +112,8 @@ namespace JalteVia
                 int max = iconListObject[i].transform.childCount;
                 for (int j = 0; j < max; j++)
                 {
-                    Transform gameObject = iconListObject[i].transform.GetChild(j);
-                    DragAndDropItem dragAndDropItem = gameObject.GetComponent<DragAndDropItem>();
+                    Transform child = iconListObject[i].transform.GetChild(j);
+                    DragAndDropItem dragAndDropItem = child.GetComponent<DragAndDropItem>();
                     dragAndDropItem.enabled = flag;
                 }
             }
@@ -138,8 +138,8 @@ namespace JalteVia
                 int max = iconListObject[i].transform.childCount;
                 for (int j = 0; j < max; j++)
                 {
-                    Transform gameObject = iconListObject[i].transform.GetChild(j);
-                    IconInfo realInfo = gameObject.GetComponent<IconInfo>();
+                    Transform child = iconListObject[i].transform.GetChild(j);
+                    IconInfo realInfo = child.GetComponent<IconInfo>();
                     info.id = realInfo.id;
                     info.description = realInfo.description;
                     string json = JsonUtility.ToJson(info);
@@ -180,8 +180,8 @@ namespace JalteVia
                         int max = iconListObject[i].transform.childCount;
                         for (int j = 0; j < max; j++)
                         {
-                            Transform gameObject = iconListObject[i].transform.GetChild(j);
-                            IconInfo info = gameObject.GetComponent<IconInfo>();
+                            Transform child = iconListObject[i].transform.GetChild(j);
+                            IconInfo info = child.GetComponent<IconInfo>();
                             // An icon added after the file was written keeps its scene label.
                             info.description = tempDic.ContainsKey(info.id) ? tempDic[info.id] : info.description;
                             info.oldDescription = info.description;
