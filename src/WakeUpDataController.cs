@@ -211,10 +211,9 @@ public class WakeUpDataController : MonoBehaviour
             Debug.Log("wakeUpInfo ts " + ts.ToString());
 
 
-            string lastTime1 = PlayerPrefs.GetString("Wake Up Time", "0");
             // The last ring is stored as a tick count in a string; the default "0" means it has
             // never rung.
-            long lastTime = long.Parse(lastTime1);
+            long lastTime = long.Parse(PlayerPrefs.GetString("Wake Up Time", "0"));
             // First window: rings during the five minutes after the target, once per target,
             // because the stored ring time then exceeds wakeUpTime.Ticks.
             if ((ts.TotalSeconds > 0.0f && ts.TotalSeconds < 5.0 * 60.0f) && (lastTime < wakeUpTime.Ticks))
