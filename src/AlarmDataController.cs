@@ -289,7 +289,7 @@ public class AlarmDataController : MonoBehaviour {
 		// tomorrow; returns null when no alarm is on.
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
-		DateTime aISOWeekToday = aNow.Date;
+		DateTime aToday = aNow.Date;
 
 		
 		DateTime close = new DateTime(0);
@@ -302,7 +302,7 @@ public class AlarmDataController : MonoBehaviour {
 			//計算發聲時間.
 			if(alarmInfo.isOn)
 			{
-				DateTime aTimeToday = aISOWeekToday.AddHours( alarmInfo.hour).AddMinutes(alarmInfo.min);
+				DateTime aTimeToday = aToday.AddHours( alarmInfo.hour).AddMinutes(alarmInfo.min);
 
 				if(aTimeToday.Ticks < aNow.Ticks)
 				{

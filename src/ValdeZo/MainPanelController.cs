@@ -68,9 +68,9 @@ namespace ValdeZo
             string cmd = PlayerPrefs.GetString("Memo Command", string.Empty);
             if(cmd == "MemoAdd")
             {
-                EditMemoPanelController edid = editMemoPanel.GetComponent<EditMemoPanelController>();
-                edid.gameObject.SetActive(true);
-                edid.Reset();
+                EditMemoPanelController editPanel = editMemoPanel.GetComponent<EditMemoPanelController>();
+                editPanel.gameObject.SetActive(true);
+                editPanel.Reset();
             }
 
             PlayerPrefs.DeleteKey("Memo Command");

@@ -57,11 +57,11 @@ namespace ValdeZo
 			if( mainDataObj == null)
 			{
 				Debug.Log("Not found Main Data Controller");
-				GameObject original = Instantiate(Resources.Load("Prefabs/Loading Screen Landscape Canvas", typeof(GameObject))) as GameObject;
-				if (original != null)
+				GameObject loadingCanvas = Instantiate(Resources.Load("Prefabs/Loading Screen Landscape Canvas", typeof(GameObject))) as GameObject;
+				if (loadingCanvas != null)
 				{
-					Debug.Log("Resources load OK" + original.name);
-					original.name = "Loading Screen Landscape Canvas";
+					Debug.Log("Resources load OK" + loadingCanvas.name);
+					loadingCanvas.name = "Loading Screen Landscape Canvas";
 					mainDataObj = GameObject.Find("Main Data Controller");
 				}
 			}
