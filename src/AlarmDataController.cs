@@ -96,11 +96,11 @@ public class AlarmDataController : MonoBehaviour {
 
 	public void RemoveAllSelected()
 	{
-		// CheckIsOn cancels the notification of each selected alarm as it is removed.
-		alarmInfos.RemoveAll(CheckIsOn);
+		// CheckIsSelected cancels the notification of each selected alarm as it is removed.
+		alarmInfos.RemoveAll(CheckIsSelected);
 	}
 
-	static bool CheckIsOn(AlarmInfo alarmInfo) 
+	static bool CheckIsSelected(AlarmInfo alarmInfo) 
 	{
 
 		if(alarmInfo.selected)
