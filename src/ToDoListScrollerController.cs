@@ -28,8 +28,7 @@ public class ToDoListScrollerController : MonoBehaviour, IEnhancedScrollerDelega
 	// Update is called once per frame
 	void Update () {
 		// The up and down arrows show only when rows are scrolled out of view at that end.
-		bool f = uiController.toDoDataController.tempList.toDoInfos.Count > 0;
-		if (f) {
+		if (uiController.toDoDataController.tempList.toDoInfos.Count > 0) {
 			upArrow.SetActive (scroller.StartDataIndex > 0);
 			downArrow.SetActive (scroller.EndDataIndex < uiController.toDoDataController.tempList.toDoInfos.Count - 1);
 		} else {
