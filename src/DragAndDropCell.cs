@@ -163,10 +163,10 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler
 
 
 
-            System.DateTime now = uiCon.calendar.SelectedDate.Date;
-            Debug.Log("Select DateTime " + now.ToString() + " " + dateTime.ToString());
+            System.DateTime selectedDate = uiCon.calendar.SelectedDate.Date;
+            Debug.Log("Select DateTime " + selectedDate.ToString() + " " + dateTime.ToString());
             //바뀐 날짜 기준으로 정보를 업데이트 해줍니다.
-            if (now.Ticks == dateTime.Date.Ticks)
+            if (selectedDate.Ticks == dateTime.Date.Ticks)
             {
                 Debug.Log("Select DateTime OK ");
                 // 두개가 같다면 스크롤러 까지도 업데이트를 해줍니다.

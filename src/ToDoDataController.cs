@@ -107,19 +107,19 @@ public class ToDoDataController : MonoBehaviour {
 	/// not the selected day's. The item is also removed from its weekday list.
 	/// </summary>
 	public void DelToDoInfo(ToDoInfo toDoInfo) {
-		ToDoInfoList currentToDoInfoList = GetToDoInfoListByKey (toDoInfo.ticks);
-		if (currentToDoInfoList != null) {
+		ToDoInfoList toDoInfoList = GetToDoInfoListByKey (toDoInfo.ticks);
+		if (toDoInfoList != null) {
 			DateTime date = new DateTime (toDoInfo.ticks);
 			int index = (int)date.DayOfWeek;
 			weekToDoInfoList.Remove (index, toDoInfo);
 
-			foreach (ToDoInfo m in currentToDoInfoList.toDoInfos) {
+			foreach (ToDoInfo m in toDoInfoList.toDoInfos) {
 				if (m == toDoInfo) {
 					// Using the item's own ticks as the key relies on the item being in the bucket
 					// for that date.
 					long key = toDoInfo.ticks;
-					currentToDoInfoList.toDoInfos.Remove (m);
-					if (currentToDoInfoList.toDoInfos.Count <= 0) {
+					toDoInfoList.toDoInfos.Remove (m);
+					if (toDoInfoList.toDoInfos.Count <= 0) {
 						toDoDic.Remove (key);
 					}
 					SaveAll ();
