@@ -209,7 +209,7 @@ public class MemoDataController : MonoBehaviour
 		int preCode = -1;
 		showSpMemoInfoItems.Clear();
 
-		DateTime cTicks = DateTime.Now.Date;
+		DateTime today = DateTime.Now.Date;
 
 		foreach (MemoInfo memoInfo in currentMemoInfos)
 		{
@@ -223,8 +223,8 @@ public class MemoDataController : MonoBehaviour
 			// pass, so one memo can move on more than one stage.
 			if (code == 0)
 			{
-				Debug.Log("Code 0, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				if (memoInfo.ticks < cTicks.Ticks)
+				Debug.Log("Code 0, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				if (memoInfo.ticks < today.Ticks)
 				{
 					if (preCode < code)
 					{
@@ -243,8 +243,8 @@ public class MemoDataController : MonoBehaviour
 
 			if (code == 1)
 			{
-				Debug.Log("Code 1, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				if (memoInfo.ticks == cTicks.Ticks)
+				Debug.Log("Code 1, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				if (memoInfo.ticks == today.Ticks)
 				{
 					if (preCode < code)
 					{
@@ -263,8 +263,8 @@ public class MemoDataController : MonoBehaviour
 
 			if (code == 2)
 			{
-				Debug.Log("Code 2, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				long lastTicks = memoInfo.ticks - cTicks.Ticks;
+				Debug.Log("Code 2, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				long lastTicks = memoInfo.ticks - today.Ticks;
 				// The difference is measured from today's midnight, so a memo dated seven days
 				// from today still counts as this week, and eight days does not.
 				if (lastTicks <= TimeSpan.TicksPerDay * 7)
