@@ -96,11 +96,11 @@ public class AlarmDataController : MonoBehaviour {
 
 	public void RemoveAllSelected()
 	{
-		// CheckIsOn cancels the notification of each selected alarm as it is removed.
-		alarmInfos.RemoveAll(CheckIsOn);
+		// CheckIsSelected cancels the notification of each selected alarm as it is removed.
+		alarmInfos.RemoveAll(CheckIsSelected);
 	}
 
-	static bool CheckIsOn(AlarmInfo alarmInfo) 
+	static bool CheckIsSelected(AlarmInfo alarmInfo) 
 	{
 
 		if(alarmInfo.selected)
@@ -226,10 +226,9 @@ public class AlarmDataController : MonoBehaviour {
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		double aSpan = 0;
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("GetCloseTime() ........................      Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min);
 			DateTime aTimeToday = aNow.Date;
 			aTimeToday = aTimeToday.AddHours( alarmInfo.hour);
@@ -290,22 +289,20 @@ public class AlarmDataController : MonoBehaviour {
 		// tomorrow; returns null when no alarm is on.
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
-		DateTime aISOWeekToday = aNow.Date;
-		DateTime aISOWeekTomorrow = aISOWeekToday.AddDays(1);
+		DateTime aToday = aNow.Date;
 
 		
 		DateTime close = new DateTime(0);
 		
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("GetCloseTime() ........................      Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min + " " + alarmInfo.scene);
 
 			//計算發聲時間.
 			if(alarmInfo.isOn)
 			{
-				DateTime aTimeToday = aISOWeekToday.AddHours( alarmInfo.hour).AddMinutes(alarmInfo.min);
+				DateTime aTimeToday = aToday.AddHours( alarmInfo.hour).AddMinutes(alarmInfo.min);
 
 				if(aTimeToday.Ticks < aNow.Ticks)
 				{
@@ -349,14 +346,12 @@ public class AlarmDataController : MonoBehaviour {
 		DateTime aNow = DateTime.Now;
 		AlarmInfo aAlarmInfo = null;
 		double aSpan = 0;
-		foreach(AlarmInfo iter in alarmInfos)
+		foreach(AlarmInfo alarmInfo in alarmInfos)
 		{
 
-			AlarmInfo alarmInfo = iter;
 			Debug.Log("...............................................      GetNextTime() -> Scene Alarm  " + alarmInfo.hour + " " + alarmInfo.min);
 
-			DateTime t = aNow.Date;
-			DateTime aTimeToday = t.AddHours( alarmInfo.hour);
+			DateTime aTimeToday = aNow.Date.AddHours( alarmInfo.hour);
 			aTimeToday = aTimeToday.AddMinutes(alarmInfo.min);
 			if(aTimeToday.Ticks < aNow.Ticks)
 			{

@@ -209,7 +209,7 @@ public class MemoDataController : MonoBehaviour
 		int preCode = -1;
 		showSpMemoInfoItems.Clear();
 
-		DateTime cTicks = DateTime.Now.Date;
+		DateTime today = DateTime.Now.Date;
 
 		foreach (MemoInfo memoInfo in currentMemoInfos)
 		{
@@ -223,13 +223,13 @@ public class MemoDataController : MonoBehaviour
 			// pass, so one memo can move on more than one stage.
 			if (code == 0)
 			{
-				Debug.Log("Code 0, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				if (memoInfo.ticks < cTicks.Ticks)
+				Debug.Log("Code 0, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				if (memoInfo.ticks < today.Ticks)
 				{
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("OUT_DATE");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -243,13 +243,13 @@ public class MemoDataController : MonoBehaviour
 
 			if (code == 1)
 			{
-				Debug.Log("Code 1, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				if (memoInfo.ticks == cTicks.Ticks)
+				Debug.Log("Code 1, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				if (memoInfo.ticks == today.Ticks)
 				{
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("Today");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -263,9 +263,8 @@ public class MemoDataController : MonoBehaviour
 
 			if (code == 2)
 			{
-				Debug.Log("Code 2, ticks :" + memoInfo.ticks + " , " + cTicks.Ticks);
-				DateTime tomorrowDT = cTicks.AddDays(1d);
-				long lastTicks = memoInfo.ticks - cTicks.Ticks;
+				Debug.Log("Code 2, ticks :" + memoInfo.ticks + " , " + today.Ticks);
+				long lastTicks = memoInfo.ticks - today.Ticks;
 				// The difference is measured from today's midnight, so a memo dated seven days
 				// from today still counts as this week, and eight days does not.
 				if (lastTicks <= TimeSpan.TicksPerDay * 7)
@@ -273,7 +272,7 @@ public class MemoDataController : MonoBehaviour
 					if (preCode < code)
 					{
 						ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-						m.code = (int)code + 1;
+						m.code = code + 1;
 						m.label = LocalizationManager.GetTranslation("IN_ONE_WEEK");
 						showSpMemoInfoItems.Add(m);
 						preCode = code;
@@ -290,7 +289,7 @@ public class MemoDataController : MonoBehaviour
 				if (preCode < code)
 				{
 					ShowSpMemoInfoItem m = new ShowSpMemoInfoItem();
-					m.code = (int)code + 1;
+					m.code = code + 1;
 					m.label = LocalizationManager.GetTranslation("AFTER");
 					showSpMemoInfoItems.Add(m);
 					preCode = code;
