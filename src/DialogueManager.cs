@@ -739,7 +739,7 @@ public class DialogueManager : MonoBehaviour
             var hideGroupController = gameUiController.GetComponent<HideGroupController>();
             if (hideGroupController.groupHideFlag == false)
             {
-                functinMenu.GetComponent<FunctionMenuController>().ShzenriNexGroup();
+                functinMenu.GetComponent<FunctionMenuController>().ShowGroup();
                 functinMenu.GetComponent<FunctionMenuController>().EasyPullUpMenu();
             }
         }

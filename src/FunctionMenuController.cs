@@ -472,7 +472,7 @@ public class FunctionMenuController : MonoBehaviour
         MoveTo(wakeUpButton, wakeUpPosition, wakeUpPosition.x, wakeUpPosition.x + 245f);
     }
 
-    public void ShzenriNexGroup()
+    public void ShowGroup()
     {
         Debug.Log("Show Button!");
         MoveTo(buttonGroup1, group1Position, group1Position.x + 160f, group1Position.x);
