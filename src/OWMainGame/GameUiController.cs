@@ -1174,10 +1174,10 @@ namespace OWMainGame
 			JSONNode node = JSON.Parse (text);
 			int soul = node ["soul"];
 			int favor = node ["favorability"];
-			int quick = node ["talisman"];
-			int increase = node ["f_up"];
-			int slow = node ["s_up"];
-			int thawing = node ["t_down"];
+			int talisman = node ["talisman"];
+			int favorUp = node ["f_up"];
+			int successUp = node ["s_up"];
+			int timeDown = node ["t_down"];
 
 			if (returnCode == 0) {
 				alertPageController.DelayPopUp ("Ads Reward Image");
@@ -1188,7 +1188,7 @@ namespace OWMainGame
 			// currentObj at once.
 			GetRewardController rewardController = alertPageController.currentObj.GetComponent<GetRewardController> ();
 
-			rewardController.SetUp (soul, quick,  favor, increase, slow, thawing);
+			rewardController.SetUp (soul, talisman,  favor, favorUp, successUp, timeDown);
 		}
 
 		public void CloseWakeUpReward(){
