@@ -47,7 +47,7 @@ public class AdController : MonoBehaviour
       {
         if (!GameEventController.Instance.isMaintain)
         {
-          bool adAvailableToShow = ShowRewardedAd();
+          ShowRewardedAd();
         }
       }
     }

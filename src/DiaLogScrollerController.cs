@@ -53,8 +53,7 @@ public class DiaLogScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
 	public int GetNumberOfCells(EnhancedScroller scroller)
 	{
 		// One cell for each log line; the scroller only sees new lines after ReloadData.
-		int index = dialogueManager.logs.Count;
-		return index;
+		return dialogueManager.logs.Count;
 	}
 
 	/// <summary>

@@ -808,7 +808,6 @@ public class DialogueManager : MonoBehaviour
             soulListController.HideForUi(true);
             gameUiController.coverPanel.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
             gameUiController.coverPanel.SetActive(true);
-            var bind = PlayerPrefs.GetInt("Play Memory", 0);
             Invoke("BackToMemory", delay);
         }
 

@@ -74,9 +74,8 @@ public class TapSoul : MonoBehaviour {
 		if (state == STATE.TAP && MainStateController.Instance.unlockCollectGame && !FunctionMenuController.Instance.IsActive ()) {
 			Debug.Log ("Tap Soul");
 			SoulListController soulListController = transform.parent.GetComponent<SoulListController> ();
-			DateTime nextTime = DateTime.Now.AddSeconds (soulListController.GetCreateSpeed ());
 			// Re-queues this star behind those already waiting, one spawn interval per place.
-			AddOnWaiting (((double)(soulListController.GetWaitingListCount () + 1)) * soulListController.GetCreateSpeed ());
+			AddOnWaiting ((soulListController.GetWaitingListCount () + 1) * soulListController.GetCreateSpeed ());
 
 			starImage.GetComponent<StarController> ().StartFly (transform);
 

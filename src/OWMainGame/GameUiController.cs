@@ -633,8 +633,6 @@ namespace OWMainGame
 
 			DateTime lastLoginDate = lastDate.Date;
 			DateTime nowDate = DateTime.Now;
-			// Not used below. The comparison uses the date-only ticks.
-			long lastDateTick = nowDate.Ticks;
 			DateTime nowDateDate = nowDate.Date;
 			Debug.Log("nowDate.Ticks > lastDate.Ticks "+nowDateDate.Ticks.ToString()+" - "+lastLoginDate.Ticks.ToString());
 
@@ -1138,7 +1136,7 @@ namespace OWMainGame
 			if (Application.internetReachability != NetworkReachability.NotReachable && !GameEventController.Instance.isMaintain) {
 				ZenriNex.ButtonSoundController.Instance.PlayOn ();
 
-				bool isDone = GetComponent<AdController> ().ShowRewardedAd (gameObject);
+				GetComponent<AdController> ().ShowRewardedAd (gameObject);
 			}
 		}
 
@@ -1512,8 +1510,6 @@ namespace OWMainGame
 			flowerObj.SetActive (false);			
 			manObj.SetActive (true);
 
-			GameObject temp = mainCharacter.gameObject;
-
 			PlayerPrefs.SetInt ("Is Flower", 0);
 			isFlower = false;
 			mainCharacter = manObj.GetComponent<SimpleModel> ();
@@ -1683,15 +1679,12 @@ namespace OWMainGame
 				// image.
 				texture = new Texture2D(2, 2);
 				if(texture.LoadImage(fileData)){
-					Texture2D renderedTexture = texture;
-
 					// The pivot is centered, at 100 pixels per unit.
 					Sprite sprite = Sprite.Create (
-						renderedTexture,
-						new Rect (0, 0, renderedTexture.width, renderedTexture.height),
+						texture,
+						new Rect (0, 0, texture.width, texture.height),
 						new Vector2 (0.5f, 0.5f),
 						100); 
-					Sprite originally = bgSpriteRenderer.sprite;
 					bgSpriteRenderer.sprite = sprite;
 
 
