@@ -739,7 +739,7 @@ public class DialogueManager : MonoBehaviour
             var hideGroupController = gameUiController.GetComponent<HideGroupController>();
             if (hideGroupController.groupHideFlag == false)
             {
-                functinMenu.GetComponent<FunctionMenuController>().ShzenriNexGroup();
+                functinMenu.GetComponent<FunctionMenuController>().ShowGroup();
                 functinMenu.GetComponent<FunctionMenuController>().EasyPullUpMenu();
             }
         }
@@ -808,7 +808,6 @@ public class DialogueManager : MonoBehaviour
             soulListController.HideForUi(true);
             gameUiController.coverPanel.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
             gameUiController.coverPanel.SetActive(true);
-            var bind = PlayerPrefs.GetInt("Play Memory", 0);
             Invoke("BackToMemory", delay);
         }
 
