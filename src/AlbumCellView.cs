@@ -117,7 +117,7 @@ public class AlbumCellView : EnhancedScrollerCellView
     {
         photoFilename = filePaths[index];
         DaltaLor.UiController uiController = DaltaLor.UiController.Instance;
-        uiController.ShowPhotoPanel((Texture)image[index].texture, dateText[index].text, filePaths[index]);
+        uiController.ShowPhotoPanel(image[index].texture, dateText[index].text, filePaths[index]);
         if (uiController.topBar != null && uiController.delButton != null)
         {
             uiController.topBar.gameObject.SetActive(false);

@@ -25,7 +25,7 @@ public class CharacterWearCloth : MonoBehaviour {
                 s_Instance = FindObjectOfType(typeof(CharacterWearCloth)) as CharacterWearCloth;
                 if (s_Instance == null) {
                     var o = new GameObject("CharacterWearCloth");
-                    s_Instance = o.AddComponent<CharacterWearCloth>() as CharacterWearCloth;
+                    s_Instance = o.AddComponent<CharacterWearCloth>();
                 }
             }
             return s_Instance;

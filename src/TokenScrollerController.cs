@@ -45,7 +45,7 @@ public class TokenScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
             num_ = num_ / 3;
         }
 
-        return (int)num_;
+        return num_;
     }
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {

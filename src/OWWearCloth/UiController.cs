@@ -281,7 +281,7 @@ namespace OWWearCloth
 
                 if (tutorShopFlag == 1 && !alertPanel.activeSelf)
                 {
-                    tutorObj = (GameObject)Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Store"));
+                    tutorObj = Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Store"));
                     tutorObj.transform.SetParent(alertPanel.transform);
                     tutorObj.transform.localPosition = Vector3.zero;
                     tutorObj.transform.localScale = Vector3.one;
@@ -304,7 +304,7 @@ namespace OWWearCloth
             {
                 if (tutorWearFlag == 1 && !alertPanel.activeSelf)
                 {
-                    tutorObj = (GameObject)Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Wardrobe"));
+                    tutorObj = Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Wardrobe"));
                     tutorObj.transform.SetParent(alertPanel.transform);
                     tutorObj.transform.localPosition = Vector3.zero;
                     tutorObj.transform.localScale = Vector3.one;
