@@ -67,8 +67,8 @@ public class MemorySrollerController : MonoBehaviour, EnhancedUI.EnhancedScrolle
         count = 0;
         // The count is read from the memory controller on the album UI object, so this scroller
         // needs that scene.
-        MemoryInfoController te = DaltaLor.UiController.Instance.GetComponent<MemoryInfoController>();
-        count = te.GetUnlockCount();
+        MemoryInfoController memoryInfoController = DaltaLor.UiController.Instance.GetComponent<MemoryInfoController>();
+        count = memoryInfoController.GetUnlockCount();
 
 
         return count; 
@@ -83,8 +83,8 @@ public class MemorySrollerController : MonoBehaviour, EnhancedUI.EnhancedScrolle
     {
         MemoryCellView cellView = scroller.GetCellView(cellViewPrefab) as MemoryCellView;
 
-        MemoryInfoController te = DaltaLor.UiController.Instance.GetComponent<MemoryInfoController>();
-        cellView.SetData(te.GetUnlockMemoryInfoByIndex(dataIndex));
+        MemoryInfoController memoryInfoController = DaltaLor.UiController.Instance.GetComponent<MemoryInfoController>();
+        cellView.SetData(memoryInfoController.GetUnlockMemoryInfoByIndex(dataIndex));
         
         return cellView;
     }

@@ -57,8 +57,8 @@ public class WebCamController : MonoBehaviour
                                 s_Instance = FindObjectOfType(typeof(WebCamController)) as WebCamController;
                                 if (s_Instance == null)
                                 {
-                                        var soundController = new GameObject("WebCamController");
-                                        s_Instance = soundController.AddComponent<WebCamController>();
+                                        var go = new GameObject("WebCamController");
+                                        s_Instance = go.AddComponent<WebCamController>();
                                 }
                         }
                         return s_Instance;

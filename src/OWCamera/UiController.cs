@@ -74,8 +74,8 @@ namespace OWCamera
                                         s_Instance = FindObjectOfType(typeof(UiController)) as UiController;
                                         if (s_Instance == null)
                                         {
-                                                var soundController = new GameObject("UiController");
-                                                s_Instance = soundController.AddComponent<UiController>();
+                                                var go = new GameObject("UiController");
+                                                s_Instance = go.AddComponent<UiController>();
                                         }
                                 }
                                 return s_Instance;

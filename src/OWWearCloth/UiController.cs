@@ -644,9 +644,9 @@ namespace OWWearCloth
         /// </summary>
         public void UpdateWear()
         {
-            foreach (KeyValuePair<int, int> something in wearDic)
+            foreach (KeyValuePair<int, int> pair in wearDic)
             {
-                mainDataObj.GetComponent<CharacterWearCloth>().Change(something.Key, something.Value);
+                mainDataObj.GetComponent<CharacterWearCloth>().Change(pair.Key, pair.Value);
             }
 
             CharacterWearCloth characterWearCloth = mainDataObj.GetComponent<CharacterWearCloth>();
