@@ -88,10 +88,8 @@ public class WearTypeInfoController : MonoBehaviour
     }
     public WearTypeInfo GetWearTypeById(int id)
     {
-        WearTypeInfo result = null;
         // Returns null when no type has this id.
-        result = warTypeInfos.Find(x => x.typeId == id);
-        return result;
+        return warTypeInfos.Find(x => x.typeId == id);
     }
     public int GetUnlockDataCount()
     {

@@ -827,9 +827,7 @@ namespace OWWearCloth
                 
                 if (texture2d.LoadImage(ImgBytes))
                 {
-                    Texture2D newTex = texture2d;
-
-                    Sprite newSprite = Sprite.Create(newTex, new Rect(0, 0, newTex.width, newTex.height), new Vector2(0.5f, 0.5f), 100);
+                    Sprite newSprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f), 100);
                     Sprite preSprite = bgSpriteRenderer.sprite;
                     bgSpriteRenderer.sprite = newSprite;
                 }
