@@ -113,8 +113,8 @@ public class WebCamController : MonoBehaviour
                         }
                 }
 
-                // With no camera, this returns before webCamTexture is created; Update skips the
-                // countdown, but OnClickChangeCam would still use the null texture.
+                // With no camera, this returns before webCamTexture is created; Update then skips
+                // the countdown and OnClickChangeCam returns early.
                 if (WebCamTexture.devices.Length <= 0)
                         return;
 
