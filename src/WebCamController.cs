@@ -57,8 +57,8 @@ public class WebCamController : MonoBehaviour
                                 s_Instance = FindObjectOfType(typeof(WebCamController)) as WebCamController;
                                 if (s_Instance == null)
                                 {
-                                        var soundController = new GameObject("WebCamController");
-                                        s_Instance = soundController.AddComponent<WebCamController>();
+                                        var go = new GameObject("WebCamController");
+                                        s_Instance = go.AddComponent<WebCamController>();
                                 }
                         }
                         return s_Instance;
@@ -113,8 +113,8 @@ public class WebCamController : MonoBehaviour
                         }
                 }
 
-                // With no camera, this returns before webCamTexture is created; Update skips the
-                // countdown, but OnClickChangeCam would still use the null texture.
+                // With no camera, this returns before webCamTexture is created; Update then skips
+                // the countdown and OnClickChangeCam returns early.
                 if (WebCamTexture.devices.Length <= 0)
                         return;
 

@@ -281,7 +281,7 @@ namespace OWWearCloth
 
                 if (tutorShopFlag == 1 && !alertPanel.activeSelf)
                 {
-                    tutorObj = (GameObject)Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Store"));
+                    tutorObj = Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Store"));
                     tutorObj.transform.SetParent(alertPanel.transform);
                     tutorObj.transform.localPosition = Vector3.zero;
                     tutorObj.transform.localScale = Vector3.one;
@@ -304,7 +304,7 @@ namespace OWWearCloth
             {
                 if (tutorWearFlag == 1 && !alertPanel.activeSelf)
                 {
-                    tutorObj = (GameObject)Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Wardrobe"));
+                    tutorObj = Instantiate(Resources.Load<GameObject>("Tutor/Tutorial Panel Wardrobe"));
                     tutorObj.transform.SetParent(alertPanel.transform);
                     tutorObj.transform.localPosition = Vector3.zero;
                     tutorObj.transform.localScale = Vector3.one;
@@ -644,9 +644,9 @@ namespace OWWearCloth
         /// </summary>
         public void UpdateWear()
         {
-            foreach (KeyValuePair<int, int> something in wearDic)
+            foreach (KeyValuePair<int, int> pair in wearDic)
             {
-                mainDataObj.GetComponent<CharacterWearCloth>().Change(something.Key, something.Value);
+                mainDataObj.GetComponent<CharacterWearCloth>().Change(pair.Key, pair.Value);
             }
 
             CharacterWearCloth characterWearCloth = mainDataObj.GetComponent<CharacterWearCloth>();
@@ -827,9 +827,7 @@ namespace OWWearCloth
                 
                 if (texture2d.LoadImage(ImgBytes))
                 {
-                    Texture2D newTex = texture2d;
-
-                    Sprite newSprite = Sprite.Create(newTex, new Rect(0, 0, newTex.width, newTex.height), new Vector2(0.5f, 0.5f), 100);
+                    Sprite newSprite = Sprite.Create(texture2d, new Rect(0, 0, texture2d.width, texture2d.height), new Vector2(0.5f, 0.5f), 100);
                     Sprite preSprite = bgSpriteRenderer.sprite;
                     bgSpriteRenderer.sprite = newSprite;
                 }
