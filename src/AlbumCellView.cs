@@ -113,7 +113,7 @@ public class AlbumCellView : EnhancedScrollerCellView
         DaltaLor.UiController.Instance.delButton.gameObject.SetActive(albumInfoController.CheckHasMark());
     }
 
-    public void OnClickShzenriNex(int index)
+    public void OnClickShow(int index)
     {
         photoFilename = filePaths[index];
         DaltaLor.UiController uiController = DaltaLor.UiController.Instance;

@@ -59,7 +59,7 @@ public class TokenCellView : EnhancedScrollerCellView
 
     }
 
-    public void OnClickShzenriNex(int index)
+    public void OnClickShow(int index)
     {
         // The slot must have been filled by SetData first, or a null entry is passed on.
         DaltaLor.UiController.Instance.ShowTokenInfo(this.tokenInfos[index]);

@@ -112,7 +112,7 @@ namespace Game.Tests
 			Assert.Equal("4/99", Shown("Ui Controller/photoCountLimText"));
 			Assert.Equal(photos[3], First<AlbumCellView>().filePaths[0]);
 
-			Type("call AlbumCellView OnClickShzenriNex 1", "call DaltaLor.UiController DelOnePhoto");
+			Type("call AlbumCellView OnClickShow 1", "call DaltaLor.UiController DelOnePhoto");
 			Assert.False(File.Exists(photos[2]));
 			Assert.Equal("3/99", Shown("Ui Controller/photoCountLimText"));
 
@@ -143,7 +143,7 @@ namespace Game.Tests
 			InfoBundle();
 			string[] photos = Photos(2);
 			Load("Album Scene");
-			Type("set DaltaLor.UiController isAlbum False", "call AlbumCellView OnClickShzenriNex 0");
+			Type("set DaltaLor.UiController isAlbum False", "call AlbumCellView OnClickShow 0");
 			var ui = First<DaltaLor.UiController>();
 			Assert.Equal(photos[1], ui.editMemoPanelController.photoFilename);
 			Assert.Same(ui.editMemoPanelController.subSprite, ui.editMemoPanelController.addPhotoButton.GetComponent<Image>().sprite);
@@ -193,7 +193,7 @@ namespace Game.Tests
 			Assert.Equal("御守之信", Shown("Token Cell View(Clone)/Image 0/Name"));
 			Assert.Null(Find("Token Cell View(Clone)/Image 1"));
 
-			Type("call TokenCellView OnClickShzenriNex 0");
+			Type("call TokenCellView OnClickShow 0");
 			Assert.Equal("Mei：\n謝謝你一直陪在我身邊。", Shown("Token Text Panel/description"));
 		}
 
@@ -204,7 +204,7 @@ namespace Game.Tests
 			Load("Album Scene");
 			GameInfoController.Instance.gameInfo.badEnding = true;
 			Load("Album Scene");
-			Type("call DaltaLor.UiController SetCurrentType 2", "call TokenCellView OnClickShzenriNex 1");
+			Type("call DaltaLor.UiController SetCurrentType 2", "call TokenCellView OnClickShow 1");
 			Assert.Equal("看完結局後得到的御守", Shown("Token Both Panel/description"));
 			Assert.Equal("Graphic/Token/Image/omamori", First<DaltaLor.UiController>().tokenBothPanel.GetComponent<TokenInfoPanelController>().tokenImage.texture.name);
 		}

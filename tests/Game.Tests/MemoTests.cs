@@ -35,7 +35,7 @@ namespace Game.Tests
 			Open();
 			Assert.NotNull(Find("Edit Memo Panel"));
 			Type("set EditMemoPanelController contentInput 買牛奶", "call OnOffButtonController OnClick", "call EditMemoPanelController AddYear",
-				"call EditMemoPanelController OnClickAddPhotoButton", "call AlbumCellView OnClickShzenriNex 0",
+				"call EditMemoPanelController OnClickAddPhotoButton", "call AlbumCellView OnClickShow 0",
 				"call EditMemoPanelController OnClickSaveButton", "call EditMemoPanelController GoSave",
 				"call EditMemoPanelController Reset", "set EditMemoPanelController contentInput 散步", "call EditMemoPanelController GoSave");
 			Assert.False(PlayerPrefs.HasKey("Memo Command"));
